@@ -1,0 +1,202 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.IO;
+using Wpf.Ui.Gallery.Services.Contracts;
+using CommunityToolkit.Mvvm.Input;
+
+
+namespace Wpf.Ui.Gallery.Views.Windows;
+
+/// <summary>
+/// Interaction logic for PrintDate.xaml
+/// </summary>
+public partial class PrintDate : IWindow
+{
+
+
+    private TableDataAccessSQLServerPage storeCollection;
+    public PrintDate()
+    {
+
+        InitializeComponent();
+        Globals.WindowStatus = false;
+
+
+        storeCollection = new TableDataAccessSQLServerPage("USERS", "ID", null!);
+        string sQuery = "SELECT TOP 1 STORE,DATEINPARAM,DATEOUTPARAM FROM STORE " +
+            " WHERE STORE = '" + Globals.StoreNo + "'";
+
+        storeCollection.LoadDataTableFromSQL(sQuery);
+
+        this.dpDate.SelectedDate = DateTime.Now;
+        Globals.emailit = false;
+
+        ReportTextBlock.Text = "Report: " + Globals.currentReport;
+        System.Windows.Application.Current.Properties["printtype"] = "preview"; // or whatever key you want to use
+
+    }
+
+
+
+    private void CloseButton(object sender, RoutedEventArgs e)
+    {
+
+        Close();
+    }
+
+    private void Button_ClickCancel(object sender, RoutedEventArgs e)
+    {
+        Globals.WindowStatus = false;
+        Close();
+    }
+
+    private void Button_ClickPrint(object sender, RoutedEventArgs e)
+    {
+        System.Windows.Application.Current.Properties["printtype"] = "print"; // or whatever key you want to use
+        Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+        Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+
+        string sqlupdateDates = "UPDATE STORE SET DATEINPARAM = '" + Globals.DateFrom + "',DATEOUTPARAM = '" + Globals.DateTo + "' WHERE STORE = '" + Globals.StoreNo + "'";
+        storeCollection.ExecuteNonQuery(sqlupdateDates);
+
+        TableDataAccessSQLServerPage storeTable = new TableDataAccessSQLServerPage("STORE", "ID", null!);
+
+        storeTable.ExecuteNonQuery("UPDATE STORE SET DATEOUTPARAM = '" + Globals.DateFrom + "' WHERE STORE = " + Globals.StoreNo);
+
+        Globals.WindowStatus = true;
+        Close();
+    }
+
+    private void Button_ClickEdit(object sender, RoutedEventArgs e)
+    {
+        Utility.EditReport(Globals.currentReport);
+        return;
+    }
+
+    private void Calendar_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
+    {
+        Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+        Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+
+    }
+
+    private void Button_ClickPreview(object sender, RoutedEventArgs e)
+    {
+        System.Windows.Application.Current.Properties["printtype"] = "preview"; // or whatever key you want to use
+        Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+        Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+
+        string sqlupdateDates = "UPDATE STORE SET DATEINPARAM = '" + Globals.DateFrom + "',DATEOUTPARAM = '" + Globals.DateTo + "' WHERE STORE = '" + Globals.StoreNo + "'";
+        storeCollection.ExecuteNonQuery(sqlupdateDates);
+
+        TableDataAccessSQLServerPage storeTable = new TableDataAccessSQLServerPage("STORE", "ID", null!);
+
+        storeTable.ExecuteNonQuery("UPDATE STORE SET DATEOUTPARAM = '" + Globals.DateFrom + "' WHERE STORE = " + Globals.StoreNo);
+
+        Globals.WindowStatus = true;
+        Close();
+    }
+
+    private void Button_ClickEmail(object sender, RoutedEventArgs e)
+    {
+        System.Windows.Application.Current.Properties["printtype"] = "email"; // or whatever key you want to use
+        Globals.emailit = true;
+        Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+        Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
+
+        string sqlupdateDates = "UPDATE STORE SET DATEINPARAM = '" + Globals.DateFrom + "',DATEOUTPARAM = '" + Globals.DateTo + "' WHERE STORE = '" + Globals.StoreNo + "'";
+        storeCollection.ExecuteNonQuery(sqlupdateDates);
+
+        TableDataAccessSQLServerPage storeTable = new TableDataAccessSQLServerPage("STORE", "ID", null!);
+
+        storeTable.ExecuteNonQuery("UPDATE STORE SET DATEOUTPARAM = '" + Globals.DateFrom + "' WHERE STORE = " + Globals.StoreNo);
+
+        Globals.WindowStatus = true;
+        Close();
+    }
+
+    private void Button_ClickBack(object sender, RoutedEventArgs e)
+    {
+        Globals.cancelprint = true;
+        Close();
+    }
+
+    private void Button_ClickBackup(object sender, RoutedEventArgs e)
+    {
+
+        MessageBoxResult answer = Utility.MessageBoxQuestion(" Would you like to Backup this Report?  " + Globals.currentReport);
+        if (answer == MessageBoxResult.Yes)
+
+        {
+
+
+            string sourceFile = "C:\\Follow2\\" + Globals.currentReport;
+            string destinationFile = "C:\\Follow2Backup\\" + Globals.currentReport;
+
+            try
+            {
+                // Check if the source file exists
+                if (System.IO.File.Exists(sourceFile))
+                {
+                    // Copy the file
+                    System.IO.File.Copy(sourceFile, destinationFile, true);
+                    Console.WriteLine("BackupFollow2.ini successfully copied to C:\\Follow2.");
+                }
+                else
+                {
+                    Console.WriteLine("BackupFollow2.ini not found in C:\\Follow2Backup.");
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error copying the file: " + ex.Message);
+            }
+
+            Utility.ShowAlert("Report successfully copied to C:\\Follow2Backup.");
+            return;
+        }
+    }
+    private void Button_ClickRestore(object sender, RoutedEventArgs e)
+    {
+
+        MessageBoxResult answer = Utility.MessageBoxQuestion(" Would you like to Restore this Report from Backup? " + Globals.currentReport);
+        if (answer == MessageBoxResult.Yes)
+
+        {
+
+
+            string sourceFile = "C:\\Follow2Backup\\" + Globals.currentReport;
+            string destinationFile = "C:\\Follow2\\" + Globals.currentReport;
+
+            try
+            {
+                // Check if the source file exists
+                if (System.IO.File.Exists(sourceFile))
+                {
+                    // Copy the file
+                    System.IO.File.Copy(sourceFile, destinationFile, true);
+                    Console.WriteLine("BackupFollow2.ini successfully copied to C:\\Follow2.");
+                }
+                else
+                {
+                    Console.WriteLine("BackupFollow2.ini not found in C:\\Follow2Backup.");
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error copying the file: " + ex.Message);
+            }
+
+            Utility.ShowAlert("Report successfully copied to C:\\Follow2 from Backup.");
+            return;
+        }
+    }
+    event RoutedEventHandler IWindow.Loaded
+
+    {
+        add => base.Loaded += value;
+        remove => base.Loaded -= value;
+    }
+
+    void IWindow.Show() => base.Show();
+}

@@ -1,0 +1,2 @@
+global using Wpf.Ui.Gallery.ViewModels.Pages;
+global using Wpf.Ui.Gallery.Views.Pages;
