@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using Wpf.Ui.Appearance;
 using Wpf.Ui.Controls;
-using Wpf.Ui.Extensions;
 using Wpf.Ui.Gallery.Helpers;
 using Wpf.Ui.Gallery.Services.Contracts;
 

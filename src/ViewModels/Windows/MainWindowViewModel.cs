@@ -1,6 +1,8 @@
 namespace Wpf.Ui.Gallery.ViewModels.Windows;
 
-using Entities;
+using CommunityToolkit.Mvvm.ComponentModel;
+using System.IO;
+using Wpf.Ui.Controls;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -73,7 +75,7 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Ticket Search", typeof(TicketSearchPage)),
                 new NavigationViewItem("      Customer Issue Manager", typeof(IssuesPage)),
                 new NavigationViewItem("      Staff Manager", typeof(StaffPage)),
-                new NavigationViewItem("      Credit Card Manager", typeof(Media.CreditCardPage)),
+                new NavigationViewItem("      Credit Card Manager", typeof(Views.Pages.Media.CreditCardPage)),
                 new NavigationViewItem("      Account Manager", typeof(AccountSearchPage), false),
                 new NavigationViewItem("      Delivery Manager", typeof(DeliverySearchPage)),
                 new NavigationViewItem("      Wholesale Manager", typeof(WholesaleSearchPage)),
@@ -101,15 +103,15 @@ public partial class MainWindowViewModel : ObservableObject
             Icon = new SymbolIcon { Symbol = SymbolRegular.Cog24 },
             MenuItems = new object[]
             {
-                new NavigationViewItem("      Schedule Appointment", typeof(Media.FollowSupportPage)),
-                new NavigationViewItem("      Training Videos", typeof(Media.WebViewPage)),
-                new NavigationViewItem("      Follow 2 Website", typeof(Media.TormeDorPage)),
-                new NavigationViewItem("      briteRo Website", typeof(Media.briteRoPage)),
-                new NavigationViewItem("      MailChimp Marketing", typeof(Media.MailChimp)),
-                new NavigationViewItem("      Online Store", typeof(Media.FollowOnlinePage)),
-                new NavigationViewItem("      Credit Card Website", typeof(Media.CreditCardPage)),
+                new NavigationViewItem("      Schedule Appointment", typeof(Views.Pages.Media.FollowSupportPage)),
+                new NavigationViewItem("      Training Videos", typeof(Views.Pages.Media.WebViewPage)),
+                new NavigationViewItem("      Follow 2 Website", typeof(Views.Pages.Media.TormeDorPage)),
+                new NavigationViewItem("      briteRo Website", typeof(Views.Pages.Media.briteRoPage)),
+                new NavigationViewItem("      MailChimp Marketing", typeof(Views.Pages.Media.MailChimp)),
+                new NavigationViewItem("      Online Store", typeof(Views.Pages.Media.FollowOnlinePage)),
+                new NavigationViewItem("      Credit Card Website", typeof(Views.Pages.Media.CreditCardPage)),
                 new NavigationViewItem("      Remote Control Support", typeof(RemoteControlPage)),
-                new NavigationViewItem("      Support Chat", typeof(Media.FollowChatPage)),
+                new NavigationViewItem("      Support Chat", typeof(Views.Pages.Media.FollowChatPage)),
             }
         },
         new NavigationViewItem()

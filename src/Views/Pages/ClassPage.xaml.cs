@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Wpf.Ui.Controls;
+using TextBox = System.Windows.Controls.TextBox;
 using Wpf.Ui.Gallery.ViewModels.Pages;
 
 namespace Wpf.Ui.Gallery.Views.Pages;

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Wpf.Ui.Gallery.ViewModels.Pages;
 using Wpf.Ui.Controls;
+using TextBox = System.Windows.Controls.TextBox;
 
 
 namespace Wpf.Ui.Gallery.Views.Pages;

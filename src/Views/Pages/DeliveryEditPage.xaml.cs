@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Wpf.Ui.Controls;
 using Wpf.Ui.Gallery.ViewModels.Pages;
 using Wpf.Ui.Gallery.Views.Windows;
-using Wpf.Ui.Input;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
 using DataGrid = System.Windows.Controls.DataGrid;

@@ -199,7 +199,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // Uses the focused element of the third application window, so this assumes at least
             // three windows are open.
             IInputElement x = FocusManager.GetFocusedElement((App.Current).Windows[2]);
-            Keyboard.Focus(x);
+            System.Windows.Input.Keyboard.Focus(x);
             if (x is TextBox && ((TextBox)x).Text.Length > 0)
             {
                 ((TextBox)x).Text = ((TextBox)x).Text.Substring(0, ((TextBox)x).Text.Length - 1);

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Microsoft.Extensions.Configuration;
 using Wpf.Ui.Gallery.ViewModels.Pages;
 using System.Resources;
-using Wpf.Ui.Gallery.Resources;
 using System.Data.SqlClient;
 using Wpf.Ui.Gallery.Models;
 using Microsoft.Win32;

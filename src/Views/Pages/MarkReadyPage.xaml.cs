@@ -7,12 +7,10 @@ using System.Windows.Documents;
 using Wpf.Ui.Appearance;
 using Wpf.Ui.Controls;
 using Wpf.Ui.Gallery.ViewModels.Pages;
-using Wpf.Ui.Gallery.ViewModels.ExampleWindows;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using Wpf.Ui.Input;
 using Image = System.Windows.Controls.Image;
 using Button = System.Windows.Controls.Button;
 

@@ -2,7 +2,6 @@ using Wpf.Ui.Gallery.ControlsLookup;
 using Wpf.Ui.Gallery.ViewModels.Pages.Layout;
 using Wpf.Ui.Controls;
 using System.Windows.Controls;
-using Wpf.Ui.Gallery.ViewModels.Pages.Controls;
 using System;
 using Wpf.Ui.Gallery.Views.Windows;
 using System.Windows;

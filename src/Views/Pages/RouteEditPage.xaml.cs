@@ -5,8 +5,6 @@ using Wpf.Ui.Gallery.ViewModels.Pages;
 using System.Windows;
 using System.Windows.Controls;
 using System.Data;
-using Wpf.Ui.Gallery.Views.Pages.BuildPage;
-using Wpf.Ui.Gallery.Views.Pages.TreasuryPage;
 using System.Windows.Input;
 using System.Security.Cryptography;
 

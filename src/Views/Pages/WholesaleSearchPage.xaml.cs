@@ -14,7 +14,6 @@ using Image = System.Windows.Controls.Image;
 using Newtonsoft.Json;
 using Wpf.Ui.Gallery.Views.Pages.Windows;
 using CommunityToolkit.Mvvm.Messaging;
-using Wpf.Ui.Extensions;
 using Color = System.Windows.Media.Color;
 using Microsoft.Win32;
 

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Wpf.Ui;
 using Microsoft.VisualBasic;
 using Wpf.Ui.Controls;
-using Wpf.Ui.Gallery.Services;
 using Wpf.Ui.Gallery.Services.Contracts;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -8,7 +8,6 @@ using Wpf.Ui;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.VisualBasic;
 using Wpf.Ui.Controls;
-using Wpf.Ui.Gallery.Services;
 using Wpf.Ui.Gallery.Services.Contracts;
 using Microsoft.Win32;
 

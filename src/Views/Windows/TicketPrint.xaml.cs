@@ -9,9 +9,6 @@ using Wpf.Ui;
 using static Wpf.Ui.Gallery.Globals;
 using System.Printing;
 using System.Windows.Media.TextFormatting;
-using static Wpf.Ui.Gallery.ChangeReason;
-using static Wpf.Ui.Gallery.Views.Pages.LengthUnits;
-using static Wpf.Ui.Gallery.WeatherCast;
 using Wpf.Ui.Gallery.Views.Pages;
 
 namespace Wpf.Ui.Gallery.Views.Windows

@@ -1,3 +1,4 @@
+using System.Windows.Controls;
 using Wpf.Ui.Controls;
 using Wpf.Ui.Gallery.ViewModels.Pages.Text;
 

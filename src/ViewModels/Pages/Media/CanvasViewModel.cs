@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Wpf.Ui.Gallery.ViewModels.Pages.Media;
+
+public partial class CanvasViewModel : ObservableObject
+{
+}
