@@ -39,7 +39,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // continues.
             try
             {
-                File.Delete("C:\\Ellebex\\OpenReport\\Report.pdf");
+                File.Delete("C:\\FOLLOW2\\OpenReport\\Report.pdf");
             }
             catch (Exception ex)
             {
@@ -48,18 +48,18 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             Globals.ReportFileName = "UserListingReport.xml";
 
-            string programPath = "C:\\ELLEBEX\\OpenReport\\RPTrender.exe";
+            string programPath = "C:\\FOLLOW2\\OpenReport\\RPTrender.exe";
             // The whole renderer command line, including the database password, is one
             // space-separated string, so a value containing spaces splits into extra arguments.
             // AdditionalFilter is inserted raw and may be empty, leaving a double space.
-            string fileName = "C:\\ELLEBEX\\OpenReport\\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf -outpdf=Report.pdf  -close -databaseURL=odbc:///" + Globals.ODBCName;
+            string fileName = "C:\\FOLLOW2\\OpenReport\\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf -outpdf=Report.pdf  -close -databaseURL=odbc:///" + Globals.ODBCName;
 
             Process myProcess = new Process();
             myProcess.StartInfo.FileName = programPath;
             myProcess.StartInfo.Arguments = fileName;
             // The renderer writes Report.pdf relative to this folder, which must match where the
             // PDF is deleted and opened.
-            myProcess.StartInfo.WorkingDirectory = "C:\\ELLEBEX\\OpenReport";
+            myProcess.StartInfo.WorkingDirectory = "C:\\FOLLOW2\\OpenReport";
             myProcess.Start();
             // Waits so the PDF exists before it is opened; the exit code is read but never
             // checked.
@@ -80,7 +80,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void ReportTicketDetail(object sender, RoutedEventArgs e)
         {
-            string reportname = "C:\\Ellebex\\OpenReport\\Report.pdf";
+            string reportname = "C:\\FOLLOW2\\OpenReport\\Report.pdf";
             try
             {
                 File.Delete(reportname);
@@ -92,13 +92,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             Globals.ReportFileName = "UserListingReport.xml";
 
-            string programPath = "C:\\ELLEBEX\\OpenReport\\RPTrender.exe";
-            string fileName = "C:\\ELLEBEX\\OpenReport\\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf -outpdf=Report.pdf  -close -databaseURL=odbc:///" + Globals.ODBCName;
+            string programPath = "C:\\FOLLOW2\\OpenReport\\RPTrender.exe";
+            string fileName = "C:\\FOLLOW2\\OpenReport\\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf -outpdf=Report.pdf  -close -databaseURL=odbc:///" + Globals.ODBCName;
 
             Process myProcess = new Process();
             myProcess.StartInfo.FileName = programPath;
             myProcess.StartInfo.Arguments = fileName;
-            myProcess.StartInfo.WorkingDirectory = "C:\\ELLEBEX\\OpenReport";
+            myProcess.StartInfo.WorkingDirectory = "C:\\FOLLOW2\\OpenReport";
             myProcess.Start();
             myProcess.WaitForExit();
             int Number = myProcess.ExitCode;
@@ -106,7 +106,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             Process Report = new Process();
             Report.StartInfo.FileName = "Report.pdf";
-            Report.StartInfo.WorkingDirectory = "C:\\ELLEBEX\\OpenReport";
+            Report.StartInfo.WorkingDirectory = "C:\\FOLLOW2\\OpenReport";
             // Without UseShellExecute, .NET 8 tries to run the PDF as an executable, unlike
             // ViewReport below.
             Report.Start();
@@ -129,7 +129,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // treated as a program.
             Report.StartInfo.UseShellExecute = true;
 
-            Report.StartInfo.WorkingDirectory = "C:\\Ellebex\\OpenReport";
+            Report.StartInfo.WorkingDirectory = "C:\\FOLLOW2\\OpenReport";
             Report.StartInfo.FileName = reportname;
             // Not waited on, so the page stays responsive while the viewer is open.
             Report.Start();

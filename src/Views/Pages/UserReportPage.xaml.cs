@@ -30,7 +30,7 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
         if (result.Result.ToString().ToLower() == "false")
             return;
 
-        string reportname = "C:\\Ellebex\\OpenReport\\Report.pdf";
+        string reportname = "C:\\FOLLOW2\\OpenReport\\Report.pdf";
         try
         {
             File.Delete(reportname);
@@ -40,12 +40,12 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
             System.Windows.MessageBox.Show(ex.Message);
         }
         Globals.ReportFileName = "UserListingReport.xml";
-        string openreport = @"C:\ELLEBEX\OpenReport\RPTrender.exe";
-        string args = @"C:\ELLEBEX\OpenReport\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf" + @" -outpdf=Report.pdf " + " -close -databaseURL=odbc:///" + Globals.ODBCName;
+        string openreport = @"C:\FOLLOW2\OpenReport\RPTrender.exe";
+        string args = @"C:\FOLLOW2\OpenReport\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf" + @" -outpdf=Report.pdf " + " -close -databaseURL=odbc:///" + Globals.ODBCName;
         System.Diagnostics.Process p = new System.Diagnostics.Process();
         p.StartInfo.FileName = openreport;
         p.StartInfo.Arguments = args;
-        p.StartInfo.WorkingDirectory = @"C:\ELLEBEX\OpenReport";
+        p.StartInfo.WorkingDirectory = @"C:\FOLLOW2\OpenReport";
         p.Start();
         p.WaitForExit();
         int ExitCode = p.ExitCode;
@@ -64,7 +64,7 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
     private void ReportTicketDetail(object sender, RoutedEventArgs e)
     {
 
-        string reportname = "C:\\Ellebex\\OpenReport\\Report.pdf";
+        string reportname = "C:\\FOLLOW2\\OpenReport\\Report.pdf";
         try
         {
             File.Delete(reportname);
@@ -74,12 +74,12 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
             System.Windows.MessageBox.Show(ex.Message);
         }
         Globals.ReportFileName = "UserListingReport.xml";
-        string openreport = @"C:\ELLEBEX\OpenReport\RPTrender.exe";
-        string args = @"C:\ELLEBEX\OpenReport\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf" + @" -outpdf=Report.pdf " + " -close -databaseURL=odbc:///" + Globals.ODBCName;
+        string openreport = @"C:\FOLLOW2\OpenReport\RPTrender.exe";
+        string args = @"C:\FOLLOW2\OpenReport\" + Globals.ReportFileName + " -param=store_param:integer=" + Globals.StoreNo + " " + Globals.AdditionalFilter + " -username=" + Globals.ODBCUser + " -passwd=" + Globals.ODBCPassword + "  -pdf" + @" -outpdf=Report.pdf " + " -close -databaseURL=odbc:///" + Globals.ODBCName;
         System.Diagnostics.Process p = new System.Diagnostics.Process();
         p.StartInfo.FileName = openreport;
         p.StartInfo.Arguments = args;
-        p.StartInfo.WorkingDirectory = @"C:\ELLEBEX\OpenReport";
+        p.StartInfo.WorkingDirectory = @"C:\FOLLOW2\OpenReport";
         p.Start();
         p.WaitForExit();
         int ExitCode = p.ExitCode;
@@ -88,7 +88,7 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
 
         Process process = new Process();
         process.StartInfo.FileName = "Report.pdf";
-        process.StartInfo.WorkingDirectory = @"C:\ELLEBEX\OpenReport";
+        process.StartInfo.WorkingDirectory = @"C:\FOLLOW2\OpenReport";
         process.Start();
         process.WaitForExit();
         int ExitCode2 = process.ExitCode;
