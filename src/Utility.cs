@@ -174,7 +174,7 @@ namespace Wpf.Ui.Gallery
         {
             if (MessageBoxQuestion("Are you sure you would like to run this Report? (" + reportname + ")") != MessageBoxResult.Yes)
                 return;
-            RunReport(reportname, "", false, false, "");
+            RunReport(reportname, "", false, false);
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace Wpf.Ui.Gallery
         /// </summary>
         public static void PrintCustomerReport(string reportname, string acct)
         {
-            RunReport(reportname, Param("acct_param", acct), false, false, "");
+            RunReport(reportname, Param("acct_param", acct), false, false);
         }
 
         // In all the date members below, print true sends the report straight to the printer
@@ -259,7 +259,7 @@ namespace Wpf.Ui.Gallery
             if (Globals.WindowStatus == false)
                 return;
             string printtype = System.Windows.Application.Current.Properties["printtype"]?.ToString();
-            RunReport(reportname, DateParams(), print || printtype == "print", printtype == "email" || Globals.emailit, "");
+            RunReport(reportname, DateParams(), print || printtype == "print", printtype == "email" || Globals.emailit);
         }
 
         /// <summary>
@@ -447,14 +447,14 @@ namespace Wpf.Ui.Gallery
             window.ShowDialog();
             if (Globals.WindowStatus == false)
                 return;
-            RunReport(reportname, DateParams() + parameters, print, email || Globals.emailit, "");
+            RunReport(reportname, DateParams() + parameters, print, email || Globals.emailit);
         }
 
         /// <summary>
-        /// Prints, e-mails (to the manager unless an address is given) or, when neither, opens
-        /// the report.
+        /// Prints, e-mails to the manager (Globals.ManagersEmail) or, when neither, opens the
+        /// report.
         /// </summary>
-        private static void RunReport(string reportname, string parameters, bool print, bool email, string emailaddress)
+        private static void RunReport(string reportname, string parameters, bool print, bool email)
         {
             PleaseWait wait = new PleaseWait();
             wait.Owner = null;
@@ -463,16 +463,13 @@ namespace Wpf.Ui.Gallery
                 Render(reportname, parameters, "", true, "");
             if (email && Render(reportname, parameters, "Report.pdf", false, ""))
             {
-                MailDocuments(emailaddress == "" ? Globals.ManagersEmail : emailaddress, Globals.StoreName + " - " + Path.GetFileNameWithoutExtension(reportname),
+                MailDocuments(Globals.ManagersEmail, Globals.StoreName + " - " + Path.GetFileNameWithoutExtension(reportname),
                     new[] { (ReportFolder + "Report.pdf", Path.GetFileNameWithoutExtension(reportname) + ".pdf") }, Globals.SendWithTwilioInvoice);
             }
-            if (!print && !email && Render(reportname, parameters, "Report.pdf", false, ""))
-            {
-                wait.Close();
-                ViewPdf(reportname, "Report.pdf");
-                return;
-            }
+            bool view = !print && !email && Render(reportname, parameters, "Report.pdf", false, "");
             wait.Close();
+            if (view)
+                ViewPdf(reportname, "Report.pdf");
         }
 
         /// <summary>
