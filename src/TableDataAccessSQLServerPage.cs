@@ -166,7 +166,7 @@ namespace Wpf.Ui.Gallery
             }
 
             string useConnection = "";
-            IniFile ini = new IniFile("c:\\\\ellebex\\ellebex.ini");
+            IniFile ini = new IniFile("c:\\\\follow2\\follow2.ini");
             if (ini.GetValue("DATABASE", "REPLICATE", "") == "TRUE")
             {
                 useConnection = Globals.DBSQLLocalConnection;
@@ -245,7 +245,7 @@ namespace Wpf.Ui.Gallery
         public int GetNextValue(string strField)
         {
             int value = 0;
-            MyIni = new IniFile("c:\\\\ellebex\\ellebex.ini");
+            MyIni = new IniFile("c:\\\\follow2\\follow2.ini");
             value = MyIni.GetIntegerValue("TICKETS", "ORDERNO", 0);
 
             if (value == 0)
@@ -901,7 +901,7 @@ namespace Wpf.Ui.Gallery
 
         public bool SyncData()
         {
-            IniFile ini = new IniFile("c:\\\\ellebex\\ellebex.ini");
+            IniFile ini = new IniFile("c:\\\\follow2\\follow2.ini");
             string strTransactionID = ini.GetValue("DATABASE", "TRANSACTIONID", "0");
 
             WindowsIdentity loggedInUser = WindowsIdentity.GetCurrent();

@@ -116,6 +116,32 @@ public partial class DashboardViewModel : ObservableObject
             {
 				// Set before the dialog so a second click on the same card does not prompt again.
 				Globals.currentwindow = parameter; // save this to globals as last window to ensure we only open this once
+				ShowLogin();
+			}
+
+			// Recorded even when no login was asked, so the next click is compared against this
+			// page.
+			Globals.currentwindow = parameter; // save this to globals as last window to ensure we only open this once
+            Type? pageType = Gallery.Helpers.NameToPageTypeConverter.Convert(parameter);
+
+			// An unknown page name returns without navigating.
+			if (pageType == null)
+			{
+                return;
+            }
+
+			
+			_navigationService.Navigate(pageType);
+
+		}
+    }
+
+	/// <summary>
+	/// Asks for a login; with nobody logged in the program closes. The menu then shows what the
+	/// user may use.
+	/// </summary>
+	public void ShowLogin()
+	{
 				Wpf.Ui.Gallery.Views.Windows.CounterLoginWindow counterLoginWindow = new Wpf.Ui.Gallery.Views.Windows.CounterLoginWindow();
 				counterLoginWindow.Owner = null;
 				counterLoginWindow.LoginButton.Visibility = Visibility.Visible;
@@ -127,7 +153,14 @@ public partial class DashboardViewModel : ObservableObject
 					Utility.ShowMessage("Closing Follow 2");
 					System.Windows.Application.Current.MainWindow.Close();
 				}
-				
+				SetMenuVisibility();
+	}
+
+	/// <summary>
+	/// Shows or hides the menu entries (Globals.MenuItems) by the logged-in user's permissions.
+	/// </summary>
+	public void SetMenuVisibility()
+	{
 				// index counts top-level items and idx counts sub-items in one group. Visibility
 				// is tied to position, so reordering menu items changes which flag controls which
 				// item.
@@ -219,23 +252,5 @@ public partial class DashboardViewModel : ObservableObject
 					}
 					index++;
 				}
-
-			}
-
-			// Recorded even when no login was asked, so the next click is compared against this
-			// page.
-			Globals.currentwindow = parameter; // save this to globals as last window to ensure we only open this once
-            Type? pageType = Gallery.Helpers.NameToPageTypeConverter.Convert(parameter);
-
-			// An unknown page name returns without navigating.
-			if (pageType == null)
-			{
-                return;
-            }
-
-			
-			_navigationService.Navigate(pageType);
-
-		}
-    }
+	}
 }

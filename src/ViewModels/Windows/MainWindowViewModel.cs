@@ -198,8 +198,13 @@ public partial class MainWindowViewModel : ObservableObject
         System.Windows.Application.Current.MainWindow.Close();
     }
 
+    /// <summary>
+    /// The first poll runs at once and then every ITimer seconds, until TimerCallback reaches the
+    /// queue and sets the five-second period.
+    /// </summary>
     public void StartTimer()
     {
+        _timer = new System.Threading.Timer(TimerCallback, null, TimeSpan.Zero, TimeSpan.FromSeconds(ITimer));
     }
 
     private void TimerCallback(object? state)
@@ -238,7 +243,7 @@ public partial class MainWindowViewModel : ObservableObject
                         // the batch file and waits for it to exit before going on.
                         if (Globals.UseCashdrawer && orderno == "-999")
                         {
-                            ProcessStartInfo psi = new ProcessStartInfo("C:\\ellebex\\cashdrawer.bat")
+                            ProcessStartInfo psi = new ProcessStartInfo("C:\\FOLLOW2\\cashdrawer.bat")
                             {
                                 CreateNoWindow = true,
                                 UseShellExecute = false 
@@ -336,7 +341,7 @@ public partial class MainWindowViewModel : ObservableObject
         // with whatever file is already there.
         if (TagType == "0")
         {
-            using StreamWriter writer = new StreamWriter("C:\\ELLEBEX\\TAGSAMPLE.TXT");
+            using StreamWriter writer = new StreamWriter("C:\\FOLLOW2\\TAGSAMPLE.TXT");
             // Each invoice row repeats its tag VALLINE times, so a row with VALLINE 3 yields three
             // tags.
             for (int i = 0; i < ticketsCollection.dt.Rows.Count; i++)
@@ -420,7 +425,7 @@ public partial class MainWindowViewModel : ObservableObject
         }
         else if (TagType == "1")
         {
-            using StreamWriter wr = new StreamWriter("C:\\ELLEBEX\\TAGSAMPLE.TXT");
+            using StreamWriter wr = new StreamWriter("C:\\FOLLOW2\\TAGSAMPLE.TXT");
             for (int i = 0; i < ticketsCollection.dt.Rows.Count; i++)
             {
                 for (int x = 0; x < ticketsCollection.GetColumnIntegerByName("VALLINE"); x++)
@@ -477,7 +482,7 @@ public partial class MainWindowViewModel : ObservableObject
         }
         // The batch file sends TAGSAMPLE.TXT to the tag printer, so the file must be closed before
         // this call.
-        Utility.CallBatch("C:\\Ellebex\\prttag2.bat");
+        Utility.CallBatch("C:\\FOLLOW2\\prttag2.bat");
     }
     /// <summary>
     /// Turns two hex digits into the single character with that code.

@@ -59,7 +59,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
 			InitializeComponent();
 
-			MyIni = new IniFile("c:\\\\ellebex\\ellebex.ini");
+			MyIni = new IniFile("c:\\\\follow2\\follow2.ini");
 		}
 
 		/// <summary>

@@ -27,7 +27,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // The file must be opened before any control value is set below, because setting
             // SelectedIndex and TIMECARD.Text fires SaveColor and TimeCardlEvent, and both write
             // through MyIni.
-            MyIni = new IniFile(@"c:\\ellebex\ellebex.ini");
+            MyIni = new IniFile(@"c:\\follow2\follow2.ini");
 
 
             // The values compared here must match the strings SaveColor writes, not the ComboBox

@@ -135,6 +135,8 @@ public partial class CounterLoginWindow
         {
             Globals.UserName = storeCollection.GetColumnByName("USERNAME");
             Globals.UserID = storeCollection.GetColumnByName("USERID");
+            Globals.StoreName = storeCollection.GetColumnByName("STORENAME");
+            Globals.StoreCity = storeCollection.GetColumnByName("CITY");
 
             Globals.ENABLEMENU = storeCollection.GetColumnBooleanByName("ENABLEMENU");
             Globals.ENABLEWRITE = storeCollection.GetColumnBooleanByName("ENABLEWRITE");
@@ -158,6 +160,8 @@ public partial class CounterLoginWindow
             Globals.ENABLETAG = storeCollection.GetColumnBooleanByName("ENABLETAG");
             Globals.ENABLEENTERPRISE = storeCollection.GetColumnBooleanByName("ENABLEENTERPRISE");
             Globals.CounterLogin = false;
+            Globals.Loggedin = true;
+            Settings.LoadStore();
 
             storeCollection.CloseConnection();
 

@@ -1,0 +1,115 @@
+using System.Windows.Media;
+using Wpf.Ui.Appearance;
+
+namespace Wpf.Ui.Gallery
+{
+    /// <summary>
+    /// Fills Globals from the settings: Load at start from follow2.ini and cc.ini, LoadStore after
+    /// login from the store's STORE row. The keys and columns are the ones the settings pages write.
+    /// </summary>
+    public static class Settings
+    {
+        public static void Load()
+        {
+            IniFile MyIni = new IniFile("c:\\\\follow2\\follow2.ini");
+
+            Globals.StoreNo = MyIni.GetValue("DATABASE", "STORENO", Globals.StoreNo);
+            Globals.DBSQLLocalConnection = MyIni.GetValue("DATABASE", "DBSQLLOCALCONNECTION", "");
+            Globals.DBSQLSAConnection = MyIni.GetValue("DATABASE", "DBSQLSACONNECTION", "");
+            Globals.DBReplicateConnection = MyIni.GetValue("DATABASE", "DBREPLICATECONNECTION", "");
+            Globals.ODBCUser = MyIni.GetValue("DATABASE", "ODBCUSER", "");
+            // Login decrypts the password unless it is this placeholder.
+            Globals.ODBCPassword = MyIni.GetValue("DATABASE", "ODBCPASSWORD", "<ODBC_DEFAULT_PASSWORD>");
+            Globals.ODBCName = MyIni.GetValue("DATABASE", "ODBCNAME", "");
+            Globals.Replicate = MyIni.GetBooleanValue("DATABASE", "REPLICATE", false);
+
+            Globals.TicketName = MyIni.GetValue("TICKETS", "XMLTICKET", "TICKET.XML");
+            Globals.StationNo = MyIni.GetValue("TICKETS", "STATIONNO", "1");
+            Globals.TagType = MyIni.GetValue("TICKETS", "TAGTYPE", "0");
+            // The item buttons take this size; WPF accepts no font size of 0.
+            Globals.TicketFontSize = MyIni.GetIntegerValue("TICKETS", "TICKETFONTSIZE", 12);
+
+            Globals.ShowItemCode = MyIni.GetBooleanValue("DEFAULT", "ITEMCODE", false);
+            Globals.IncludePrice = MyIni.GetBooleanValue("DEFAULT", "INCLUDEPRICE", false);
+            Globals.SkipSundays = MyIni.GetBooleanValue("DEFAULT", "SKIPSUNDAY", true);
+            Globals.cashdawer = MyIni.GetValue("DEFAULT", "CASHDRAWER", "1");
+            Globals.ManagersEmail = MyIni.GetValue("DEFAULT", "MANAGEREMAIL", "");
+            Globals.UseCashdrawer = MyIni.GetBooleanValue("DEFAULT", "USECASHDRAWER", false);
+            Globals.UseCashdrawerServer = MyIni.GetBooleanValue("DEFAULT", "USECASHDRAWERSERVER", false);
+            Globals.CashdrawerServer = MyIni.GetBooleanValue("DEFAULT", "CASHDRAWERSERVER", false);
+            Globals.UseCashdrawerSeperate = MyIni.GetBooleanValue("DEFAULT", "USESEPERATETAGS", false);
+            Globals.UppercaseName = MyIni.GetBooleanValue("DEFAULT", "UPPERCASENAME", false);
+            Globals.FormatAcct = MyIni.GetValue("DEFAULT", "ACCOUNTPICTURE", "###-###-####");
+            Globals.SendWithTwilio = MyIni.GetBooleanValue("DEFAULT", "USETWILIO", false);
+            Globals.SendWithTwilioInvoice = MyIni.GetBooleanValue("DEFAULT", "USETWILIOINVOICE", false);
+            Globals.TransactionLogin = MyIni.GetBooleanValue("DEFAULT", "LOGINONCEONLY", false);
+            Globals.MaximizeWindow = MyIni.GetBooleanValue("DEFAULT", "MAXIMIZE", false);
+            Globals.ApplyPayment = MyIni.GetBooleanValue("AR", "APPLYPAYMENT", false);
+            // The same names and brushes as SettingsPage.SaveColor.
+            Globals.PageBackgroundBrush = MyIni.GetValue("DEFAULT", "BACKGROUND", "") switch
+            {
+                "BLACK" => Brushes.Black,
+                "NAVY" => Brushes.Navy,
+                "GREEN" => Brushes.DarkOliveGreen,
+                "BROWN" => Brushes.Chocolate,
+                "MAGENTA" => Brushes.DarkMagenta,
+                "GRAY" => Brushes.DarkSlateGray,
+                "BLUE" => Brushes.DarkSlateBlue,
+                "DARKGRAY" => Brushes.DarkGray,
+                _ => Globals.PageBackgroundBrush
+            };
+            if (Enum.TryParse(MyIni.GetValue("DEFAULT", "THEME", ""), true, out ApplicationTheme theme))
+                ApplicationThemeManager.Apply(theme);
+
+            IniFileHidden MyInicc = new IniFileHidden("c:\\\\follow2\\cc");
+            Globals.XWebID = MyInicc.GetValue("DEFAULT", "OEXWEBID", "");
+            Globals.AuthKey = MyInicc.GetValue("DEFAULT", "OEAUTHKEY", "");
+            Globals.TerminalID = MyInicc.GetValue("DEFAULT", "OETERMINALID", "");
+            Globals.MerchantID = MyInicc.GetValue("DEFAULT", "MERCHANTID", "");
+        }
+
+        /// <summary>
+        /// Reads the store's STORE row; a store with no row keeps the values it has.
+        /// </summary>
+        public static void LoadStore()
+        {
+            TableDataAccessSQLServerPage storeCollection = new TableDataAccessSQLServerPage("STORE", "ID");
+            string sql = "SELECT TOP 1 ID,TAXRATE,ENVIRONMENTAL,SURCHARGELABEL,RUSHFEE,DSTATUS,DCLASS,DAYSTOPICKUP,TICKETCOPIES,USEPRICELEVEL,AUTOSTARCH,DEFAULTNEWTAXABLE,MAXITEMS,PICKUPTIME," +
+                "ARPREPROCESS,USECREDITCARD,PRINTTAGS,SMTPSERVER,SENDEREMAIL,SENDERPASSWORD,EMAILPORT,SENDEMAILREADY,SENDEMAILTICKET," +
+                "LOYALTY,BYTICKETS,BYDOLLARS,LOYALTYLEVEL,REWARD,DEFAULTLOYALTY FROM STORE WHERE STORE = @Parameter1";
+            storeCollection.LoadDataTableFromSQL(sql, Globals.StoreNo, "", "", "");
+            if (storeCollection.FoundRows())
+            {
+                Globals.TaxRate = storeCollection.GetColumnDoubleByName("TAXRATE");
+                Globals.Environmental = storeCollection.GetColumnDoubleByName("ENVIRONMENTAL");
+                Globals.EnvironmentalLabel = storeCollection.GetColumnByName("SURCHARGELABEL", Globals.EnvironmentalLabel);
+                Globals.RushFee = storeCollection.GetColumnDoubleByName("RUSHFEE");
+                Globals.DefaultStatus = storeCollection.GetColumnByName("DSTATUS");
+                Globals.DefaultClass = storeCollection.GetColumnByName("DCLASS", Globals.DefaultClass);
+                Globals.DefaultDaysToPickup = storeCollection.GetColumnByName("DAYSTOPICKUP", Globals.DefaultDaysToPickup);
+                Globals.DefaultTicketCopies = storeCollection.GetColumnByName("TICKETCOPIES", Globals.DefaultTicketCopies);
+                Globals.UsePriceLevel = storeCollection.GetColumnBooleanByName("USEPRICELEVEL");
+                Globals.AutoPopupStarch = storeCollection.GetColumnBooleanByName("AUTOSTARCH");
+                Globals.DefaultNewTaxable = storeCollection.GetColumnBooleanByName("DEFAULTNEWTAXABLE");
+                Globals.MaxItems = storeCollection.GetColumnByName("MAXITEMS", Globals.MaxItems);
+                Globals.pickuptime = storeCollection.GetColumnByName("PICKUPTIME");
+                Globals.ARPreProcess = storeCollection.GetColumnBooleanByName("ARPREPROCESS");
+                Globals.UseCreditCard = storeCollection.GetColumnBooleanByName("USECREDITCARD");
+                Globals.PrintTags = storeCollection.GetColumnBooleanByName("PRINTTAGS");
+                Globals.SmtpServer = storeCollection.GetColumnByName("SMTPSERVER");
+                Globals.EmailFrom = storeCollection.GetColumnByName("SENDEREMAIL");
+                Globals.EmailPassword = storeCollection.GetColumnByName("SENDERPASSWORD");
+                Globals.EmailPort = storeCollection.GetColumnByName("EMAILPORT");
+                Globals.SendEmailReady = storeCollection.GetColumnBooleanByName("SENDEMAILREADY");
+                Globals.EmailTicket = storeCollection.GetColumnBooleanByName("SENDEMAILTICKET");
+                Globals.LOYALTY = storeCollection.GetColumnBooleanByName("LOYALTY");
+                Globals.BYTICKETS = storeCollection.GetColumnBooleanByName("BYTICKETS");
+                Globals.BYDOLLARS = storeCollection.GetColumnBooleanByName("BYDOLLARS");
+                Globals.LOYALTYLEVEL = storeCollection.GetColumnDoubleByName("LOYALTYLEVEL");
+                Globals.REWARD = storeCollection.GetColumnDoubleByName("REWARD");
+                Globals.DEFAULTLOYALTY = storeCollection.GetColumnBooleanByName("DEFAULTLOYALTY");
+            }
+            storeCollection.CloseConnection();
+        }
+    }
+}
