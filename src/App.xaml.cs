@@ -45,11 +45,11 @@ public partial class App : Application
 
         Settings.Load();
 
-        // The program runs until it is shut down, so closing the login window does not end it.
+        // Until the main window is shown the program ends only by Shutdown (App.xaml), so closing
+        // the login window does not end it.
         new CounterLoginWindow().ShowDialog();
         if (!Globals.Loggedin) // no login then quit
         {
-            Utility.ShowMessage("Closing Follow 2");
             Shutdown();
             return;
         }
