@@ -89,7 +89,7 @@ namespace Wpf.Ui.Gallery
         /// <summary>
         /// The data classes call this before every save with the form they are bound to (none
         /// means nothing to check). A form is complete when no control in it has a WPF validation
-        /// error and every input marked Tag="Required" is filled.
+        /// error left by its bindings.
         /// </summary>
         public static bool Validate(Window window)
         {
@@ -105,13 +105,6 @@ namespace Wpf.Ui.Gallery
         {
             if (Validation.GetHasError(element))
                 return false;
-            if (element is FrameworkElement fe && string.Equals(fe.Tag as string, "Required", StringComparison.OrdinalIgnoreCase))
-            {
-                if (element is TextBox tb && tb.Text.Trim() == "") return false;
-                if (element is PasswordBox pb && pb.Password == "") return false;
-                if (element is ComboBox cb && cb.SelectedItem == null && (cb.Text ?? "").Trim() == "") return false;
-                if (element is DatePicker dp && dp.SelectedDate == null) return false;
-            }
             foreach (object child in LogicalTreeHelper.GetChildren(element))
             {
                 if (child is DependencyObject d && !IsComplete(d))

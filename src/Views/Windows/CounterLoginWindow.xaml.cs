@@ -22,6 +22,8 @@ public partial class CounterLoginWindow
     private TableDataAccessSQLServerPage storeCollection;
     private TableDataAccessSQLServerPage storeUserTCCollection;
     private string strpin = "";
+    /// <summary>Set once the stored ODBC password is decrypted, so a later login does not decrypt it again.</summary>
+    private static bool odbcPasswordDecrypted;
 
     public CounterLoginWindow()
     {
@@ -108,8 +110,9 @@ public partial class CounterLoginWindow
             return;
         }
 
-        if (Globals.ODBCPassword != "<ODBC_DEFAULT_PASSWORD>")
+        if (Globals.ODBCPassword != "<ODBC_DEFAULT_PASSWORD>" && !odbcPasswordDecrypted)
         {
+            odbcPasswordDecrypted = true;
             int ibaseencrypt = 3;
             string tpass = Globals.ODBCPassword;
             Globals.ODBCPassword = Utility.Decrypt(tpass, ibaseencrypt);
