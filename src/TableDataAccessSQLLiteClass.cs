@@ -346,7 +346,7 @@ namespace Wpf.Ui.Gallery
         }
         public static void SyncDataFromServer(string tablename)
         {
-            TableDataAccessClass app = new TableDataAccessClass(tablename, "ID");
+            TableDataAccessSQLServerClass app = new TableDataAccessSQLServerClass(tablename, "ID");
             app.LoadDataTable("");
 
             TableDataAccessSQLServerClass server = new TableDataAccessSQLServerClass(tablename, "ID");
@@ -442,7 +442,7 @@ namespace Wpf.Ui.Gallery
             string sid = user.User.Value;
             TableDataAccessSQLServerClass server = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID");
             server.LoadDataTable("SYSTEMID = '" + sid + "' AND STORE = " + Globals.StoreNo, " ORDER BY ID");
-            TableDataAccessClass app = new TableDataAccessClass("TRANSACTION_CHANGES", "ID");
+            TableDataAccessSQLServerClass app = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID");
 
             string serverid = "0";
             string serverGUID = "";

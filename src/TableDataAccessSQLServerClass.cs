@@ -447,7 +447,7 @@ namespace Wpf.Ui.Gallery
 
         public static void SyncDataFromServer(string tablename)
         {
-            TableDataAccessClass remote = new TableDataAccessClass(tablename, "ID", null);
+            TableDataAccessSQLServerClass remote = new TableDataAccessSQLServerClass(tablename, "ID", null);
             remote.LoadDataTable("");
             TableDataAccessSQLServerClass local = new TableDataAccessSQLServerClass(tablename, "ID");
             local.LoadDataTable();
@@ -546,7 +546,7 @@ namespace Wpf.Ui.Gallery
 
             TableDataAccessSQLServerClass tablechange = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID");
             tablechange.LoadDataTable("SYSTEMID == '" + id + "' AND STORE = " + Globals.StoreNo, " ORDER BY ID");
-            TableDataAccessClass tablechange1 = new TableDataAccessClass("TRANSACTION_CHANGES", "ID", null);
+            TableDataAccessSQLServerClass tablechange1 = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID", null);
             string txID = "0";
             string query = "";
             if (tablechange.FoundRows())

@@ -838,10 +838,10 @@ namespace Wpf.Ui.Gallery
                 return;
             }
 
-            TableDataAccessClass dt = new TableDataAccessClass(tablename);
+            TableDataAccessSQLServerClass dt = new TableDataAccessSQLServerClass(tablename, "ID");
             dt.LoadDataTable("");
 
-            TableDataAccessSQLServerClass dts = new TableDataAccessSQLServerClass(tablename);
+            TableDataAccessSQLServerClass dts = new TableDataAccessSQLServerClass(tablename, "ID");
             dts.LoadDataTable();
 
             string columns = "";
@@ -909,12 +909,12 @@ namespace Wpf.Ui.Gallery
 
             TableDataAccessSQLServerClass dts = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID", Globals.DBReplicateConnection);
             dts = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID");
-            TableDataAccessClass dt = null;
+            TableDataAccessSQLServerClass dt = null;
 
             string query = "SELECT ID,STORE,TABLENAME,FIELDNAME,GUID,FIELDVALUE,DATETIMESTAMP,SYSTEMID,TRANSACTIONTYPE,SQLSTATEMENT " +
                             " FROM TRANSACTION_CHANGES where STORE = '" + Globals.StoreNo + "' order by ID";
 
-            dt = new TableDataAccessClass("TRANSACTION_CHANGES", "ID");
+            dt = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID");
             dt.LoadDataTableFromSQL(query);
 
             string lastsynid = "0";

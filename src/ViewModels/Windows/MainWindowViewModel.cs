@@ -62,7 +62,8 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Customer Issues", typeof(IssuesPage)),
                 new NavigationViewItem("      Cash Drawer", typeof(CashDrawerSearchPage)),
                 new NavigationViewItem("      Inventory", typeof(InventoryPage)),
-                new NavigationViewItem("      Garment Tag Search ", typeof(GarmentTagPage))
+                new NavigationViewItem("      Garment Tag Search ", typeof(GarmentTagPage)),
+                new NavigationViewItem("      Quick Ticket", typeof(QuickTicketPage))
             }
         },
         new NavigationViewItem()
@@ -82,7 +83,8 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Route Manager", typeof(RouteSearchPage)),
                 new NavigationViewItem("      Hotel Manager", typeof(HotelSearchPage)),
                 new NavigationViewItem("      General Ledger", typeof(GandLPage)),   
-                new NavigationViewItem("      Store Manager", typeof(StorePage))           
+                new NavigationViewItem("      Store Manager", typeof(StorePage)),
+                new NavigationViewItem("      Timecard Manager", typeof(Views.Pages.Media.TimecardPage))
             }
         },
         new NavigationViewItem()
@@ -112,6 +114,7 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Credit Card Website", typeof(Views.Pages.Media.CreditCardPage)),
                 new NavigationViewItem("      Remote Control Support", typeof(RemoteControlPage)),
                 new NavigationViewItem("      Support Chat", typeof(Views.Pages.Media.FollowChatPage)),
+                new NavigationViewItem("      Program Updates", typeof(Views.Pages.Media.FollowUpdatePage)),
             }
         },
         new NavigationViewItem()
@@ -145,7 +148,8 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Item Management Reports", typeof (ReportItemPage)),                
                 new NavigationViewItem("      Marketing Reports", typeof (ReportMarketingPage)),
                 new NavigationViewItem("      Inventory Reports", typeof (ReportInventoryPage)),
-                new NavigationViewItem("      Hotel Valet Reports", typeof (ReportHotelPage))                
+                new NavigationViewItem("      Hotel Valet Reports", typeof (ReportHotelPage)),
+                new NavigationViewItem("      Database Manager", typeof (DatabaseManagerPage))
             }
         }
     };

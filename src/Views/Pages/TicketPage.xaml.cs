@@ -108,6 +108,21 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 ViewModel.dataCollectionInvoiceHistory = new TableDataAccessSQLServerPage("INVOICEHISTORY", "ID", this);
             }
 
+            // Created on their own: the Quick Ticket page creates the collections above but not these.
+            if (ViewModel.dataCollectionDCItemCache == null)
+            {
+                ViewModel.dataCollectionDCItemCache = new TableDataAccessSQLServerPage("DCITEM", "ID", this);
+                ViewModel.dataCollectionSubDCItemCache = new TableDataAccessSQLServerPage("SUBDCITEM", "ID", this);
+                ViewModel.dataCollectionUpchargeCache = new TableDataAccessSQLServerPage("UPCHARGE", "ID", this);
+            }
+
+            // The store's items, forced upcharges and optional upcharges, read once per ticket; the
+            // item and upcharge buttons filter them by class and item code. Filled on every ticket so
+            // changes made in the item and upcharge managers show at once.
+            ViewModel.dataCollectionDCItemCache.LoadDataTableFromSQL("SELECT ID,STORENO,CLASS,CODE,ITEM,AMT,PIECES,POPUPQTY,POPUPLABEL,POPUPTYPE,ALTERATION,POPUPDESCRIPTION,MINAMOUNT,COST,DCLASS,IMAGE,GUID,SORTORDER,SIZE,COLOR FROM DCITEM WHERE STORENO = @Parameter1 AND ITEM != '' ORDER BY SORTORDER,CODE", Globals.StoreNo);
+            ViewModel.dataCollectionSubDCItemCache.LoadDataTableFromSQL("SELECT ID,STORENO,CLASS,CODE,ITEMCODE,ITEM,AMT,GUID,PIECES,POPUPQTY,POPUPLABEL,ALTERATION,POPUPDESCRIPTION,IMAGE FROM SUBDCITEM WHERE STORENO = @Parameter1 AND ITEM != '' ORDER BY CODE", Globals.StoreNo);
+            ViewModel.dataCollectionUpchargeCache.LoadDataTableFromSQL("SELECT ID,STORENO,CLASS,CODE,ITEMCODE,ITEM,AMT,GUID,SIZE,COLOR FROM UPCHARGE WHERE STORENO = @Parameter1 AND ITEM != '' ORDER BY CODE", Globals.StoreNo);
+
             String SQLQuerymy = "SELECT ID, NAME, ACCT, EMAIL, BUILDINGNAME, ADDRESS1, ADDRESS2, CITY, STATE, ZIP, STORE, PHONE, GUID,COALESCE(ISACTIVE,0) ISACTIVE,COALESCE(TAX,0) TAX,PRICELEVEL,DISCOUNT,BACCT,COALESCE(LOYALTY,0) LOYALTY,GANDL,COMMENT,DEPOSIT,LOYALTYDOLLARS,COALESCE(ACCOUNT,0) ACCOUNT,COALESCE(CLHOTEL,0) CLHOTEL,COALESCE(REGULARROUTE,0) REGULARROUTE,COALESCE(ONETIMEPICKUP,0) ONETIMEPICKUP,COALESCE(ONVACATION,0) ONVACATION,CAST(LASTTRAN AS VARCHAR)  AS LASTTRAN,CAST(LASTTRANS AS VARCHAR)  AS LASTTRANS,ROUTE,STOP,NAMEB,ADDRESS1B,ADDRESS2B,CITYB,STATEB,ZIPB,PHONEB,COALESCE(CASH,0) CASH,MINIMUM,CAST(OPENDATE AS VARCHAR) OPENDATE,CARD,SPENT,ITEMS,TICKETS,LARGEST,AROFF,COALESCE(WHOLESALE,0)  WHOLESALE, YTDTOTAL,YTDTICKETS,STARCH,LOYALTYLEVEL,DEFAULTLOYALTY,PASSWORD,VACATIONTILL,ACCOUNTNUMBER,CCARD,EXPDATE,COALESCE(ALERT,0) ALERT,BILLINGCYCLE,DCLASS,NOENVFEE,TICKETNAME,PRICEGROUP FROM CUSTOMER where ACCT = '" + SqlText(Application.Current.Properties["customer_acct"]?.ToString()) + "' and store = " + Globals.StoreNo;
             ViewModel.dataCustomerCollection.LoadDataTableFromSQL(SQLQuerymy);
             // An empty NAME covers both "no row found" and "customer has no name". Either way the
