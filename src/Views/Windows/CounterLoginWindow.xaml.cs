@@ -22,6 +22,8 @@ public partial class CounterLoginWindow
     private TableDataAccessSQLServerPage storeCollection;
     private TableDataAccessSQLServerPage storeUserTCCollection;
     private string strpin = "";
+    /// <summary>Set once the stored ODBC password is decrypted, so a later login does not decrypt it again.</summary>
+    private static bool odbcPasswordDecrypted;
 
     public CounterLoginWindow()
     {
@@ -108,8 +110,9 @@ public partial class CounterLoginWindow
             return;
         }
 
-        if (Globals.ODBCPassword != "<ODBC_DEFAULT_PASSWORD>")
+        if (Globals.ODBCPassword != "<ODBC_DEFAULT_PASSWORD>" && !odbcPasswordDecrypted)
         {
+            odbcPasswordDecrypted = true;
             int ibaseencrypt = 3;
             string tpass = Globals.ODBCPassword;
             Globals.ODBCPassword = Utility.Decrypt(tpass, ibaseencrypt);
@@ -135,6 +138,8 @@ public partial class CounterLoginWindow
         {
             Globals.UserName = storeCollection.GetColumnByName("USERNAME");
             Globals.UserID = storeCollection.GetColumnByName("USERID");
+            Globals.StoreName = storeCollection.GetColumnByName("STORENAME");
+            Globals.StoreCity = storeCollection.GetColumnByName("CITY");
 
             Globals.ENABLEMENU = storeCollection.GetColumnBooleanByName("ENABLEMENU");
             Globals.ENABLEWRITE = storeCollection.GetColumnBooleanByName("ENABLEWRITE");
@@ -158,6 +163,8 @@ public partial class CounterLoginWindow
             Globals.ENABLETAG = storeCollection.GetColumnBooleanByName("ENABLETAG");
             Globals.ENABLEENTERPRISE = storeCollection.GetColumnBooleanByName("ENABLEENTERPRISE");
             Globals.CounterLogin = false;
+            Globals.Loggedin = true;
+            Settings.LoadStore();
 
             storeCollection.CloseConnection();
 
