@@ -34,7 +34,7 @@ public partial class StaffPage : Page, INavigableView<DashboardViewModel>
 	public void SetSearchGrid()
 	{
 		dataCollectionGrid = new TableDataAccessSQLServerPage("USERS", "ID", this);
-		string query = "SELECT ID,NAME,USERID,ACCESSLEVEL,ENABLEMANAGER,STORE FROM USERS WHERE STORE = @Parameter1 ORDER BY NAME";
+		string query = "SELECT ID,NAME,USERID,ACCESSLEVEL,ENABLEMANAGER,LASTLOGIN,STORE FROM USERS WHERE STORE = @Parameter1 ORDER BY NAME";
 		dataCollectionGrid.LoadDataTableFromSQL(query, Globals.StoreNo, "", "", "");
 		this.dgGrid.ItemsSource = dataCollectionGrid.dt.DefaultView;
 	}
