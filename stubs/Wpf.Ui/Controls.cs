@@ -20,7 +20,7 @@ namespace Wpf.Ui.Controls
     {
         DocumentText24, Edit24, Mail24, VehicleTruck24, HomeArrowDown24, ViewDesktop24, Apps24, Cog24,
         MultiselectLtr24, TabDesktopMultiple24, ArrowExit20, Signin20, Tv24, AppFolder24, TextBold24, Video28,
-        Image24, Globe24, ExpandUp24, ExpandUp20, ListBar24, VisualStudioCode20, WindowApps20
+        Image24, Globe24, ExpandUp24, ExpandUp20, ListBar24, VisualStudioCode20, WindowApps20, Clock24
     }
 
     /// <summary>A page that the navigation shows with its view model.</summary>

@@ -48,6 +48,12 @@ public partial class MainWindowViewModel : ObservableObject
         },
         new NavigationViewItem()
         {
+            Content = "Timecard",
+            Icon = new SymbolIcon { Symbol = SymbolRegular.Clock24 },
+            TargetPageType = typeof(Views.Pages.Media.TimecardPage)
+        },
+        new NavigationViewItem()
+        {
             Content = "Counter Duties",
             Icon = new SymbolIcon { Symbol = SymbolRegular.Apps24 },
             MenuItems = new object[]
@@ -83,8 +89,7 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Route Manager", typeof(RouteSearchPage)),
                 new NavigationViewItem("      Hotel Manager", typeof(HotelSearchPage)),
                 new NavigationViewItem("      General Ledger", typeof(GandLPage)),   
-                new NavigationViewItem("      Store Manager", typeof(StorePage)),
-                new NavigationViewItem("      Timecard Manager", typeof(Views.Pages.Media.TimecardPage))
+                new NavigationViewItem("      Store Manager", typeof(StorePage))
             }
         },
         new NavigationViewItem()
