@@ -199,7 +199,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     // Pre Checks
                     if ((dataCollectionOrders.GetColumnBooleanByName("ACCOUNT") == false)&& (dataCollectionOrders.GetColumnByName("CCARD") == ""))
                     {
-                        MessageBoxResult result = Utility.MessageBoxQuestion(dataCollectionOrders.GetColumnBooleanByName("ACCT").ToString() + " Customer is not marked as an Account and does not have a Credit Card Token on File.  Would you like to Stop the Processing to Fix this Customer.  If Not this Ticket will be skipped!");
+                        MessageBoxResult result = Utility.MessageBoxQuestion(dataCollectionOrders.GetColumnByName("ACCT").ToString() + " Customer is not marked as an Account and does not have a Credit Card Token on File.  Would you like to Stop the Processing to Fix this Customer.  If Not this Ticket will be skipped!");
                         if (result == MessageBoxResult.Yes)
                         {
                             return;
@@ -279,7 +279,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
                         string strDate = DateTime.Now.ToString();
-                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollection.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
+                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
 
                        
@@ -327,7 +327,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
                         string strDate = DateTime.Now.ToString();
-                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollection.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
+                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
                     }
                     else
@@ -771,7 +771,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     // Pre Checks
                     if ((dataCollectionOrders.GetColumnBooleanByName("ACCOUNT") == false) && (dataCollectionOrders.GetColumnByName("CCARD") == ""))
                     {
-                        MessageBoxResult result2 = Utility.MessageBoxQuestion(dataCollectionOrders.GetColumnBooleanByName("ACCT").ToString() + " Customer is not marked as an Account and does not have a Credit Card Token on File.  Would you like to Stop the Processing to Fix this Customer.  If Not this Ticket will be skipped!");
+                        MessageBoxResult result2 = Utility.MessageBoxQuestion(dataCollectionOrders.GetColumnByName("ACCT").ToString() + " Customer is not marked as an Account and does not have a Credit Card Token on File.  Would you like to Stop the Processing to Fix this Customer.  If Not this Ticket will be skipped!");
                         if (result2 == MessageBoxResult.Yes)
                         {
                             waitWindow.Close();
@@ -850,7 +850,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
                         string strDate = DateTime.Now.ToString();
-                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollection.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
+                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
 
 
@@ -898,7 +898,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
                         string strDate = DateTime.Now.ToString();
-                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollection.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
+                        var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
                     }
                     else
