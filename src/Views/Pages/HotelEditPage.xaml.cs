@@ -185,9 +185,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     dataCollectionOrders.SetCurrentRow(strCostID.ToString());
 
 
-                    // Takes the second column, which is ORDERNO in the grid queries, and stores it
+                    // Takes the sixth column, which is ROUTE in the grid queries, and stores it
                     // under the route key.
-                    Application.Current.Properties["route"] = ((System.Data.DataRowView)(cellinfo.Item)).Row.ItemArray[1].ToString();
+                    Application.Current.Properties["route"] = ((System.Data.DataRowView)(cellinfo.Item)).Row.ItemArray[5].ToString();
                 }
                 else
                 {
