@@ -48,10 +48,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
                                 Name = reader.GetString(1),
                                 AROff = reader.GetString(2),
                                 CompLimit = reader.GetString(3),
-                                CompDisc = reader.GetString(3),
-                                Email = reader.GetString(3),
-                                Address = reader.GetString(3),
-                                Phone = reader.GetString(3),
+                                CompDisc = reader.GetString(4),
+                                Email = reader.GetString(5),
+                                Address = reader.GetString(6),
+                                Phone = reader.GetString(7),
                             };
 
                             records.Add(record);
