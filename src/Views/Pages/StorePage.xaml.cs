@@ -700,9 +700,25 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     {
                         // Load data and display
                         var records = DbaseLoader.LoadDbaseData();
+                        using SqlConnection connection = new SqlConnection(Globals.DBSQLLocalConnection);
+                        connection.Open();
                         foreach (var record in records)
                         {
                             Console.WriteLine($"ID: {record.Route}, Name: {record.Name}");
+                            // Each dBASE route becomes a HOTELRTE row of this store; empty amounts stay NULL.
+                            using SqlCommand insert = new SqlCommand("INSERT INTO HOTELRTE (GUID,STORENO,ROUTE,NAME,AROFF,COMPLIMIT,COMPDISCOUNT,EMAIL,ADDRESS,PHONE) " +
+                                "VALUES (@guid,@store,@route,@name,NULLIF(@aroff,''),NULLIF(@complimit,''),NULLIF(@compdisc,''),@email,@address,@phone)", connection);
+                            insert.Parameters.AddWithValue("@guid", Guid.NewGuid().ToString());
+                            insert.Parameters.AddWithValue("@store", Globals.StoreNo);
+                            insert.Parameters.AddWithValue("@route", record.Route);
+                            insert.Parameters.AddWithValue("@name", record.Name);
+                            insert.Parameters.AddWithValue("@aroff", record.AROff);
+                            insert.Parameters.AddWithValue("@complimit", record.CompLimit);
+                            insert.Parameters.AddWithValue("@compdisc", record.CompDisc);
+                            insert.Parameters.AddWithValue("@email", record.Email);
+                            insert.Parameters.AddWithValue("@address", record.Address);
+                            insert.Parameters.AddWithValue("@phone", record.Phone);
+                            insert.ExecuteNonQuery();
                         }
                     }
 
