@@ -49,12 +49,6 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
             if ((Application.Current.MainWindow.Height - gridoffset) > 100)
                 dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
         }
-        SetSearchGrid();
-       
-
-        
-        OpenFormData();
-        
         if (Globals.issueacct == "" || Globals.issueacct == null)
         {
             tempacct = "";
@@ -67,6 +61,9 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
             AddButton.IsEnabled = true;
         }
         Globals.issueacct = "";
+        // The customer's account is taken first, so the grid opens on that customer's issues.
+        SetSearchGrid();
+        OpenFormData();
     }
 
 
