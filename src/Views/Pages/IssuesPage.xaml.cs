@@ -105,11 +105,13 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
             if (strID != null && strID.Length > 0)
             {
 
-                string sqlquery = "SELECT TOP 1 ID,STORENO,ACCT,cast(ISSUEDATE AS VARCHAR)  as ISSUEDATE,ISSUE,RESOLUTION,GUID FROM ISSUES WHERE STORENO = " + Globals.StoreNo + "  AND ID = " + strID;
+                // The ID is a parameter, so Add (which sets Parameter2 to -1) starts an empty
+                // record instead of reloading this one.
+                string sqlquery = "SELECT TOP 1 ID,STORENO,ACCT,cast(ISSUEDATE AS VARCHAR)  as ISSUEDATE,ISSUE,RESOLUTION,GUID FROM ISSUES WHERE STORENO = " + Globals.StoreNo + "  AND ID = @Parameter2";
 
 
                 dataCollection.LoadDataTableFromSQL(
-                    sqlquery
+                    sqlquery, Globals.StoreNo, strID
                 );
                 DataContext = dataCollection.dt;
             }
@@ -167,9 +169,9 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
             if (cell.IsValid)
             {
                 strID = ((System.Data.DataRowView)cell.Item).Row.ItemArray[0].ToString();
-
-                dataCollection.RefreshTable();
-                DataContext = dataCollection.dt;
+                // The picked row becomes the grid's current row, and OpenFormData loads it.
+                dataCollectionGrid.SetCurrentRow(strID);
+                OpenFormData();
 
 
 
