@@ -464,7 +464,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                 string nametag = Globals.StoreName + "\n";
 
-                nametag = "Slave: " + Globals.Slave + "\n";
+                nametag = nametag + "Slave: " + Globals.Slave + "\n";
 
                  nametag = nametag + DateTime.Now.ToString() + "\n\n";
                 nametag += "Cash Transaction Summary\n";
@@ -701,7 +701,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     passfile.Close();
                 }
 
-                while (!IsFileReadable(@"C:\FOLLOW2\TAGSAMPLE.TXT")) ;
+                while (!IsFileReadable(tempPath1)) ;
                 Utility.CallBatch("C:\\FOLLOW2\\prtendofday.bat");
                 Utility.ShowMessage("Z Out Report Sent and Printed");
             }
