@@ -389,8 +389,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                     if (long.TryParse(System.Windows.Application.Current.Properties["cashbox_orderno"].ToString(), out long voidOrderNo))
                     {
-                        string statementInv = "UPDATE INVOICE SET STATUS = 'V' WHERE ORDERNO = " + voidOrderNo + " AND " + ViewModel.dataCollectionOrders.getStoreCondition();
-                        ViewModel.dataCollectionOrders.ExecuteNonQuery(statementInv);
+                        // The ticket page's ORDERS accessor exists only once a ticket was opened,
+                        // so the void uses its own INVOICE accessor.
+                        TableDataAccessSQLServerPage invoiceCollection = new TableDataAccessSQLServerPage("INVOICE", "ID", null);
+                        string statementInv = "UPDATE INVOICE SET STATUS = 'V' WHERE ORDERNO = " + voidOrderNo + " AND " + invoiceCollection.getStoreCondition();
+                        invoiceCollection.ExecuteNonQuery(statementInv);
                     }
 
 
