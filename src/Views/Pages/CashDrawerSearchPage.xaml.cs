@@ -74,9 +74,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             statusLabel = SyncStatus;
 
-            ComboBoxItem typeItem1 = new ComboBoxItem();
-            typeItem1.Content = Globals.cashdawer;
-            Drawer.SelectedItem = typeItem1;
+            // The station's drawer (Globals.cashdawer) is picked from the list; DrawerChangeEvent
+            // skips this early change on a first visit, so selecteddrawer is set here too.
+            ComboBoxItem typeItem1 = Drawer.Items.Cast<ComboBoxItem>().FirstOrDefault(i => i.Content.ToString() == Globals.cashdawer);
+            if (typeItem1 != null) { Drawer.SelectedItem = typeItem1; selecteddrawer = Globals.cashdawer; }
 
 
             UserName.Text = Globals.UserName;
