@@ -33,6 +33,8 @@ namespace Wpf.Ui.Gallery
             Globals.IncludePrice = MyIni.GetBooleanValue("DEFAULT", "INCLUDEPRICE", false);
             Globals.SkipSundays = MyIni.GetBooleanValue("DEFAULT", "SKIPSUNDAY", true);
             Globals.cashdawer = MyIni.GetValue("DEFAULT", "CASHDRAWER", "1");
+            // CASHBOX and AR rows are filed under Globals.Slave, the drawer the cash drawer page filters by.
+            Globals.Slave = Globals.cashdawer;
             Globals.ManagersEmail = MyIni.GetValue("DEFAULT", "MANAGEREMAIL", "");
             Globals.UseCashdrawer = MyIni.GetBooleanValue("DEFAULT", "USECASHDRAWER", false);
             Globals.UseCashdrawerServer = MyIni.GetBooleanValue("DEFAULT", "USECASHDRAWERSERVER", false);
