@@ -90,8 +90,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     dataCollectionEdit.LoadDataTableFromSQL(sql, Globals.StoreNo, Convert.ToString(dataCollectionGrid.GetColumnByName("ID")), "", "");
                     DataContext = dataCollectionEdit.dt;
                     // Stored for the ticket page, which is opened through "Edit Ticket" and needs
-                    // an invoice to be selected.
+                    // an invoice and its customer's account.
                     Application.Current.Properties["invoice_id"] = dataCollectionEdit.GetColumnByName("ID");
+                    Application.Current.Properties["customer_acct"] = dataCollectionEdit.GetColumnByName("ACCT");
                 }
                 else
                 {
@@ -144,12 +145,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                 if (cell.IsValid)
                 {
-                    // Index 0 is ID and index 2 is ACCT; this depends on the column order of the
-                    // grid query. In the order-number search ACCT is at index 1, so changing
-                    // either query's column list changes what is read here.
+                    // Index 0 is ID in both grid queries; ACCT is read by name, since it is the
+                    // second column of the order-number search and the third of the tag search.
                     var id = ((System.Data.DataRowView)cell.Item).Row.ItemArray[0].ToString();
                     Application.Current.Properties["invoice_id"] = id;
-                    Application.Current.Properties["customer_acct"] = ((System.Data.DataRowView)cell.Item).Row.ItemArray[2].ToString();
+                    Application.Current.Properties["customer_acct"] = ((System.Data.DataRowView)cell.Item).Row["ACCT"].ToString();
 
                     string sql = "SELECT ID,ORDERNO,ACCT,NAME,cast(datein as date)   AS DATEIN,STATUS,LOCATION,GUID,STORE,GARMARK,GARMARK1,GARMARK2,GARMARK3,GARMARK4,GARMARK5,GARMARK6,GARMARK7  FROM INVOICE " +
                                  "WHERE STORE = @Parameter1 and ID = @Parameter2 ";
@@ -243,6 +243,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     dataCollectionEdit.LoadDataTableFromSQL(sql, Globals.StoreNo, Convert.ToString(dataCollectionGrid.GetColumnByName("ID")), "", "");
                     DataContext = dataCollectionEdit.dt;
                     Application.Current.Properties["invoice_id"] = dataCollectionEdit.GetColumnByName("ID");
+                    Application.Current.Properties["customer_acct"] = dataCollectionEdit.GetColumnByName("ACCT");
                 }
                 else
                 {
