@@ -29,17 +29,21 @@ namespace Wpf.Ui.Gallery.Views.Windows
             tbLabel1.Focus();
         }
 
+        /// <summary>
+        /// The keypad fills the new account box: the caller locks the first box, which holds the
+        /// current account that the change looks up.
+        /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             Button b = (Button)sender;
-            tbLabel1.Text += b.Content?.ToString();
-            tbLabel1.Focus();
+            tbLabel2.Text += b.Content?.ToString();
+            tbLabel2.Focus();
         }
 
         private void Button_Click_Del(object sender, RoutedEventArgs e)
         {
-            tbLabel1.Text = "";
-            tbLabel1.Focus();
+            tbLabel2.Text = "";
+            tbLabel2.Focus();
         }
 
         /// <summary>
