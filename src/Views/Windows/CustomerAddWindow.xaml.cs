@@ -26,9 +26,10 @@ namespace Wpf.Ui.Gallery.Views.Windows
         {
             InitializeComponent();
 
+            // The name box (tbLabel2) is upper-cased, as CustomerPage does with NAME.
             if (Globals.UppercaseName)
             {
-                tbLabel1.CharacterCasing = CharacterCasing.Upper;
+                tbLabel2.CharacterCasing = CharacterCasing.Upper;
             }
 
             // Answers start empty so a caller that reads them after the window closes by any other
