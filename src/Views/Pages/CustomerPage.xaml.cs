@@ -651,7 +651,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void Button_Click_History(object sender, RoutedEventArgs e)
         {
-            // Prints the customer ticket history by date-in using the named report layout.
+            // Prints the customer ticket history by date-in using the named report layout. The
+            // report reads customer_acct, which the ticket grid clears when its selection goes.
+            System.Windows.Application.Current.Properties["customer_acct"] = dataCollection.GetColumnByName("ACCT");
             Utility.PrintDateRangeReportByCustomerDateIn("CustomerTicketHistoryReportbyDateIn.xml", false, false);
         }
 
