@@ -153,6 +153,7 @@ namespace Wpf.Ui.Controls
         private readonly StackPanel footer = new StackPanel();
         private readonly Frame frame = new Frame { NavigationUIVisibility = System.Windows.Navigation.NavigationUIVisibility.Hidden };
         private IServiceProvider serviceProvider;
+        private int navigationCount;
 
         public IEnumerable MenuItemsSource { get => (IEnumerable)GetValue(MenuItemsSourceProperty); set => SetValue(MenuItemsSourceProperty, value); }
         public IEnumerable FooterMenuItemsSource { get => (IEnumerable)GetValue(FooterMenuItemsSourceProperty); set => SetValue(FooterMenuItemsSourceProperty, value); }
@@ -176,7 +177,12 @@ namespace Wpf.Ui.Controls
 
         public bool Navigate(Type pageType)
         {
+            // A page whose constructor navigates elsewhere (back to the home page when it has
+            // nothing to show) leaves that page shown, not itself.
+            int navigation = ++navigationCount;
             object page = serviceProvider?.GetService(pageType) ?? Activator.CreateInstance(pageType);
+            if (navigation != navigationCount)
+                return true;
             if (frame.Content is FrameworkElement { DataContext: INavigationAware oldAware })
                 oldAware.OnNavigatedFrom();
             frame.Navigate(page);
@@ -201,7 +207,12 @@ namespace Wpf.Ui.Controls
             foreach (NavigationViewItem item in items)
             {
                 item.HorizontalContentAlignment = HorizontalAlignment.Left;
-                panel.Children.Add(item);
+                // The item and its sub-items share one panel, so hiding the item hides its open
+                // sub-items too.
+                StackPanel group = new StackPanel();
+                group.SetBinding(VisibilityProperty, new System.Windows.Data.Binding(nameof(Visibility)) { Source = item });
+                panel.Children.Add(group);
+                group.Children.Add(item);
                 StackPanel children = new StackPanel { Visibility = Visibility.Collapsed };
                 foreach (NavigationViewItem child in item.MenuItems)
                 {
@@ -209,7 +220,7 @@ namespace Wpf.Ui.Controls
                     child.Click += (s, e) => Invoke(child);
                     children.Children.Add(child);
                 }
-                panel.Children.Add(children);
+                group.Children.Add(children);
                 item.Click += (s, e) =>
                 {
                     if (item.MenuItems.Count > 0)
