@@ -244,9 +244,9 @@ public partial class MainWindowViewModel : ObservableObject
                     // store number inside the quoted literal.
                     string SQLExecuteString = "SELECT ORDERNO FROM TICKETSERVER WHERE STORENO = '" + SqlText(Globals.StoreNo) + "' and STATUS = 'OPEN'";
                     string orderno = ticketserverCollection.GetDataExecuteSQL(SQLExecuteString).ToString();
-                    // An empty result skips the drawer, ticket and tag steps. The trace and the
-                    // delete below still run.
-                    if (orderno != "")
+                    // An empty queue comes back as "0" and skips the drawer, ticket and tag steps.
+                    // The trace below still runs.
+                    if (orderno != "0")
                     {
                         // "-999" is a request to open the drawer, not an order number. It starts
                         // the batch file and waits for it to exit before going on.
@@ -272,8 +272,8 @@ public partial class MainWindowViewModel : ObservableObject
                             string tickettype = Globals.TicketName;
                             Utility.PrintDateRangeTicketByDateAuto(tickettype, true, false, orderno,false,"");
                         }
-                        // Tags print for any non-empty result, whichever branch above ran,
-                        // including "-999" and "0".
+                        // Tags print for any queued value, whichever branch above ran, including
+                        // "-999".
                         if (Globals.PrintTags == true)
                         {
                             PrintTags(orderno);
@@ -281,8 +281,8 @@ public partial class MainWindowViewModel : ObservableObject
                     }
                     Trace.WriteLine("Task executed at " + DateTime.Now.ToString() + " Ticket: " + orderno);
                     // Every value except "0" is deleted from the queue after handling, including
-                    // "-999" and an empty result, so the same request is not processed again on
-                    // the next tick. A "0" row stays in the table.
+                    // "-999", so the same request is not processed again on the next tick. A "0"
+                    // row stays in the table.
                     if (orderno != "0")
                     {
                         // The delete is scoped to this store and this order number, so queued
