@@ -82,6 +82,8 @@ public partial class CounterLoginWindow
                 strpin = strpin + s;
                 pbid.Password = strpin;
                 pbid.Focus();
+                // The digit is in the box already; the box must not type it a second time.
+                e.Handled = true;
             }
         }
     }
