@@ -736,11 +736,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
             dataCollectionSubItemPriceListGrid.AddNewRecordGrid();
             dgSubItemPriceListGrid.Visibility = System.Windows.Visibility.Visible;
             dataCollectionSubItemPriceListGrid.SetColumnByName("AMT", "0");
-            dataCollectionSubItemPriceListGrid.SetColumnByName("CODE", dataCollection.GetColumnByName("CODE"));
+            dataCollectionSubItemPriceListGrid.SetColumnByName("CODE", dataCollectionSubItemGrid.GetColumnByName("CODE"));
             dataCollectionSubItemPriceListGrid.SetColumnByName("CLASS", dataCollection.GetColumnByName("CLASS"));
-            // ITEMCODE holds the upcharge code here, while CODE holds the item code, the same
-            // pairing the upcharge price query uses.
-            dataCollectionSubItemPriceListGrid.SetColumnByName("ITEMCODE", dataCollectionSubItemGrid.GetColumnByName("CODE"));
+            // CODE holds the upcharge code and ITEMCODE the item code, the same pairing the
+            // upcharge price query and the ticket pages use.
+            dataCollectionSubItemPriceListGrid.SetColumnByName("ITEMCODE", dataCollection.GetColumnByName("CODE"));
             dataCollectionSubItemPriceListGrid.SetColumnByName("DCITEMID", dataCollection.GetColumnByName("ID"));
             this.dgSubItemPriceListGrid.ItemsSource = dataCollectionSubItemPriceListGrid.dt.DefaultView;
             dgSubItemPriceListGrid.Focus();
