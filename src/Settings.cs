@@ -26,6 +26,7 @@ namespace Wpf.Ui.Gallery
             Globals.TicketName = MyIni.GetValue("TICKETS", "XMLTICKET", "TICKET.XML");
             Globals.StationNo = MyIni.GetValue("TICKETS", "STATIONNO", "1");
             Globals.TagType = MyIni.GetValue("TICKETS", "TAGTYPE", "0");
+            Globals.TicketPrinter = MyIni.GetValue("TICKETS", "TICKETPRINTER", "");
             // The item buttons take this size; WPF accepts no font size of 0.
             Globals.TicketFontSize = MyIni.GetIntegerValue("TICKETS", "TICKETFONTSIZE", 12);
 

@@ -59,9 +59,10 @@ public partial class TicketSettingsPage : INavigableView<SettingsViewModel>
         TagName.Text = MyIni.GetValue("TICKETS", "TAGPRINTER", "\\\\localhost\\Tag");
         STATIONNO.Text = MyIni.GetValue("TICKETS", "STATIONNO", "1");
         // The comparison is case-sensitive, so only the exact text TRUE takes the order number
-        // from the settings file instead of the STORE row.
+        // from the settings file ([TICKETS] ORDERNO, the counter GetNextValue reads) instead of
+        // the STORE row.
         if (MyIni.GetValue("DATABASE", "REPLICATE", "") == "TRUE")
-            ORDERNO.Text = MyIni.GetValue("DATABASE", "ORDERNO", "");
+            ORDERNO.Text = MyIni.GetValue("TICKETS", "ORDERNO", "");
         else
             ORDERNO.Text = storeCollection.GetColumnByName("ORDERNO");
         TICKETFORM.Text = MyIni.GetValue("TICKETS", "TICKETFORM", "");
