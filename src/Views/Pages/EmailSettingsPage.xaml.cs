@@ -50,8 +50,8 @@ public partial class EmailSettingsPage : Page, INavigableView<SettingsViewModel>
         TWILIOACCOUNTID.Text = MyIni.GetValue("DEFAULT", "TWILIOACCOUNTID", "");
         TWILIOTOKEN.Text = MyIni.GetValue("DEFAULT", "TWILIOTOKEN", "");
         TWILIOPHONENUMBER.Text = MyIni.GetValue("DEFAULT", "TWILIOPHONENUMBER", "");
-        // SendEmailTicket is not initialised here, so it shows its default until clicked.
         SendEmailReady.IsChecked = storeCollection.GetBooleanColumnByName("SENDEMAILREADY");
+        SendEmailTicket.IsChecked = storeCollection.GetBooleanColumnByName("SENDEMAILTICKET");
         SendWithTwilio.IsChecked = MyIni.GetBooleanValue("DEFAULT", "USETWILIO", false);
         SendWithTwilioInvoice.IsChecked = MyIni.GetBooleanValue("DEFAULT", "USETWILIOINVOICE", false);
 
