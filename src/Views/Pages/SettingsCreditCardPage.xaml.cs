@@ -137,8 +137,7 @@ public partial class SettingsCreditCardPage : Page, INavigableView<SettingsViewM
     }
     private void Click_TestSystemProcessing(object sender, RoutedEventArgs e)
     {
-        // This writes to the DATABASE section, while the constructor reads USETESTCC from DEFAULT.
-        MyIni.SetBooleanValue("DATABASE", nameof(USETESTCC), USETESTCC.IsChecked.Value);
+        MyIni.SetBooleanValue("DEFAULT", nameof(USETESTCC), USETESTCC.IsChecked.Value);
         MyIni.Save();
     }
     private void StripePublishableKeyClick(object sender, TextChangedEventArgs e)
