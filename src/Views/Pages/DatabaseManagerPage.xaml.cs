@@ -23,6 +23,7 @@ public partial class DatabaseManagerPage : INavigableView<ExpanderViewModel>
         // The replicate setting is written to this ini file.
         MyIni = new IniFile("c:\\\\follow2\\follow2.ini");
         InitializeComponent();
+        Replicatedata.IsChecked = MyIni.GetBooleanValue("DATABASE", "REPLICATE", false);
         ViewModel = viewModel;
     }
 
