@@ -130,7 +130,7 @@ public partial class PrintDate : IWindow
         {
 
 
-            string sourceFile = "C:\\Follow2\\" + Globals.currentReport;
+            string sourceFile = "C:\\Follow2\\OpenReport\\" + Globals.currentReport;
             string destinationFile = "C:\\Follow2Backup\\" + Globals.currentReport;
 
             try
@@ -166,7 +166,7 @@ public partial class PrintDate : IWindow
 
 
             string sourceFile = "C:\\Follow2Backup\\" + Globals.currentReport;
-            string destinationFile = "C:\\Follow2\\" + Globals.currentReport;
+            string destinationFile = "C:\\Follow2\\OpenReport\\" + Globals.currentReport;
 
             try
             {
@@ -187,7 +187,7 @@ public partial class PrintDate : IWindow
                 Console.WriteLine("Error copying the file: " + ex.Message);
             }
 
-            Utility.ShowAlert("Report successfully copied to C:\\Follow2 from Backup.");
+            Utility.ShowAlert("Report successfully copied to C:\\Follow2\\OpenReport from Backup.");
             return;
         }
     }

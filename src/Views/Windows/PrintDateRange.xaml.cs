@@ -88,7 +88,7 @@ public partial class PrintDateRange : IWindow
         {
 
 
-            string sourceFile = "C:\\Follow2\\" + Globals.currentReport;
+            string sourceFile = "C:\\Follow2\\OpenReport\\" + Globals.currentReport;
             string destinationFile = "C:\\Follow2Backup\\" + Globals.currentReport;
 
             try
@@ -124,7 +124,7 @@ public partial class PrintDateRange : IWindow
 
 
             string sourceFile = "C:\\Follow2Backup\\" + Globals.currentReport;
-            string destinationFile = "C:\\Follow2\\" + Globals.currentReport;
+            string destinationFile = "C:\\Follow2\\OpenReport\\" + Globals.currentReport;
 
             try
             {
@@ -145,7 +145,7 @@ public partial class PrintDateRange : IWindow
                 Console.WriteLine("Error copying the file: " + ex.Message);
             }
 
-            Utility.ShowAlert("Report successfully copied to C:\\Follow2 from Backup.");
+            Utility.ShowAlert("Report successfully copied to C:\\Follow2\\OpenReport from Backup.");
             return;
         }
     }
