@@ -152,16 +152,6 @@ namespace Wpf.Ui.Gallery.Views.Pages
             int ExitCode = pReport.ExitCode;
             pReport.Close();
 
-            // This waits until the started process exits before the view step below runs.
-            Process pDisplay = new Process();
-            pDisplay.StartInfo.FileName = "Report.pdf";
-            pDisplay.StartInfo.WorkingDirectory = @"C:\FOLLOW2\OpenReport";
-            pDisplay.Start();
-
-            pDisplay.WaitForExit();
-            int ExitCode2 = pDisplay.ExitCode;
-            pDisplay.Close();
-
             ViewReport("Report.pdf");
 
 
