@@ -156,7 +156,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 }
                 else
                 {
-                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                 }
                 this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
             }
@@ -213,7 +213,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 }
                 else
                 {
-                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                 }
                 this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
             }
@@ -301,7 +301,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 }
                 else
                 {
-                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                 }
 
                 this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
@@ -376,7 +376,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 }
                 else
                 {
-                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                 }
 
                 this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
@@ -499,7 +499,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                             await Task.Delay(1000);
                             // With no dated AR rows, Z is set to '1' here rather than '0', and the
                             // statement is still emailed.
-                            dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '1',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                            dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '1',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                             Application.Current.Properties["customer_acct"] = dataCollectionCustomer.GetColumnByName("ACCT");
                             var success = Utility.PrintDateRangeReportByDateEmailSendGrid("ARStatement.xml", dataCollectionCustomer.GetColumnByName("EMAIL"), dataCollectionCustomer.GetColumnByName("ID"));
                             if (success == false)
@@ -619,7 +619,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         {
                             // With an address but no dated rows, the balance is zeroed and the
                             // account is counted without sending anything.
-                            dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                            dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                             total++;
                         }
                     }
@@ -722,7 +722,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     {
                         // Accounts without dated rows are zeroed whether or not they have an
                         // address.
-                        dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                        dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                     }
 
                     this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
@@ -822,7 +822,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     }
                     else
                     {
-                        dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                        dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                     }
 
                     this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
@@ -884,7 +884,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 }
                 else
                 {
-                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionAR.GetColumnByName("ACCT")) + "'");
+                    dataCollectionAR.ExecuteNonQuery("UPDATE CUSTOMER SET Z = '0',ARPREVIOUSBALANCE = '0' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + EscapeSql(dataCollectionCustomer.GetColumnByName("ACCT")) + "'");
                 }
                 this.Title = "Processing Account: " + dataCollectionCustomer.GetColumnByName("ACCT");
             }
