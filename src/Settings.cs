@@ -28,7 +28,6 @@ namespace Wpf.Ui.Gallery
             Globals.TicketPrinter = MyIni.GetValue("TICKETS", "TICKETPRINTER", "");
             Globals.StationNo = MyIni.GetValue("TICKETS", "STATIONNO", "1");
             Globals.TagType = MyIni.GetValue("TICKETS", "TAGTYPE", "0");
-            Globals.TicketPrinter = MyIni.GetValue("TICKETS", "TICKETPRINTER", "");
             // The item buttons take this size; WPF accepts no font size of 0.
             Globals.TicketFontSize = MyIni.GetIntegerValue("TICKETS", "TICKETFONTSIZE", 12);
 
