@@ -2495,7 +2495,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         ViewModel.dataCollectionInvoice.SetColumnDoubleByName("AMTPAID", ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT"));
                         ViewModel.dataCollectionInvoice.Save();
                         loyaltytobecredit = ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT");
-                        ViewModel.dataCustomerCollection.SetColumnDoubleByName("LOYALTYDOLLARS", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS") - (ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT") - ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID")));
+                        ViewModel.dataCustomerCollection.SetColumnDoubleByName("LOYALTYDOLLARS", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS") - loyaltytobecredit);
                         ViewModel.dataCustomerCollection.Save();
                     }
                     ViewModel.dataCollectionInvoice.TransactionChanges("Loyalty Credit Used $" + loyaltytobecredit.ToString("F2"), ViewModel.dataCustomerCollection.GetColumnByName("ACCT"), ViewModel.dataCollectionInvoice.GetColumnByName("ORDERNO"), "CHANGE");
