@@ -455,13 +455,13 @@ namespace Wpf.Ui.Gallery.Views.Windows
                     listCouponDollar.IsEnabled = false;
                     listCouponPercent.IsEnabled = false;
                     double toapply = 0;
-                    // If the deposit covers the balance, AMTPAID becomes the full AMT. The amount
-                    // taken from the deposit is AMT, not the remaining balance, e.g. AMT 50,
-                    // already paid 10, deposit 60 gives toapply 50 and leaves the deposit at 10.
+                    // If the deposit covers the balance, AMTPAID becomes the full AMT and the
+                    // balance is taken from the deposit, e.g. AMT 50, already paid 10, deposit 60
+                    // gives toapply 40 and leaves the deposit at 20.
                     if (dataCollectionCustomer.GetDoubleColumnByName("DEPOSIT") >= dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID"))
                     {
-                        toapply = dataCollectionInvoice.GetColumnDoubleByName("AMT");
-                        dataCollectionInvoice.SetColumnByName("AMTPAID", toapply.ToString("F2"));
+                        toapply = dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID");
+                        dataCollectionInvoice.SetColumnByName("AMTPAID", dataCollectionInvoice.GetColumnDoubleByName("AMT").ToString("F2"));
                     }
                     else if (dataCollectionCustomer.GetDoubleColumnByName("DEPOSIT") < dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID"))
                     {
