@@ -526,6 +526,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
            
                 Application.Current.Properties["reference"] = "";
+            Application.Current.Properties["lastapprovalcode"] = "";
             PaymentWindow paymentPopup = new PaymentWindow();
             paymentPopup.Owner = null;
             paymentPopup.WindowStartupLocation = WindowStartupLocation.CenterScreen;
