@@ -1561,8 +1561,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
                             dataCollectionInvoice.ExecuteNonQuery("DELETE FROM AR WHERE STORENO = '" + EscapeSql(Globals.StoreNo) + "' AND ORDERNO = '" + EscapeSql(orderno) + "' and ACCT = '" + EscapeSql(acct) + "'");
                             if (Globals.ManagersEmail != "")
                             {
-                                // The message text is built but not passed to any call.
                                 string emailmessage = "Cashdrawer Record Prepayment Deleted: " + acct + " Ticket #: " + orderno + " Amount: " + amt;
+                                Utility.SendEmailTwilio(Globals.ManagersEmail, "Cashdrawer Record Prepayment Deleted - " + Globals.StoreName, emailmessage, false, "", "");
                             }
                         }
                     }
