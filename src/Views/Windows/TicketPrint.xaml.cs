@@ -1147,8 +1147,6 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
                             }
                         }
-                        // TAGSAMPLE.TXT is only ever closed here. This method has no call for
-                        // prttag2.bat.
                         if (HasTags == true)
                         {
                             for (int i = 0; i < 4; i++)
@@ -1173,6 +1171,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
                             stream.Flush();
                             stream.Close();
                             while (!IsFileReadable("C:\\FOLLOW2\\TAGSAMPLE.TXT")) { };
+
+                            Utility.CallBatch("C:\\Follow2\\prttag2.bat");
                         }
                     }
                
