@@ -1549,6 +1549,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             customprint.DataContext = ViewModel.dataCollectionInvoice.dt;
             customprint.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             customprint.dataCollectionOrders = ViewModel.dataCollectionOrders;
+            customprint.dataCollectionClass = ViewModel.dataCollectionClass;
             customprint.dataCollectionCustomer = ViewModel.dataCustomerCollection;
             customprint.dataCollectionAR = ViewModel.dataCollectionAR;
             customprint.dataCollectionCashBox = ViewModel.dataCollectionCashBox;
