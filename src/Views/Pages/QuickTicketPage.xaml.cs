@@ -1423,7 +1423,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         }
         /// <summary>
-        /// A No answer treats the entry as a unit price and multiplies it by QTY; a Yes answer
+        /// A Yes answer treats the entry as a unit price and multiplies it by QTY; a No answer
         /// stores it as the line total as entered.
         /// </summary>
         private void Button_ClickChangePrice(object sender, RoutedEventArgs e)
@@ -1443,7 +1443,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 string theclass = ViewModel.dataCollectionOrders.GetColumnByName("CLASS");
                 bool currentclasstaxable = false;
                 MessageBoxResult result = Utility.MessageBoxQuestion("Would you like to Change the Unit Price?");
-                if (result == MessageBoxResult.No)
+                if (result == MessageBoxResult.Yes)
                 {
                     ViewModel.dataCollectionOrders.SetColumnByName("AMT", System.Windows.Application.Current.Properties["QUESTIONANSWER1"].ToString());
                     ViewModel.dataCollectionOrders.SetColumnByName("AMT", (ViewModel.dataCollectionOrders.GetDoubleColumnByName("AMT") * ViewModel.dataCollectionOrders.GetDoubleColumnByName("QTY")).ToString("F2"));
