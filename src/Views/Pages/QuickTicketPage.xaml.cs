@@ -1495,8 +1495,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 double currentitemprice = ViewModel.dataCollectionOrders.GetDoubleColumnByName("AMT") / ViewModel.dataCollectionOrders.GetDoubleColumnByName("QTY");
                 ViewModel.dataCollectionOrders.SetColumnByName("QTY", System.Windows.Application.Current.Properties["QUESTIONANSWER1"].ToString());
                 ViewModel.dataCollectionOrders.SetColumnByName("AMT", (currentitemprice * ViewModel.dataCollectionOrders.GetDoubleColumnByName("QTY")).ToString("F2"));
-                currentitemquantity = ViewModel.dataCollectionDCItem.GetIntegerColumnByName("PIECES", "CODE", ViewModel.dataCollectionOrders.GetColumnByName("CLASS"));
-                ViewModel.dataCollectionOrders.SetColumnByName("VALLINE", (currentquantity * currentitemquantity).ToString());
+                currentitemquantity = ViewModel.dataCollectionDCItem.GetIntegerColumnByName("PIECES", "CODE", ViewModel.dataCollectionOrders.GetColumnByName("ITEM"));
+                ViewModel.dataCollectionOrders.SetColumnByName("VALLINE", (ViewModel.dataCollectionOrders.GetIntegerColumnByName("QTY") * currentitemquantity).ToString());
                 ViewModel.dataCollectionOrders.Save();
                 updatetotals();
             }
