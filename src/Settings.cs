@@ -24,6 +24,7 @@ namespace Wpf.Ui.Gallery
             Globals.Replicate = MyIni.GetBooleanValue("DATABASE", "REPLICATE", false);
 
             Globals.TicketName = MyIni.GetValue("TICKETS", "XMLTICKET", "TICKET.XML");
+            Globals.TicketPrinter = MyIni.GetValue("TICKETS", "TICKETPRINTER", "\\\\localhost\\Ticket");
             Globals.StationNo = MyIni.GetValue("TICKETS", "STATIONNO", "1");
             Globals.TagType = MyIni.GetValue("TICKETS", "TAGTYPE", "0");
             // The item buttons take this size; WPF accepts no font size of 0.
