@@ -455,13 +455,13 @@ namespace Wpf.Ui.Gallery.Views.Windows
                     listCouponDollar.IsEnabled = false;
                     listCouponPercent.IsEnabled = false;
                     double toapply = 0;
-                    // If the deposit covers the balance, AMTPAID becomes the full AMT. The amount
-                    // taken from the deposit is AMT, not the remaining balance, e.g. AMT 50,
-                    // already paid 10, deposit 60 gives toapply 50 and leaves the deposit at 10.
+                    // If the deposit covers the balance, AMTPAID becomes the full AMT and the
+                    // balance is taken from the deposit, e.g. AMT 50, already paid 10, deposit 60
+                    // gives toapply 40 and leaves the deposit at 20.
                     if (dataCollectionCustomer.GetDoubleColumnByName("DEPOSIT") >= dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID"))
                     {
-                        toapply = dataCollectionInvoice.GetColumnDoubleByName("AMT");
-                        dataCollectionInvoice.SetColumnByName("AMTPAID", toapply.ToString("F2"));
+                        toapply = dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID");
+                        dataCollectionInvoice.SetColumnByName("AMTPAID", dataCollectionInvoice.GetColumnDoubleByName("AMT").ToString("F2"));
                     }
                     else if (dataCollectionCustomer.GetDoubleColumnByName("DEPOSIT") < dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID"))
                     {
@@ -526,6 +526,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
            
                 Application.Current.Properties["reference"] = "";
+            Application.Current.Properties["lastapprovalcode"] = "";
             PaymentWindow paymentPopup = new PaymentWindow();
             paymentPopup.Owner = null;
             paymentPopup.WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -1146,8 +1147,6 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
                             }
                         }
-                        // TAGSAMPLE.TXT is only ever closed here. This method has no call for
-                        // prttag2.bat.
                         if (HasTags == true)
                         {
                             for (int i = 0; i < 4; i++)
@@ -1172,6 +1171,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
                             stream.Flush();
                             stream.Close();
                             while (!IsFileReadable("C:\\FOLLOW2\\TAGSAMPLE.TXT")) { };
+
+                            Utility.CallBatch("C:\\Follow2\\prttag2.bat");
                         }
                     }
                
@@ -1560,8 +1561,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
                             dataCollectionInvoice.ExecuteNonQuery("DELETE FROM AR WHERE STORENO = '" + EscapeSql(Globals.StoreNo) + "' AND ORDERNO = '" + EscapeSql(orderno) + "' and ACCT = '" + EscapeSql(acct) + "'");
                             if (Globals.ManagersEmail != "")
                             {
-                                // The message text is built but not passed to any call.
                                 string emailmessage = "Cashdrawer Record Prepayment Deleted: " + acct + " Ticket #: " + orderno + " Amount: " + amt;
+                                Utility.SendEmailTwilio(Globals.ManagersEmail, "Cashdrawer Record Prepayment Deleted - " + Globals.StoreName, emailmessage, false, "", "");
                             }
                         }
                     }
