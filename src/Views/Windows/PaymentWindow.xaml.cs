@@ -339,7 +339,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
                 }
             }
-            else if (MyInicc.GetBooleanValue("DEFAULT", "USESTRIPE", false) == true)
+            else
             {
                 app.Properties["payonly"] = cbPayOnly.IsChecked.ToString();
                 app.Properties["tendered"] = tbTendered.Text;
