@@ -882,6 +882,12 @@ namespace Wpf.Ui.Gallery.Views.Windows
                         dataCollectionCustomer.Save();
                         tbTendered.IsEnabled = false;
                     }
+                    app.Properties["payonly"] = cbPayOnly.IsChecked.ToString();
+                    app.Properties["tendered"] = tbTendered.Text;
+                    app.Properties["paymenttype"] = "DEPOSIT";
+                    app.Properties["closetype"] = "close";
+                    app.Properties["cashdate"] = dpDate.SelectedDate.ToString();
+                    app.Properties["paymentamount"] = tbTendered.Text;
                     Utility.ShowMessage("Paid with Credit");
                     this.Close();
                 }
