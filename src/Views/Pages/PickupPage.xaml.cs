@@ -226,10 +226,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void dgCustomerSearch_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
-            if (dgCustomerOrders.Columns.Count > 0)
+            if (dgCustomerOrders.Columns.Count > 0 && dgCustomerOrders.SelectedCells.Count > 0)
             {
-                // SelectedCells[0] throws if no cell is selected, for example after ItemsSource is
-                // replaced.
                 DataGridCellInfo cell = dgCustomerOrders.SelectedCells[0];
 
                 if (cell.IsValid)
