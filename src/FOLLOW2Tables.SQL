@@ -278,7 +278,7 @@ CREATE TABLE INVOICE (
     COUPONAMOUNT   DECIMAL(18,2),
     DEPOSIT        DECIMAL(18,2),
     CREDITAPPLIED  DECIMAL(18,2),
-    DISCOUNT       DECIMAL(18,2),  -- read to copy into CASHBOX/AR, selected by no query
+    DISCOUNT       DECIMAL(18,2),  -- read to copy into CASHBOX/AR
     CASH           BIT,
     CLASS          NVARCHAR(50),
     DATEIN         DATETIME,

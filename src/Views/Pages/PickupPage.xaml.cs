@@ -114,7 +114,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                 strSelectCommandText = "SELECT ID, NAME, ACCT, EMAIL, BUILDINGNAME, ADDRESS1, ADDRESS2, CITY, " +
                                        "STATE, ZIP, STORE, PHONE, GUID,COMMENT,LOYALTY,LOYALTYLEVEL,DEFAULTLOYALTY,DEPOSIT,SPENT,LASTTRAN," +
-                                       "ACCOUNT,AROFF,YTDTICKETS,YTDTOTAL,TICKETS,CCARD,EXPDATE,BACCT,LOYALTYDOLLARS,COALESCE(CASH,0) CASH " +
+                                       "ACCOUNT,AROFF,YTDTICKETS,YTDTOTAL,TICKETS,CCARD,EXPDATE,BACCT,LOYALTYDOLLARS,COALESCE(CASH,0) CASH,ROUTE " +
                                        "FROM CUSTOMER " +
                                        "WHERE ID = '" + EscapeSql(Application.Current.Properties["customer_id"]?.ToString()) + "' and store = " + Globals.StoreNo;
 
@@ -195,7 +195,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             strSelectCommandText = "SELECT ID, " +
                                     "CASE WHEN STATUS = 'R' THEN 'True' ELSE 'False' END AS SELECTED, ORDERNO, NAME, STATUS, ACCT, ROUTE," +
                                     "CONVERT(VARCHAR, DATEIN, 101)   AS DATEIN, CONVERT(VARCHAR, DATEOUT, 101)  AS DATEOUT, QTY, " +
-                                    " AMT,  AMTPAID,AMT-AMTPAID  AS DUE, LOCATION, STORE,CONVERT(VARCHAR, PAIDDATE, 101)  as PAIDDATE,PAIDTYPE from INVOICE ";
+                                    " AMT,  AMTPAID,AMT-AMTPAID  AS DUE, LOCATION, STORE,CONVERT(VARCHAR, PAIDDATE, 101)  as PAIDDATE,PAIDTYPE,CLASS,DISCOUNT,TAX from INVOICE ";
             if (strStatus == "30")
             {
                 strSelectCommandText = strSelectCommandText + " where ACCT = '" + EscapeSql(ViewModel.dataCustomerCollection.GetColumnByName("ACCT")) + "' AND STORE = '" + Globals.StoreNo + "'  and cast(datein as date) > cast(getdate() - 30 as date)  order by ORDERNO ";
