@@ -308,7 +308,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
-            IInputElement currentFocus = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+            IInputElement currentFocus = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             Keyboard.Focus(currentFocus);
             System.Windows.Controls.TextBox txtbox = currentFocus as System.Windows.Controls.TextBox;
             if (txtbox != null && txtbox.Text.Length > 0)
