@@ -74,9 +74,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             statusLabel = SyncStatus;
 
-            ComboBoxItem typeItem1 = new ComboBoxItem();
-            typeItem1.Content = Globals.cashdawer;
-            Drawer.SelectedItem = typeItem1;
+            // The station's drawer (Globals.cashdawer) is picked from the list; DrawerChangeEvent
+            // skips this early change on a first visit, so selecteddrawer is set here too.
+            ComboBoxItem typeItem1 = Drawer.Items.Cast<ComboBoxItem>().FirstOrDefault(i => i.Content.ToString() == Globals.cashdawer);
+            if (typeItem1 != null) { Drawer.SelectedItem = typeItem1; selecteddrawer = Globals.cashdawer; }
 
 
             UserName.Text = Globals.UserName;
@@ -389,8 +390,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                     if (long.TryParse(System.Windows.Application.Current.Properties["cashbox_orderno"].ToString(), out long voidOrderNo))
                     {
-                        string statementInv = "UPDATE INVOICE SET STATUS = 'V' WHERE ORDERNO = " + voidOrderNo + " AND " + ViewModel.dataCollectionOrders.getStoreCondition();
-                        ViewModel.dataCollectionOrders.ExecuteNonQuery(statementInv);
+                        // The ticket page's ORDERS accessor exists only once a ticket was opened,
+                        // so the void uses its own INVOICE accessor.
+                        TableDataAccessSQLServerPage invoiceCollection = new TableDataAccessSQLServerPage("INVOICE", "ID", null);
+                        string statementInv = "UPDATE INVOICE SET STATUS = 'V' WHERE ORDERNO = " + voidOrderNo + " AND " + invoiceCollection.getStoreCondition();
+                        invoiceCollection.ExecuteNonQuery(statementInv);
                     }
 
 
@@ -464,7 +468,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                 string nametag = Globals.StoreName + "\n";
 
-                nametag = "Slave: " + Globals.Slave + "\n";
+                nametag = nametag + "Slave: " + Globals.Slave + "\n";
 
                  nametag = nametag + DateTime.Now.ToString() + "\n\n";
                 nametag += "Cash Transaction Summary\n";
@@ -701,7 +705,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     passfile.Close();
                 }
 
-                while (!IsFileReadable(@"C:\FOLLOW2\TAGSAMPLE.TXT")) ;
+                while (!IsFileReadable(tempPath1)) ;
                 Utility.CallBatch("C:\\FOLLOW2\\prtendofday.bat");
                 Utility.ShowMessage("Z Out Report Sent and Printed");
             }
