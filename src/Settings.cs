@@ -24,6 +24,7 @@ namespace Wpf.Ui.Gallery
             Globals.Replicate = MyIni.GetBooleanValue("DATABASE", "REPLICATE", false);
 
             Globals.TicketName = MyIni.GetValue("TICKETS", "XMLTICKET", "TICKET.XML");
+            Globals.TicketPrinter = MyIni.GetValue("TICKETS", "TICKETPRINTER", "\\\\localhost\\Ticket");
             Globals.StationNo = MyIni.GetValue("TICKETS", "STATIONNO", "1");
             Globals.TagType = MyIni.GetValue("TICKETS", "TAGTYPE", "0");
             // The item buttons take this size; WPF accepts no font size of 0.
@@ -33,6 +34,8 @@ namespace Wpf.Ui.Gallery
             Globals.IncludePrice = MyIni.GetBooleanValue("DEFAULT", "INCLUDEPRICE", false);
             Globals.SkipSundays = MyIni.GetBooleanValue("DEFAULT", "SKIPSUNDAY", true);
             Globals.cashdawer = MyIni.GetValue("DEFAULT", "CASHDRAWER", "1");
+            // CASHBOX and AR rows are filed under Globals.Slave, the drawer the cash drawer page filters by.
+            Globals.Slave = Globals.cashdawer;
             Globals.ManagersEmail = MyIni.GetValue("DEFAULT", "MANAGEREMAIL", "");
             Globals.UseCashdrawer = MyIni.GetBooleanValue("DEFAULT", "USECASHDRAWER", false);
             Globals.UseCashdrawerServer = MyIni.GetBooleanValue("DEFAULT", "USECASHDRAWERSERVER", false);
