@@ -84,7 +84,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                 // The customer ID is quoted and escaped, and the row is limited to the current
                 // store.
-                string strQuery = "SELECT ID, NAME, ACCT, EMAIL, BUILDINGNAME, ADDRESS1, ADDRESS2, CITY, STATE, ZIP, STORE, PHONE, GUID,ISACTIVE,COALESCE(ACCOUNT,0) ACCOUNT,YTDTICKETS,YTDTOTAL,SPENT,TICKETS,CASH,CCARD,EXPDATE,LOYALTYDOLLARS,DEPOSIT FROM CUSTOMER WHERE ID = '" + SqlEscape(Application.Current.Properties["customer_id"]?.ToString()) + "' and store = " + Globals.StoreNo;
+                string strQuery = "SELECT ID, NAME, ACCT, EMAIL, BUILDINGNAME, ADDRESS1, ADDRESS2, CITY, STATE, ZIP, STORE, PHONE, GUID,ISACTIVE,COALESCE(ACCOUNT,0) ACCOUNT,YTDTICKETS,YTDTOTAL,SPENT,TICKETS,CASH,CCARD,EXPDATE,LOYALTYDOLLARS,DEPOSIT,ROUTE FROM CUSTOMER WHERE ID = '" + SqlEscape(Application.Current.Properties["customer_id"]?.ToString()) + "' and store = " + Globals.StoreNo;
                 dataCollection.LoadDataTableFromSQL(strQuery);
 
                 // The text boxes bind by column name (NAME, ACCT and so on) to this table.

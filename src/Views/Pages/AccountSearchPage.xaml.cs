@@ -375,7 +375,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             TableDataAccessSQLServerPage dataCollection = new TableDataAccessSQLServerPage("CUSTOMER", "ID", this);
             // The batch covers only store accounts (ACCOUNT = 1) that have an empty or null BACCT,
             // the same set the search shows when "Linked Accounts" is unchecked.
-            strSQL = "SELECT ID, NAME, ACCT, EMAIL, BUILDINGNAME, ADDRESS1, ADDRESS2, CITY, STATE, ZIP, STORE, PHONE, GUID,ISACTIVE,COALESCE(ACCOUNT,0) ACCOUNT,YTDTICKETS,YTDTOTAL,SPENT,TICKETS,CASH,CCARD,EXPDATE,LOYALTYDOLLARS,DEPOSIT FROM CUSTOMER WHERE Account = 1 and (BACCT IS NULL OR BACCT = '') and store = " + Globals.StoreNo + " order by ACCT";
+            strSQL = "SELECT ID, NAME, ACCT, EMAIL, BUILDINGNAME, ADDRESS1, ADDRESS2, CITY, STATE, ZIP, STORE, PHONE, GUID,ISACTIVE,COALESCE(ACCOUNT,0) ACCOUNT,YTDTICKETS,YTDTOTAL,SPENT,TICKETS,CASH,CCARD,EXPDATE,LOYALTYDOLLARS,DEPOSIT,ROUTE FROM CUSTOMER WHERE Account = 1 and (BACCT IS NULL OR BACCT = '') and store = " + Globals.StoreNo + " order by ACCT";
             dataCollection.LoadDataTableFromSQL(strSQL);
 
             // Selecting ID = -1 loads an empty table that keeps the AR column layout. New payment
