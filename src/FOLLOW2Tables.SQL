@@ -253,7 +253,7 @@ CREATE TABLE HOTELRTE (
     FRIDAY         BIT,
     SATURDAY       BIT,
     SUNDAY         BIT,
-    COMMISSIONRATE DECIMAL(18,2)  -- bound on the route page, selected by no query
+    COMMISSIONRATE DECIMAL(18,2)
 );
 GO
 

@@ -111,7 +111,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 dataCollection.Parameter2 = dataCollectionGrid.GetColumnByName("ID");
 
                 string sql = "SELECT TOP 1 ID,ROUTE,NAME,MINCHARGE,AROFF,COMPLIMIT,COMPDISCOUNT,EMAIL,ADDRESS,PHONE,SALESMAN,DESCRIPTION,VEHICLEINFO," +
-                    "TIMERANGE,DRIVERNAME,GUID,STORENO,MONDAY,TUESDAY,WEDNESDAY,THURSDAY,FRIDAY,SATURDAY,SUNDAY  " +
+                    "TIMERANGE,DRIVERNAME,GUID,STORENO,MONDAY,TUESDAY,WEDNESDAY,THURSDAY,FRIDAY,SATURDAY,SUNDAY,COMMISSIONRATE  " +
                     " FROM HOTELRTE " +
                     " WHERE STORENO = " + Globals.StoreNo +
                     " AND ROUTE = '" + route.Replace("'", "''") + "'";
@@ -138,7 +138,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 dataCollection.Parameter2 = dataCollectionGrid.GetColumnByName("ID");
 
                 string sql = "SELECT TOP 1 ID,ROUTE,NAME,MINCHARGE,AROFF,COMPLIMIT,COMPDISCOUNT,EMAIL,ADDRESS,PHONE,SALESMAN,DESCRIPTION,VEHICLEINFO," +
-                    "TIMERANGE,DRIVERNAME,GUID,STORENO,MONDAY,TUESDAY,WEDNESDAY,THURSDAY,FRIDAY,SATURDAY,SUNDAY  " +
+                    "TIMERANGE,DRIVERNAME,GUID,STORENO,MONDAY,TUESDAY,WEDNESDAY,THURSDAY,FRIDAY,SATURDAY,SUNDAY,COMMISSIONRATE  " +
                     " FROM HOTELRTE " +
                     " WHERE STORENO = " + Globals.StoreNo +
                     " AND id = -1";
