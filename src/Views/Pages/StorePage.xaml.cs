@@ -588,7 +588,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                     string query2 = @"USE DALTENIA;
               CREATE USER dalteniauser3 FOR LOGIN dalteniauser;
-              ALTER ROLE db_owner ADD MEMBER dalteniauser;";
+              ALTER ROLE db_owner ADD MEMBER dalteniauser3;";
 
                     dataCollectionLocal.ExecuteSQLNoTransaction(query, dataCollectionLocal.connection.ConnectionString);
 
