@@ -197,9 +197,9 @@ public partial class ClassPage : Page, INavigableView<DashboardViewModel>
 	private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
 	{
 
-		// Takes focus from Windows[2] and removes the last character of a focused TextBox. Empty
+		// Takes focus from the main window, Windows[0], and removes the last character of a focused TextBox. Empty
 		// text is left as is, and other controls are ignored.
-		IInputElement focusedControl = System.Windows.Input.FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[2]);
+		IInputElement focusedControl = System.Windows.Input.FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[0]);
 		System.Windows.Input.Keyboard.Focus(focusedControl);
 		if (focusedControl is TextBox)
 		{

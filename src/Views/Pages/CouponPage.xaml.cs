@@ -207,7 +207,7 @@ public partial class CouponPage: INavigableView<DashboardViewModel>
     {
         // The focused control is read from the fourth open window, so this throws when fewer than
         // three other windows are open.
-        IInputElement selectedControl = FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[2]);
+        IInputElement selectedControl = FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[0]);
         Keyboard.Focus(selectedControl);
         if (selectedControl is TextBox textBox && textBox.Text.Length > 0)
         {

@@ -269,7 +269,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             Label label = e.Source as Label;
             if (label != null)
             {
-                var Focused_Element = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+                var Focused_Element = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(Focused_Element);
                 if (Focused_Element as TextBox != null)
                 {
@@ -309,7 +309,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 // Removes the last character from the focused TextBox in the third application
                 // window.
-                var Focused_Element = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+                var Focused_Element = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(Focused_Element);
                 if (Focused_Element as TextBox != null)
                 {

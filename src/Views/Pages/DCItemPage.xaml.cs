@@ -416,7 +416,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         {
             // Focus is read from the third open application window, so this relies on the window
             // order; if that window has no focused TextBox nothing is deleted.
-            IInputElement wnd = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+            IInputElement wnd = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             System.Windows.Input.Keyboard.Focus(wnd);
             var o = wnd as TextBox;
             if (o != null && o.Text.Length > 0)

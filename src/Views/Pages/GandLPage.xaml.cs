@@ -212,7 +212,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void deletebuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            System.Windows.IInputElement focused_element = System.Windows.Input.FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[2]);
+            System.Windows.IInputElement focused_element = System.Windows.Input.FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[0]);
 
             System.Windows.Input.Keyboard.Focus(focused_element);
 

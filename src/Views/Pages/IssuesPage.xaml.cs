@@ -235,7 +235,7 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
 
     private void deletebuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
-        IInputElement element = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+        IInputElement element = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
 
 
         System.Windows.Input.Keyboard.Focus(element);

@@ -1143,7 +1143,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 // Focus is read from the third open window, so this throws when fewer than three
                 // windows are open.
-                var focused = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+                var focused = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(focused);
                 TextBox tb = focused as TextBox;
                 if (tb != null)
@@ -1180,7 +1180,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
-            var focused = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+            var focused = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             Keyboard.Focus(focused);
             TextBox tb = focused as TextBox;
             if (tb != null && tb.Text.Length > 0)

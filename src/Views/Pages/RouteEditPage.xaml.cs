@@ -283,7 +283,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             IInputElement textboxcontrol;
             // This takes the focused element of the third open window, so it depends on how many
             // windows the application has open and in what order.
-            textboxcontrol = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+            textboxcontrol = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
 
             Keyboard.Focus(textboxcontrol);
             System.Windows.Controls.TextBox delete_box;

@@ -216,7 +216,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
-            IInputElement cntrl = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+            IInputElement cntrl = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
           
             System.Windows.Input.Keyboard.Focus(cntrl);
             var text = cntrl as System.Windows.Controls.TextBox;

@@ -1924,7 +1924,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 // Focus is read from the third open window, so this only works while at least
                 // three windows are open.
-                IInputElement focusedControl = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+                IInputElement focusedControl = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(focusedControl);
                 TextBox textBox = focusedControl as TextBox;
                 if (textBox != null)
@@ -1962,7 +1962,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
-            IInputElement focusedControl = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+            IInputElement focusedControl = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             Keyboard.Focus(focusedControl);
             TextBox textBox = focusedControl as TextBox;
             if (textBox != null)

@@ -266,7 +266,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {     
-                IInputElement controlfocus = FocusManager.GetFocusedElement(Application.Current.Windows[2]);
+                IInputElement controlfocus = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(controlfocus);
                 var textBox = controlfocus as TextBox;
                 if (textBox != null && textBox.Text.Length > 0)
