@@ -198,7 +198,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         {
             // Uses the focused element of the third application window, so this assumes at least
             // three windows are open.
-            IInputElement x = FocusManager.GetFocusedElement((App.Current).Windows[2]);
+            IInputElement x = FocusManager.GetFocusedElement((App.Current).Windows[0]);
             System.Windows.Input.Keyboard.Focus(x);
             if (x is TextBox && ((TextBox)x).Text.Length > 0)
             {
