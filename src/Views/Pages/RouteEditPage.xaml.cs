@@ -281,8 +281,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
             IInputElement textboxcontrol;
-            // This takes the focused element of the third open window, so it depends on how many
-            // windows the application has open and in what order.
+            // This takes the focused element of the first open window, the main window.
             textboxcontrol = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
 
             Keyboard.Focus(textboxcontrol);
