@@ -79,7 +79,7 @@ namespace Wpf.Ui.Gallery
             TableDataAccessSQLServerPage storeCollection = new TableDataAccessSQLServerPage("STORE", "ID");
             string sql = "SELECT TOP 1 ID,TAXRATE,ENVIRONMENTAL,SURCHARGELABEL,RUSHFEE,DSTATUS,DCLASS,DAYSTOPICKUP,TICKETCOPIES,USEPRICELEVEL,AUTOSTARCH,DEFAULTNEWTAXABLE,MAXITEMS,PICKUPTIME," +
                 "ARPREPROCESS,USECREDITCARD,PRINTTAGS,SMTPSERVER,SENDEREMAIL,SENDERPASSWORD,EMAILPORT,SENDEMAILREADY,SENDEMAILTICKET," +
-                "LOYALTY,BYTICKETS,BYDOLLARS,LOYALTYLEVEL,REWARD,DEFAULTLOYALTY,LOGIN FROM STORE WHERE STORE = @Parameter1";
+                "LOYALTY,BYTICKETS,BYDOLLARS,LOYALTYLEVEL,REWARD,DEFAULTLOYALTY FROM STORE WHERE STORE = @Parameter1";
             storeCollection.LoadDataTableFromSQL(sql, Globals.StoreNo, "", "", "");
             if (storeCollection.FoundRows())
             {
@@ -111,8 +111,6 @@ namespace Wpf.Ui.Gallery
                 Globals.LOYALTYLEVEL = storeCollection.GetColumnDoubleByName("LOYALTYLEVEL");
                 Globals.REWARD = storeCollection.GetColumnDoubleByName("REWARD");
                 Globals.DEFAULTLOYALTY = storeCollection.GetColumnBooleanByName("DEFAULTLOYALTY");
-                // The e-mail address the store logs in with (Store Manager > Add writes it to LOGIN).
-                Globals.Email = storeCollection.GetColumnByName("LOGIN");
             }
             storeCollection.CloseConnection();
         }
