@@ -183,13 +183,15 @@ namespace Wpf.Ui.Controls
             object page = serviceProvider?.GetService(pageType) ?? Activator.CreateInstance(pageType);
             if (navigation != navigationCount)
                 return true;
-            if (frame.Content is FrameworkElement { DataContext: INavigationAware oldAware })
-                oldAware.OnNavigatedFrom();
+            Aware(frame.Content)?.OnNavigatedFrom();
             frame.Navigate(page);
-            if (page is FrameworkElement { DataContext: INavigationAware aware })
-                aware.OnNavigatedTo();
+            Aware(page)?.OnNavigatedTo();
             return true;
         }
+
+        /// <summary>The view model told of navigation: the page's ViewModel, else its DataContext.</summary>
+        private static INavigationAware Aware(object page) =>
+            (page as INavigableView<object>)?.ViewModel as INavigationAware ?? (page as FrameworkElement)?.DataContext as INavigationAware;
 
         public bool GoBack()
         {
