@@ -196,8 +196,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
-            // Uses the focused element of the third application window, so this assumes at least
-            // three windows are open.
+            // Uses the focused element of the main window, the program's only open window.
             IInputElement x = FocusManager.GetFocusedElement((App.Current).Windows[0]);
             System.Windows.Input.Keyboard.Focus(x);
             if (x is TextBox && ((TextBox)x).Text.Length > 0)

@@ -1141,8 +1141,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             Label lb = e.Source as Label;
             if (lb != null)
             {
-                // Focus is read from the third open window, so this throws when fewer than three
-                // windows are open.
+                // Focus is read from the main window, the program's only open window.
                 var focused = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(focused);
                 TextBox tb = focused as TextBox;

@@ -1922,8 +1922,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             Label button = e.Source as Label;
             if (button != null)
             {
-                // Focus is read from the third open window, so this only works while at least
-                // three windows are open.
+                // Focus is read from the main window, the program's only open window.
                 IInputElement focusedControl = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(focusedControl);
                 TextBox textBox = focusedControl as TextBox;
