@@ -68,8 +68,7 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Customer Issues", typeof(IssuesPage)),
                 new NavigationViewItem("      Cash Drawer", typeof(CashDrawerSearchPage)),
                 new NavigationViewItem("      Inventory", typeof(InventoryPage)),
-                new NavigationViewItem("      Garment Tag Search ", typeof(GarmentTagPage)),
-                new NavigationViewItem("      Quick Ticket", typeof(QuickTicketPage))
+                new NavigationViewItem("      Garment Tag Search ", typeof(GarmentTagPage))
             }
         },
         new NavigationViewItem()
@@ -355,6 +354,7 @@ public partial class MainWindowViewModel : ObservableObject
             // tags.
             for (int i = 0; i < ticketsCollection.dt.Rows.Count; i++)
             {
+                ticketsCollection.SetCurrentRecord(i);
                 for (int x = 0; x < ticketsCollection.GetColumnIntegerByName("VALLINE"); x++)
                 {
                     writer.Write(HexToAscii('1', 'b'));
@@ -437,6 +437,7 @@ public partial class MainWindowViewModel : ObservableObject
             using StreamWriter wr = new StreamWriter("C:\\FOLLOW2\\TAGSAMPLE.TXT");
             for (int i = 0; i < ticketsCollection.dt.Rows.Count; i++)
             {
+                ticketsCollection.SetCurrentRecord(i);
                 for (int x = 0; x < ticketsCollection.GetColumnIntegerByName("VALLINE"); x++)
                 {
                     wr.Write(HexToAscii('1', 'b'));
