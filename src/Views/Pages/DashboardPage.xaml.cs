@@ -25,7 +25,7 @@ public partial class DashboardPage : Page, INavigableView<DashboardViewModel>
         InitializeComponent();
 
         KeyboardGrid.Visibility = Globals.Keyboard ? Visibility.Visible : Visibility.Collapsed;
-        if (Globals.ENABLEWRITE == false) { WriteTicketCard.Visibility = Visibility.Collapsed; }
+        if (Globals.ENABLEWRITE == false) { WriteTicketCard.Visibility = Visibility.Collapsed; QuickTicketCard.Visibility = Visibility.Collapsed; }
         if (Globals.ENABLEPICKUP == false) { PickupCard.Visibility = Visibility.Collapsed; }
         if (Globals.ENABLECUSTOMER == false)
         {
@@ -104,8 +104,19 @@ public partial class DashboardPage : Page, INavigableView<DashboardViewModel>
         Application.Current.Properties["orderno"] = "-1";
         Application.Current.Properties["invoice_id"] = "-1";
         Application.Current.Properties["class"] = Globals.DefaultClass;
-        Globals.EditTicket = true;
         ViewModel.OnCardClick("Ticket");
+    }
+
+    /// <summary>
+    /// A new quick ticket for the selected customer: invoice_id "-1" makes the page start one.
+    /// </summary>
+    private void QuickTicketButton_Click(object sender, RoutedEventArgs e)
+    {
+        if (SelectCustomer())
+        {
+            Application.Current.Properties["invoice_id"] = "-1";
+            ViewModel.OnCardClick("QuickTicket");
+        }
     }
 
     private void PickupTicketButton_Click(object sender, RoutedEventArgs e)

@@ -38,7 +38,7 @@ public partial class MainWindow : FluentWindow
 
     /// <summary>
     /// Runs before the item's own page is shown: Log Off/On asks for a login (then the home page
-    /// opens), Exit shuts the program down, Quick Ticket starts a new ticket.
+    /// opens), Exit shuts the program down.
     /// </summary>
     private void NavigationView_ItemInvoked(object sender, NavigationViewItem item)
     {
@@ -50,12 +50,6 @@ public partial class MainWindow : FluentWindow
         else if (item.Content as string == "Exit")
         {
             ViewModel.logoff();
-        }
-        else if (item.TargetPageType == typeof(Pages.QuickTicketPage))
-        {
-            // A new quick ticket for the customer last handed on, as Home's Write Ticket starts one;
-            // otherwise the page reopens whichever ticket invoice_id still names.
-            Application.Current.Properties["invoice_id"] = "-1";
         }
     }
 }
