@@ -4,7 +4,7 @@ using Wpf.Ui.Appearance;
 namespace Wpf.Ui.Gallery
 {
     /// <summary>
-    /// Fills Globals from the settings: Load at start from follow2.ini and cc.ini, LoadStore after
+    /// Fills Globals from the settings: Load at start from follow2.ini, LoadStore after
     /// login from the store's STORE row. The keys and columns are the ones the settings pages write.
     /// </summary>
     public static class Settings
@@ -18,8 +18,15 @@ namespace Wpf.Ui.Gallery
             Globals.DBSQLSAConnection = MyIni.GetValue("DATABASE", "DBSQLSACONNECTION", "");
             Globals.DBReplicateConnection = MyIni.GetValue("DATABASE", "DBREPLICATECONNECTION", "");
             Globals.ODBCUser = MyIni.GetValue("DATABASE", "ODBCUSER", "");
-            // Login decrypts the password unless it is this placeholder.
+            // Stored encrypted; decrypted here once, so every query uses the plain one.
             Globals.ODBCPassword = MyIni.GetValue("DATABASE", "ODBCPASSWORD", "<ODBC_DEFAULT_PASSWORD>");
+            if (Globals.ODBCPassword != "<ODBC_DEFAULT_PASSWORD>")
+            {
+                int ibaseencrypt = 3;
+                string tpass = Globals.ODBCPassword;
+                Globals.ODBCPassword = Utility.Decrypt(tpass, ibaseencrypt);
+                Globals.DBSQLLocalConnection = Globals.DBSQLLocalConnection.Replace(tpass, Globals.ODBCPassword);
+            }
             Globals.ODBCName = MyIni.GetValue("DATABASE", "ODBCNAME", "");
             Globals.Replicate = MyIni.GetBooleanValue("DATABASE", "REPLICATE", false);
 
@@ -63,12 +70,6 @@ namespace Wpf.Ui.Gallery
             };
             if (Enum.TryParse(MyIni.GetValue("DEFAULT", "THEME", ""), true, out ApplicationTheme theme))
                 ApplicationThemeManager.Apply(theme);
-
-            IniFileHidden MyInicc = new IniFileHidden("c:\\\\follow2\\cc");
-            Globals.XWebID = MyInicc.GetValue("DEFAULT", "OEXWEBID", "");
-            Globals.AuthKey = MyInicc.GetValue("DEFAULT", "OEAUTHKEY", "");
-            Globals.TerminalID = MyInicc.GetValue("DEFAULT", "OETERMINALID", "");
-            Globals.MerchantID = MyInicc.GetValue("DEFAULT", "MERCHANTID", "");
         }
 
         /// <summary>
@@ -77,7 +78,7 @@ namespace Wpf.Ui.Gallery
         public static void LoadStore()
         {
             TableDataAccessSQLServerPage storeCollection = new TableDataAccessSQLServerPage("STORE", "ID");
-            string sql = "SELECT TOP 1 ID,TAXRATE,ENVIRONMENTAL,SURCHARGELABEL,RUSHFEE,DSTATUS,DCLASS,DAYSTOPICKUP,TICKETCOPIES,USEPRICELEVEL,AUTOSTARCH,DEFAULTNEWTAXABLE,MAXITEMS,PICKUPTIME," +
+            string sql = "SELECT TOP 1 ID,TAXRATE,ENVIRONMENTAL,SURCHARGELABEL,RUSHFEE,DSTATUS,DCLASS,DAYSTOPICKUP,TICKETCOPIES,USEPRICELEVEL,AUTOSTARCH,DEFAULTNEWTAXABLE,MAXITEMS," +
                 "ARPREPROCESS,USECREDITCARD,PRINTTAGS,SMTPSERVER,SENDEREMAIL,SENDERPASSWORD,EMAILPORT,SENDEMAILREADY,SENDEMAILTICKET," +
                 "LOYALTY,BYTICKETS,BYDOLLARS,LOYALTYLEVEL,REWARD,DEFAULTLOYALTY FROM STORE WHERE STORE = @Parameter1";
             storeCollection.LoadDataTableFromSQL(sql, Globals.StoreNo, "", "", "");
@@ -95,7 +96,6 @@ namespace Wpf.Ui.Gallery
                 Globals.AutoPopupStarch = storeCollection.GetColumnBooleanByName("AUTOSTARCH");
                 Globals.DefaultNewTaxable = storeCollection.GetColumnBooleanByName("DEFAULTNEWTAXABLE");
                 Globals.MaxItems = storeCollection.GetColumnByName("MAXITEMS", Globals.MaxItems);
-                Globals.pickuptime = storeCollection.GetColumnByName("PICKUPTIME");
                 Globals.ARPreProcess = storeCollection.GetColumnBooleanByName("ARPREPROCESS");
                 Globals.UseCreditCard = storeCollection.GetColumnBooleanByName("USECREDITCARD");
                 Globals.PrintTags = storeCollection.GetColumnBooleanByName("PRINTTAGS");

@@ -22,8 +22,6 @@ public partial class CounterLoginWindow
     private TableDataAccessSQLServerPage storeCollection;
     private TableDataAccessSQLServerPage storeUserTCCollection;
     private string strpin = "";
-    /// <summary>Set once the stored ODBC password is decrypted, so a later login does not decrypt it again.</summary>
-    private static bool odbcPasswordDecrypted;
 
     public CounterLoginWindow()
     {
@@ -111,16 +109,6 @@ public partial class CounterLoginWindow
             pbid.Focus();
             return;
         }
-
-        if (Globals.ODBCPassword != "<ODBC_DEFAULT_PASSWORD>" && !odbcPasswordDecrypted)
-        {
-            odbcPasswordDecrypted = true;
-            int ibaseencrypt = 3;
-            string tpass = Globals.ODBCPassword;
-            Globals.ODBCPassword = Utility.Decrypt(tpass, ibaseencrypt);
-            Globals.DBSQLLocalConnection = Globals.DBSQLLocalConnection.Replace(tpass, Globals.ODBCPassword);
-        }
-
 
         storeCollection = new TableDataAccessSQLServerPage("USERS", "ID");
         storeUserTCCollection = new TableDataAccessSQLServerPage("USERTIMECARD", "ID");
