@@ -1,6 +1,6 @@
 -- FOLLOW2Tables.SQL: creates the program's tables in DALTENIA. Store Manager > Create DB
 -- runs it after creating the database, one batch per GO line.
--- The last batch adds store 1 and one user with every permission, so a first login
+-- The last batch adds store 1 (new tickets get status I) and one user with every permission, so a first login
 -- can happen: store number 1, PIN 1234 (USERS.PASSWORD).
 USE DALTENIA;
 GO
@@ -69,8 +69,7 @@ CREATE TABLE CLASS (
     AUTOPOPUPSCANCODE BIT,
     PRODUCTIONCOST    DECIMAL(18,2),
     ENVIRONMENTAL     BIT,
-    PRICEGROUP        NVARCHAR(50),
-    STORENO           INT  -- only Store Manager's sample import names it (DELETE ... WHERE STORENO)
+    PRICEGROUP        NVARCHAR(50)
 );
 GO
 
@@ -82,8 +81,7 @@ CREATE TABLE COUPON (
     COUPONPERCENT FLOAT,  -- compared with '' and matched as text such as "10"
     COUPONAMT     DECIMAL(18,2),
     [MAX]         DECIMAL(18,2),
-    CCLASS        NVARCHAR(255),
-    IMAGE         NVARCHAR(255)  -- set by the coupon page, selected by no query
+    CCLASS        NVARCHAR(255)
 );
 GO
 
@@ -543,7 +541,7 @@ CREATE TABLE USERTIMECARD (
 );
 GO
 
-INSERT INTO STORE (STORE, NAME, GUID) VALUES (1, 'STORE 1', CONVERT(NVARCHAR(50), NEWID()));
+INSERT INTO STORE (STORE, NAME, DSTATUS, GUID) VALUES (1, 'STORE 1', 'I', CONVERT(NVARCHAR(50), NEWID()));
 INSERT INTO USERS (STORE, NAME, USERID, PASSWORD, GUID,
     ENABLEMENU, ENABLEWRITE, ENABLEPICKUP, ENABLEEDIT, ENABLECUSTOMER, ENABLEXCHARGE, ENABLETIMECARD,
     ENABLEINVENTORY, ENABLEACCOUNT, ENABLECASHDRAWER, ENABLEPRICELIST, ENABLEASSIGNLOCATION,

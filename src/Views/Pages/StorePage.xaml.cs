@@ -303,7 +303,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     {
                         string sql;
 
-                        sql =  "DELETE FROM CLASS WHERE STORENO = " + Globals.StoreNo.ToString() + ";"+
+                        sql =  "DELETE FROM CLASS WHERE STORE = " + Globals.StoreNo.ToString() + ";"+
                         "INSERT INTO CLASS (CLASS,CODE,TAX,MAXITEM,STORE,ENVIRONMENTAL,AUTOPOPUPSCANCODE,NORECEIPT,NOTAGS) "+
                         "SELECT CLASS,CODE,TAX,MAXITEM,"+ Globals.StoreNo.ToString() + ",ENVIRONMENTAL,AUTOPOPUPSCANCODE,NORECEIPT,NOTAGS FROM CLASS WHERE STORE = 1; ";
 
