@@ -148,6 +148,8 @@ public partial class MainWindowViewModel : ObservableObject
                 new NavigationViewItem("      Customer Account Reports", typeof (ReportAccountPage)),
                 new NavigationViewItem("      Sales Summary Reports", typeof (ReportSalesSummaryPage)),
                 new NavigationViewItem("      Cashbox Reports", typeof (ReportCashBoxPage)),                
+                new NavigationViewItem("      Cash Drawer Reports", typeof (CashDrawerReportPage)),
+                new NavigationViewItem("      User Reports", typeof (UserReportPage)),
                 new NavigationViewItem("      Marketing Emails", typeof (SettingsMarketingPage)),
                 new NavigationViewItem("      Item Management Reports", typeof (ReportItemPage)),                
                 new NavigationViewItem("      Marketing Reports", typeof (ReportMarketingPage)),

@@ -37,11 +37,13 @@ public partial class MainWindow : FluentWindow
     }
 
     /// <summary>
-    /// Runs before the item's own page is shown: Log Off/On asks for a login (then the home page
-    /// opens), Exit shuts the program down.
+    /// Runs before the item's own page is shown: the chosen route is cleared, Log Off/On asks for
+    /// a login (then the home page opens), Exit shuts the program down.
     /// </summary>
     private void NavigationView_ItemInvoked(object sender, NavigationViewItem item)
     {
+        // A page chosen from the menu is for all routes; the pages that pick a route set it again.
+        Application.Current.Properties["route"] = "";
         if (item.Content as string == "Log Off/On")
         {
             Globals.UserID = "";
