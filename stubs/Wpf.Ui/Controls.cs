@@ -36,10 +36,7 @@ namespace Wpf.Ui.Controls
         void OnNavigatedFrom();
     }
 
-    public class FluentWindow : Window
-    {
-        public WindowBackdropType WindowBackdropType { get; set; } = WindowBackdropType.Mica;
-    }
+    public class FluentWindow : Window { }
 
     public class TextBlock : System.Windows.Controls.TextBlock { }
 
@@ -56,7 +53,7 @@ namespace Wpf.Ui.Controls
     /// <summary>Marker type: the program imports it with <c>using static</c> only.</summary>
     public class TitleBar : Control { }
 
-    /// <summary>Shows a symbol by its name (the glyph font is not part of the stand-in).</summary>
+    /// <summary>Draws nothing, as the glyph font is not part of the stand-in; its tooltip names the symbol.</summary>
     public class SymbolIcon : System.Windows.Controls.TextBlock
     {
         private SymbolRegular symbol;
@@ -133,11 +130,9 @@ namespace Wpf.Ui.Controls
             TargetPageType = targetPageType;
         }
 
-        /// <summary>isEnabled false: the item stays in the menu but cannot be chosen.</summary>
-        public NavigationViewItem(string name, Type targetPageType, bool isEnabled) : this(name, targetPageType)
-        {
-            IsEnabled = isEnabled;
-        }
+        /// <summary>The third argument is taken and has no meaning here: whether the entry shows
+        /// follows the user's permissions.</summary>
+        public NavigationViewItem(string name, Type targetPageType, bool option) : this(name, targetPageType) { }
     }
 
     /// <summary>
