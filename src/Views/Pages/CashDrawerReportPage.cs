@@ -104,15 +104,6 @@ namespace Wpf.Ui.Gallery.Views.Pages
             int Number = myProcess.ExitCode;
             myProcess.Close();
 
-            Process Report = new Process();
-            Report.StartInfo.FileName = "Report.pdf";
-            Report.StartInfo.WorkingDirectory = "C:\\FOLLOW2\\OpenReport";
-            // Without UseShellExecute, .NET 8 tries to run the PDF as an executable, unlike
-            // ViewReport below.
-            Report.Start();
-            Report.WaitForExit();
-            int Finish = Report.ExitCode;
-            Report.Close();
             ViewReport("Report.pdf");
         }
 

@@ -86,14 +86,6 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
         p.Close();
 
 
-        Process process = new Process();
-        process.StartInfo.FileName = "Report.pdf";
-        process.StartInfo.WorkingDirectory = @"C:\FOLLOW2\OpenReport";
-        process.Start();
-        process.WaitForExit();
-        int ExitCode2 = process.ExitCode;
-        process.Close();
-
         ViewReport("Report.pdf");
 
 
@@ -110,7 +102,11 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
     private void ViewReport(string reportname)
     {
 
-        Utility.PrintReport("UserListingReport.xml");
+        Process pDisplay = new Process();
+        pDisplay.StartInfo.UseShellExecute = true;
+        pDisplay.StartInfo.WorkingDirectory = @"C:\FOLLOW2\OpenReport";
+        pDisplay.StartInfo.FileName = reportname;
+        pDisplay.Start();
     }
 
     //All by datein
