@@ -264,8 +264,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
         {
-            // Appends the clicked label's text to whichever TextBox has focus in the third
-            // application window.
+            // Appends the clicked label's text to whichever TextBox has focus in the main
+            // window.
             Label label = e.Source as Label;
             if (label != null)
             {
@@ -307,8 +307,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
         {
             {
-                // Removes the last character from the focused TextBox in the third application
-                // window.
+                // Removes the last character from the focused TextBox in the main window.
                 var Focused_Element = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(Focused_Element);
                 if (Focused_Element as TextBox != null)
