@@ -226,8 +226,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void TagSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Globals keeps the tag type as the index in string form. For example, the third item
-            // becomes "2".
+            // Globals keeps the tag type as the index in string form. For example, the second item
+            // becomes "1".
             Globals.TagType= TagType.SelectedIndex.ToString();
             MyIni.SetValue("TICKETS", "TAGTYPE", TagType.SelectedIndex.ToString());
             MyIni.Save();
