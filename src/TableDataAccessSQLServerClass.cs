@@ -460,6 +460,7 @@ namespace Wpf.Ui.Gallery
             {
                 columns = "";
                 values = "";
+                testguid = "";
                 for (int i = 0; i < remote.dt.Columns.Count; i++)
                 {
                     string value = remote.dt.Rows[x][local.dt.Columns[i].ColumnName.ToString()].ToString();
@@ -487,14 +488,14 @@ namespace Wpf.Ui.Gallery
                             {
                                 if (value != "")
                                 {
-                                    if (DateTime.TryParseExact(value, "MM/dd/yyyy h:mm:ss tt", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime parsedDate))
+                                    if (DateTime.TryParse(value, System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out DateTime parsedDate))
                                     {
                                         values = values + ",'" + parsedDate.ToString("yyyy-MM-dd h:mm:ss tt") + "'";
                                     }
                                 }
                                 else
                                 {
-                                    values += ",''";
+                                    values += ",NULL";
                                 }
                             }
                             else if ("boolean" == local.columntypes[i].ToString().ToLower() || "bit" == local.columntypes[i].ToString().ToLower())
@@ -512,6 +513,10 @@ namespace Wpf.Ui.Gallery
                             {
                                 values = Guid.NewGuid().ToString();
                             }
+                            else if (value == "" && !local.columntypes[i].ToString().ToLower().Contains("char") && !local.columntypes[i].ToString().ToLower().Contains("text"))
+                            {
+                                values += ",NULL";
+                            }
                             else
                             {
                                 values = values + ",'" + value + "'";
@@ -525,8 +530,11 @@ namespace Wpf.Ui.Gallery
                 }
                 sql = "INSERT INTO " + tablename + " (" + columns + ") values (" + values + ")";
                 local.ExecuteSQL(sql);
-                string updateId = "UPDATE " + tablename + " SET GUID = '" + testguid + "' WHERE ID = " + ID;
-                remote.ExecuteSQL(updateId);
+                if (testguid != "")
+                {
+                    string updateId = "UPDATE " + tablename + " SET GUID = '" + testguid + "' WHERE ID = " + ID;
+                    remote.ExecuteSQLNoTransactionServer(updateId);
+                }
             }
 
 
