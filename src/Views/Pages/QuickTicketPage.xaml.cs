@@ -1047,7 +1047,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             ViewModel.dataCollectionInvoice.SetColumnByName("PST", "0");
             ViewModel.dataCollectionInvoice.SetColumnByName("AMT", (currentitemprice * currentquantity).ToString());
             ViewModel.dataCollectionInvoice.Save();
-            string invoiceSelect = "SELECT ID,GUID,STORE,NAME,ORDERNO,ACCT,QTY,AMT,AMTPAID,CLASS,DATEIN,DATEOUT,STATUS,DELIVERY,TAX,PST,GST,ROUTE,STOP,TIMEIN,ENVFEE,COUPONPERCENT,COUPONAMOUNT,SUBTOTAL,CASH,GANDL,BACCT,AMT-AMTPAID AS DUE,CUSTOMERID,PAIDTYPE,PAIDDATE,PAYMENTTYPE,GARMARK,GARMARK1,GARMARK2,GARMARK3,GARMARK4,GARMARK5,GARMARK6,GARMARK7,ISACTIVE " +
+            string invoiceSelect = "SELECT ID,GUID,STORE,NAME,ORDERNO,ACCT,QTY,AMT,AMTPAID,CLASS,DATEIN,DATEOUT,STATUS,DELIVERY,TAX,PST,GST,ROUTE,STOP,TIMEIN,ENVFEE,COUPONPERCENT,COUPONAMOUNT,SUBTOTAL,CASH,GANDL,BACCT,AMT-AMTPAID AS DUE,CUSTOMERID,PAIDTYPE,PAIDDATE,PAYMENTTYPE,GARMARK,GARMARK1,GARMARK2,GARMARK3,GARMARK4,GARMARK5,GARMARK6,GARMARK7,ISACTIVE,DEPOSIT " +
        " FROM INVOICE WHERE ORDERNO = '" + newticket.ToString() + "' and STORE = " + Globals.StoreNo;
 
             ViewModel.dataCollectionInvoice.LoadDataTableFromSQL(invoiceSelect);
@@ -1069,7 +1069,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     System.Windows.Application.Current.Properties["invoice_id"] = "-1";
                 }
 
-                string invoiceSelect = "SELECT ID,GUID,STORE,NAME,ORDERNO,ACCT,QTY,AMT,AMTPAID,CLASS,cast(datein as date)   AS DATEIN, cast(dateout as date)   AS DATEOUT,STATUS,DELIVERY,TAX,PST,GST,ROUTE,STOP,TIMEIN,ENVFEE,COUPONPERCENT,COUPONAMOUNT,SUBTOTAL,CASH,GANDL,BACCT,AMT-AMTPAID AS DUE,CUSTOMERID,PAIDTYPE,cast(paiddate as date) as PAIDDATE,PAYMENTTYPE,GARMARK,GARMARK1,GARMARK2,GARMARK3,GARMARK4,GARMARK5,GARMARK6,GARMARK7,ISACTIVE " +
+                string invoiceSelect = "SELECT ID,GUID,STORE,NAME,ORDERNO,ACCT,QTY,AMT,AMTPAID,CLASS,cast(datein as date)   AS DATEIN, cast(dateout as date)   AS DATEOUT,STATUS,DELIVERY,TAX,PST,GST,ROUTE,STOP,TIMEIN,ENVFEE,COUPONPERCENT,COUPONAMOUNT,SUBTOTAL,CASH,GANDL,BACCT,AMT-AMTPAID AS DUE,CUSTOMERID,PAIDTYPE,cast(paiddate as date) as PAIDDATE,PAYMENTTYPE,GARMARK,GARMARK1,GARMARK2,GARMARK3,GARMARK4,GARMARK5,GARMARK6,GARMARK7,ISACTIVE,DEPOSIT " +
                     " FROM INVOICE WHERE id = '" + SqlEscape(System.Windows.Application.Current.Properties["invoice_id"]?.ToString()) + "' and STORE = " + Globals.StoreNo;
                 ViewModel.dataCollectionInvoice.LoadDataTableFromSQL(invoiceSelect);
                 string currentstatus = "";
