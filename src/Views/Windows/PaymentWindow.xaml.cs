@@ -38,11 +38,11 @@ namespace Wpf.Ui.Gallery.Views.Windows
         {
             InitializeComponent();
             // Every result key is reset when the dialog is built, so the caller never sees values
-            // left from an earlier payment. If the window is closed without a button, "closetype"
-            // stays empty and "paymentamount" stays "0".
+            // left from an earlier payment. If the window is closed without a completed tender
+            // (by the title bar, or after a declined card), "closetype" stays "cancel".
             System.Windows.Application.Current.Properties["tendered"] = "";
             System.Windows.Application.Current.Properties["paymenttype"] = "";
-            System.Windows.Application.Current.Properties["closetype"] = "";
+            System.Windows.Application.Current.Properties["closetype"] = "cancel";
             System.Windows.Application.Current.Properties["cashdate"] = "";
             System.Windows.Application.Current.Properties["paymentamount"] = "0";
             System.Windows.Application.Current.Properties["payonly"] =  "False";
@@ -232,7 +232,6 @@ namespace Wpf.Ui.Gallery.Views.Windows
                 app.Properties["payonly"] = cbPayOnly.IsChecked.ToString();
                 app.Properties["tendered"] = tbTendered.Text;
                 app.Properties["paymenttype"] = "CREDITCARD";
-                app.Properties["closetype"] = "close";
                 app.Properties["cashdate"] = dpDate.SelectedDate.ToString();
                 double _dCredit = double.Parse(tbTendered.Text);
                 double _dCCFee = MyInicc.GetDoubleValue("DEFAULT", "CCFee", 0);
@@ -344,7 +343,6 @@ namespace Wpf.Ui.Gallery.Views.Windows
                 app.Properties["payonly"] = cbPayOnly.IsChecked.ToString();
                 app.Properties["tendered"] = tbTendered.Text;
                 app.Properties["paymenttype"] = "CREDITCARD";
-                app.Properties["closetype"] = "close";
                 app.Properties["cashdate"] = dpDate.SelectedDate.ToString();
                 double _dCredit = double.Parse(tbTendered.Text);
                 double _dCCFee = MyInicc.GetDoubleValue("DEFAULT", "CCFee", 0);
@@ -495,6 +493,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
                     }
                 }
             }
+            // Only an approved card gets here, so only then is the payment reported as done.
+            app.Properties["closetype"] = "close";
 
             // Change is worked out only when no card fee is configured. With a fee, the receipt
             // shows 0.00 change and paymentamount keeps the value set above.
