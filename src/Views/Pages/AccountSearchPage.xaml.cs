@@ -412,6 +412,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // The one-second pause gives the status text time to be redrawn and seen between
                 // accounts. It also adds roughly one second per account to the run.
                 await Task.Delay(1000);
+                // Cancel on the wait window stops the batch before the next account is charged.
+                if (waitWindow.IsCanceled) break;
                 // Only a positive balance with a non-empty stored token is charged. Accounts with
                 // zero or negative balances, or with no CCARD, are skipped and get no AR row at
                 // all.
