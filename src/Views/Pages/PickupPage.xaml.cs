@@ -195,7 +195,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             strSelectCommandText = "SELECT ID, " +
                                     "CASE WHEN STATUS = 'R' THEN 'True' ELSE 'False' END AS SELECTED, ORDERNO, NAME, STATUS, ACCT, ROUTE," +
                                     "CONVERT(VARCHAR, DATEIN, 101)   AS DATEIN, CONVERT(VARCHAR, DATEOUT, 101)  AS DATEOUT, QTY, " +
-                                    " AMT,  AMTPAID,AMT-AMTPAID  AS DUE, LOCATION, STORE,CONVERT(VARCHAR, PAIDDATE, 101)  as PAIDDATE,PAIDTYPE,CLASS,DISCOUNT,TAX from INVOICE ";
+                                    " AMT,  AMTPAID,AMT-AMTPAID  AS DUE, LOCATION, STORE,CONVERT(VARCHAR, PAIDDATE, 101)  as PAIDDATE,PAIDTYPE,CLASS,DISCOUNT,TAX,GUID from INVOICE ";
             if (strStatus == "30")
             {
                 strSelectCommandText = strSelectCommandText + " where ACCT = '" + EscapeSql(ViewModel.dataCustomerCollection.GetColumnByName("ACCT")) + "' AND STORE = '" + Globals.StoreNo + "'  and cast(datein as date) > cast(getdate() - 30 as date)  order by ORDERNO ";
