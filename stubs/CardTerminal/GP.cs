@@ -21,11 +21,11 @@ namespace Wpf.Ui.Gallery
             return false;
         }
 
-        /// <summary>No gateway can make the token permanent, so the temporary token is kept.</summary>
+        /// <summary>No gateway can make the token permanent, so no token is returned.</summary>
         public string GetAuthPermanentToken(string description)
         {
             Globals.paymentresponse = description + " declined: " + NoGateway;
-            return Globals.token;
+            return "";
         }
 
         public Task CancelPaymentAsync()
