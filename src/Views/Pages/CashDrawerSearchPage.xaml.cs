@@ -57,20 +57,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
             this.SizeChanged += OnWindowSizeChanged;
 
 
-            if (!Globals.Keyboard)
-            {
+                // The on-screen keyboard stays hidden: this page has no box for its keys to type
+                // into. The grid height leaves 400 px for the rest of the page.
                 KeyboardGrid.Visibility = Visibility.Hidden;
-                // The grid height leaves 400 px for the rest of the page, or 500 px when the
-                // on-screen keyboard is shown. The same pair is used on resize and when the
-                // keyboard is toggled.
                 dgGridSearch.Height = ((Window)Application.Current.MainWindow).Height-400;
-            }
-            else
-            {
-                KeyboardGrid.Visibility = Visibility.Visible;
-                dgGridSearch.Height = ((Window)Application.Current.MainWindow).Height - 500;
-            }
-                ;
 
             statusLabel = SyncStatus;
 

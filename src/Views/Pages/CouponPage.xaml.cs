@@ -113,6 +113,13 @@ public partial class CouponPage: INavigableView<DashboardViewModel>
 
     private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
     {
+        // The key's text is appended to the focused box, the one the Del key works on.
+        IInputElement selectedControl = FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[0]);
+        Keyboard.Focus(selectedControl);
+        if (sender is Border border && border.Child is System.Windows.Controls.TextBlock key && selectedControl is TextBox textBox)
+        {
+            textBox.Text = textBox.Text + (key.Text == "Space" ? " " : key.Text);
+        }
     }
 
     private void Button_Click_Cancel(object sender, RoutedEventArgs e)

@@ -275,6 +275,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused box, the one the Del key works on.
+            IInputElement wnd = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+            System.Windows.Input.Keyboard.Focus(wnd);
+            if (sender is Border border && wnd is TextBox o)
+                o.Text = o.Text + border.Tag.ToString();
         }
 
         private void Button_Click_Cancel(object sender, RoutedEventArgs e)

@@ -108,6 +108,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused box, the one the Del key works on.
+            System.Windows.IInputElement focused_element = System.Windows.Input.FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[0]);
+            System.Windows.Input.Keyboard.Focus(focused_element);
+            if (sender is System.Windows.Controls.Border border && focused_element is System.Windows.Controls.TextBox tb)
+                tb.Text = tb.Text + border.Tag.ToString();
         }
 
         private void Button_Click_Cancel(object sender, RoutedEventArgs e)

@@ -119,6 +119,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused box of the main window, as the Del key does.
+            IInputElement x = FocusManager.GetFocusedElement((App.Current).Windows[0]);
+            System.Windows.Input.Keyboard.Focus(x);
+            if (sender is Border border && x is TextBox)
+                ((TextBox)x).Text = ((TextBox)x).Text + border.Tag.ToString();
         }
 
         private void Button_Click_Cancel(object sender, RoutedEventArgs e)

@@ -140,6 +140,11 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
     }
     private void assignbuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
+        // The key's Tag is appended to the focused box, the one the Del key works on.
+        IInputElement element = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+        System.Windows.Input.Keyboard.Focus(element);
+        if (sender is Border border && element is System.Windows.Controls.TextBox textBox)
+            textBox.Text = textBox.Text + border.Tag.ToString();
     }
     private void Button_Click_Cancel(object sender, RoutedEventArgs e)
     {

@@ -258,6 +258,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused text box, the one the Del key works on.
+            IInputElement currentFocus = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+            Keyboard.Focus(currentFocus);
+            if (sender is Border border && currentFocus is System.Windows.Controls.TextBox txtbox)
+                txtbox.Text = txtbox.Text + border.Tag.ToString();
         }
         private void Button_Click_Cancel(object sender, RoutedEventArgs e)
         {

@@ -180,6 +180,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused box of the main window, as the Back key
+            // does; the Enter key types nothing.
+            IInputElement textboxcontrol = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+            Keyboard.Focus(textboxcontrol);
+            if (sender is Border border && border.Tag.ToString() != "Enter" && textboxcontrol is System.Windows.Controls.TextBox add_box)
+                add_box.Text = add_box.Text + border.Tag.ToString();
         }
         private void Button_Click_Cancel(object sender, RoutedEventArgs e)
         {

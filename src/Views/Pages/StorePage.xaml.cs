@@ -126,6 +126,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused box, the one the Del key works on.
+            IInputElement cntrl = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+            System.Windows.Input.Keyboard.Focus(cntrl);
+            if (sender is Border border && cntrl is System.Windows.Controls.TextBox text)
+                text.Text = text.Text + border.Tag.ToString();
         }
 
         private void Button_Click_Cancel(object sender, EventArgs e)

@@ -46,16 +46,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
             KeyboardGrid.Visibility = Visibility.Hidden;
 
             SizeChanged += OnWindowSizeChanged;
-            if (!Globals.Keyboard)
-            {
+                // The on-screen keyboard stays hidden: this page has no box for its keys to type into.
                 KeyboardGrid.Visibility = Visibility.Hidden;
                 dgGridSearch.Height = Application.Current.MainWindow.Height - 370;
-            }
-            else
-            {
-                KeyboardGrid.Visibility = Visibility.Visible;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 470;
-            }
 
             IsVisibleChanged += YourPage_IsVisibleChanged;
             if (ViewModel.dataCollectionInvoiceHistory != null && ViewModel.dataCollectionInvoiceHistory.columns != null && ViewModel.dataCollectionInvoiceHistory.dt != null)

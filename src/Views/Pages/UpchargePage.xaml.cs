@@ -167,6 +167,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, MouseButtonEventArgs e)
         {
+            // The key's text is appended to the focused box, the one the Del key works on.
+            IInputElement controlfocus = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+            Keyboard.Focus(controlfocus);
+            if (sender is Border border && border.Child is TextBlock key && controlfocus is TextBox textBox)
+                textBox.Text = textBox.Text + (key.Text == "Space" ? " " : key.Text);
         }
 
         #endregion
