@@ -672,7 +672,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void Button_Click_DCPriceDelete(object sender, RoutedEventArgs e)
         {
             dataCollectionPriceListGrid.DeleteRow();
-            if (dgGrid.SelectedCells[0].IsValid)
+            if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
             {
                 dataCollectionPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                 dataCollectionPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
@@ -710,7 +710,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (dataCollectionPriceListGrid.Save())
             {
-                if (dgGrid.SelectedCells[0].IsValid)
+                if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
                 {
                     dataCollectionPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                     dataCollectionPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
@@ -754,7 +754,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void Button_Click_SubItemDCPriceDelete(object sender, RoutedEventArgs e)
         {
             dataCollectionSubItemPriceListGrid.DeleteRow();
-            if (dgGrid.SelectedCells[0].IsValid)
+            if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
             {
                 dataCollectionSubItemPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                 dataCollectionSubItemPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
@@ -774,7 +774,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (dataCollectionSubItemPriceListGrid.Save())
             {
-                if (dgGrid.SelectedCells[0].IsValid)
+                if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
                 {
                     dataCollectionSubItemPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                     dataCollectionSubItemPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
