@@ -212,8 +212,7 @@ public partial class CouponPage: INavigableView<DashboardViewModel>
     }
     private void deletebuttontosearh(object sender, MouseButtonEventArgs e)
     {
-        // The focused control is read from the fourth open window, so this throws when fewer than
-        // three other windows are open.
+        // The focused control is read from the main window.
         IInputElement selectedControl = FocusManager.GetFocusedElement(System.Windows.Application.Current.Windows[0]);
         Keyboard.Focus(selectedControl);
         if (selectedControl is TextBox textBox && textBox.Text.Length > 0)

@@ -419,8 +419,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void deletebuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            // Focus is read from the third open application window, so this relies on the window
-            // order; if that window has no focused TextBox nothing is deleted.
+            // Focus is read from the main window; if it has no focused TextBox nothing is deleted.
             IInputElement wnd = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             System.Windows.Input.Keyboard.Focus(wnd);
             var o = wnd as TextBox;
