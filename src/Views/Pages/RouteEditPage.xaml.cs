@@ -219,6 +219,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     // SetSearchGrid. Changing that column list moves these indexes.
                     dataCollection.Parameter2 = ((DataRowView)index.Item).Row.ItemArray[0].ToString();
                     route = ((DataRowView)index.Item).Row.ItemArray[1].ToString();
+                    // The hotel reports read the route from the application properties.
+                    Application.Current.Properties["route"] = route;
                     OpenFormData();
 
                 }
@@ -335,8 +337,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void Button_Click_PrintHotelInvoice(object sender, RoutedEventArgs e)
         {
 
-            // The reports depend on the route stored in the application properties, not on the row
-            // selected in this grid, so they are blocked until that value is set.
+            // The reports read the route stored in the application properties, which picking a
+            // hotel in this grid sets, so they are blocked until that value is set.
             if (Application.Current.Properties["route"] == null ||
                 Application.Current.Properties["route"].ToString() == "")
             {
