@@ -275,6 +275,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void assignbuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            // The key's Tag is appended to the focused box, the one the Del key works on.
+            IInputElement wnd = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
+            System.Windows.Input.Keyboard.Focus(wnd);
+            if (sender is Border border && wnd is TextBox o)
+                o.Text = o.Text + border.Tag.ToString();
         }
 
         private void Button_Click_Cancel(object sender, RoutedEventArgs e)
@@ -414,8 +419,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void deletebuttontosearh(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            // Focus is read from the third open application window, so this relies on the window
-            // order; if that window has no focused TextBox nothing is deleted.
+            // Focus is read from the main window; if it has no focused TextBox nothing is deleted.
             IInputElement wnd = System.Windows.Input.FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             System.Windows.Input.Keyboard.Focus(wnd);
             var o = wnd as TextBox;
@@ -667,7 +671,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void Button_Click_DCPriceDelete(object sender, RoutedEventArgs e)
         {
             dataCollectionPriceListGrid.DeleteRow();
-            if (dgGrid.SelectedCells[0].IsValid)
+            if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
             {
                 dataCollectionPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                 dataCollectionPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
@@ -705,7 +709,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (dataCollectionPriceListGrid.Save())
             {
-                if (dgGrid.SelectedCells[0].IsValid)
+                if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
                 {
                     dataCollectionPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                     dataCollectionPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
@@ -749,7 +753,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void Button_Click_SubItemDCPriceDelete(object sender, RoutedEventArgs e)
         {
             dataCollectionSubItemPriceListGrid.DeleteRow();
-            if (dgGrid.SelectedCells[0].IsValid)
+            if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
             {
                 dataCollectionSubItemPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                 dataCollectionSubItemPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
@@ -769,7 +773,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (dataCollectionSubItemPriceListGrid.Save())
             {
-                if (dgGrid.SelectedCells[0].IsValid)
+                if (dgGrid.SelectedCells.Count > 0 && dgGrid.SelectedCells[0].IsValid)
                 {
                     dataCollectionSubItemPriceListGrid.Parameter2 = dataCollection.GetColumnByName("CLASS");
                     dataCollectionSubItemPriceListGrid.Parameter3 = dataCollection.GetColumnByName("CODE");
