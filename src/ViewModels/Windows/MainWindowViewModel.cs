@@ -370,7 +370,6 @@ public partial class MainWindowViewModel : ObservableObject
                     writer.Write(HexToAscii('1', 'b'));
                     writer.Write(HexToAscii('6', '4'));
                     writer.Write(HexToAscii('3', '1'));
-                    ticketsCollection.SetCurrentRecord(i);
                     // Classes flagged NOTAGS still get the printer control sequence but no tag
                     // text, which leaves a blank label.
                     if (classCollection.GetColumnBooleanByName("NOTAGS", "CODE", ticketsCollection.GetColumnByName("CLASS")) != true)
@@ -453,7 +452,6 @@ public partial class MainWindowViewModel : ObservableObject
                     wr.Write(HexToAscii('1', 'b'));
                     wr.Write(HexToAscii('6', '4'));
                     wr.Write(HexToAscii('3', '1'));
-                    ticketsCollection.SetCurrentRecord(i);
                     if (classCollection.GetColumnBooleanByName("NOTAGS", "CODE", ticketsCollection.GetColumnByName("CLASS")) != true)
                     {
                         wr.Write(ticketsCollection.GetColumnByName("CLASS") + "-" + ticketsCollection.GetColumnByName("ORDERNO") + " " + garmentTag + " " + ticketsCollection.GetColumnByName("DATEOUT").Substring(0, 4) + "(" + MAXLINE.ToString() + ")");
