@@ -49,7 +49,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             OpenData();
             // The setting defaults to false when the key is absent, which leaves the token button
             // enabled.
-            IniFileHidden objIniFile = new IniFileHidden(@"c:\\ellebex\\cc");
+            IniFileHidden objIniFile = new IniFileHidden(@"c:\\follow2\\cc");
             bool bUsesStripe = objIniFile.GetBooleanValue("DEFAULT", "USESTRIPE", false);
             // With the flag set, the box holds a customer ID and the token button is turned off.
             if (bUsesStripe)

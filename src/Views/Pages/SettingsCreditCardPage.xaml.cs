@@ -32,7 +32,7 @@ public partial class SettingsCreditCardPage : Page, INavigableView<SettingsViewM
         // MyIni must be assigned before any Text below is set. Setting Text raises TextChanged,
         // and those handlers write through MyIni, so each loaded value is saved straight back to
         // the file.
-        MyIni = new IniFileHidden("c:\\\\ellebex\\cc");
+        MyIni = new IniFileHidden("c:\\\\follow2\\cc");
 
 
         // Setting IsChecked in code does not raise Click, so loading the switches does not write

@@ -19,7 +19,7 @@ public partial class CreditCardWindow : IWindow
     public CreditCardWindow()
     {
         InitializeComponent();
-        IniFileHidden iniHidden = new IniFileHidden(@"c:\\posapp2\cc");
+        IniFileHidden iniHidden = new IniFileHidden(@"c:\\follow2\cc");
         string key = iniHidden.GetValue("DEFAULT", "XGPApiKey", "");
          webView.Source = new Uri("https://pos-vendor.example/PayFields.html?key=" + key);
     }
