@@ -34,7 +34,7 @@ namespace Wpf.Ui.Gallery
                 var request = new TransactionRequest
                 {
                     Amount = amount,
-                    PaymentMethodNonce = nonce,
+                    PaymentMethodToken = nonce,
                     Options = new TransactionOptionsRequest
                     {
                         SubmitForSettlement = true

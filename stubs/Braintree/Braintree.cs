@@ -26,7 +26,7 @@ namespace Braintree
     public class TransactionRequest
     {
         public decimal Amount { get; set; }
-        public string PaymentMethodNonce { get; set; }
+        public string PaymentMethodToken { get; set; }
         public TransactionOptionsRequest Options { get; set; }
     }
 
