@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Security;
@@ -158,7 +159,7 @@ namespace Wpf.Ui.Gallery
 			var gwRequest = @"<GatewayRequest><SpecVersion>XWeb3.7</SpecVersion><XWebID>" + XmlText(t.XWebID) + "</XWebID><TerminalID>" +
 			                XmlText(t.TerminalID) + "</TerminalID><AuthKey>" + XmlText(t.AuthKey) + "</AuthKey><POSType>PC</POSType>" +
 			                "<PinCapabilities>FALSE</PinCapabilities><TrackCapabilities>BOTH</TrackCapabilities><TransactionType>CreditSaleTransaction</TransactionType>" +
-			                "<CustomerPresent>FALSE</CustomerPresent><CardPresent>FALSE</CardPresent><Amount>" + t.Amount.ToString() + "</Amount>" +
+			                "<CustomerPresent>FALSE</CustomerPresent><CardPresent>FALSE</CardPresent><Amount>" + t.Amount.ToString(CultureInfo.InvariantCulture) + "</Amount>" +
 			                "<InvoiceNumber>" + XmlText(t.InvoiceNumber) + "</InvoiceNumber><ZipCode>" + XmlText(t.Zip) + "</ZipCode>" +
 			                "<CustomerName>" + XmlText(t.Name) + "</CustomerName><Alias>" + XmlText(t.CardNumber) + "</Alias><ECI>2</ECI></GatewayRequest>";
 
