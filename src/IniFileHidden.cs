@@ -112,6 +112,7 @@ namespace Wpf.Ui.Gallery
                 sectionDict.TryGetValue(key, out var value))
             {
                 if (value.ToLower() == "true") return true;
+                if (value.ToLower() == "false") return false;
             }
             return defaultValue;
         }
