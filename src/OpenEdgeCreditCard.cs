@@ -95,8 +95,8 @@ namespace Wpf.Ui.Gallery
             Console.WriteLine("Sending Card for Processing");
             string strRequest = "<GatewayRequest><SpecVersion>XWeb3.7</SpecVersion><XWebID>" + t.XWebID + "</XWebID><TerminalID>" + t.TerminalID + "</TerminalID><AuthKey>" + t.AuthKey + "</AuthKey><POSType>PC</POSType>" +
                                 "<PinCapabilities>FALSE</PinCapabilities><TrackCapabilities>BOTH</TrackCapabilities><TransactionType>CreditSaleTransaction</TransactionType>" +
-                                "<CustomerPresent>FALSE</CustomerPresent><CardPresent>FALSE</CardPresent><Amount>" + t.Amount.ToString() + "</Amount><InvoiceNumber>" + t.InvoiceNumber + "</InvoiceNumber>" +
-                                "<ZipCode>" + t.Zip + "</ZipCode><CustomerName>" + t.Name + "</CustomerName><Alias>" + t.CardNumber + "</Alias><ECI>2</ECI></GatewayRequest>";
+                                "<CustomerPresent>FALSE</CustomerPresent><CardPresent>FALSE</CardPresent><Amount>" + t.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture) + "</Amount><InvoiceNumber>" + System.Security.SecurityElement.Escape(t.InvoiceNumber) + "</InvoiceNumber>" +
+                                "<ZipCode>" + System.Security.SecurityElement.Escape(t.Zip) + "</ZipCode><CustomerName>" + System.Security.SecurityElement.Escape(t.Name) + "</CustomerName><Alias>" + System.Security.SecurityElement.Escape(t.CardNumber) + "</Alias><ECI>2</ECI></GatewayRequest>";
             string url = "https://gw.t3secure.net/x-chargeweb.dll";
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
