@@ -44,7 +44,7 @@ namespace Wpf.Ui.Gallery
             {
                 connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + Globals.DBSQLLocalConnection + ";");
                 LoadTable(tablename);
-                connectionTransaction = new SqlConnection(Globals.DBSQLLocalConnection);
+                connectionTransaction = new SqlConnection();
             }
             else
             {
@@ -360,12 +360,14 @@ namespace Wpf.Ui.Gallery
             {
                 colString = "";
                 valString = "";
+                guidstr = "";
                 for (int a = 0; a < app.dt.Columns.Count; a++)
                 {
                     string val = "";
                     val = app.dt.Rows[i][server.dt.Columns[a].ColumnName.ToString()].ToString();
                     if (server.dt.Columns[a].ColumnName.ToString().ToLower() != "id")
                     {
+                        if (server.dt.Columns[a].ColumnName.ToString().ToLower() == "guid") guidstr = val;
                         if (val.Contains("'"))
                         {
                             val = val.Replace("'", "''");
@@ -542,7 +544,7 @@ namespace Wpf.Ui.Gallery
         public bool GetColumnBooleanByName(string columnName)
         {
             {
-                if ((dt.Rows[0][columnName].ToString().ToLower() == "true") || (dt.Rows[0][columnName].ToString().ToLower() == "0"))
+                if ((dt.Rows[0][columnName].ToString().ToLower() == "true") || (dt.Rows[0][columnName].ToString().ToLower() == "1"))
                 {
                     return true;
                 }
@@ -658,6 +660,7 @@ namespace Wpf.Ui.Gallery
                     {
                         int RowsAffected = cmd.ExecuteNonQuery();
                     }
+                    PrimeKeyValue = localConnection.LastInsertRowId.ToString();
                     if (Globals.Replicate)
                     {
                         string quoteSql = sql.Replace("'", "''");
@@ -710,8 +713,18 @@ namespace Wpf.Ui.Gallery
             using (SQLiteConnection localConnection = new SQLiteConnection("Data Source=" + Globals.DBSQLLocalConnection + ";"))
             {
                 string sql = "DELETE FROM " + TableName + " WHERE " + PrimeKey + " = @PrimeKeyValue AND " + getStoreCondition();
-                string sqlGUID = "DELETE FROM " + TableName + " WHERE GUID = '" + GetColumnByName("GUID") + "'";
+                string rowGUID = "";
                 localConnection.Open();
+                if (Globals.Replicate)
+                {
+                    using (SQLiteCommand cmdGUID = new System.Data.SQLite.SQLiteCommand("SELECT GUID FROM " + TableName + " WHERE " + PrimeKey + " = @PrimeKeyValue AND " + getStoreCondition(), localConnection))
+                    {
+                        cmdGUID.Parameters.AddWithValue("@PrimeKeyValue", strID ?? "");
+                        object guidValue = cmdGUID.ExecuteScalar();
+                        if (guidValue != null) rowGUID = guidValue.ToString();
+                    }
+                }
+                string sqlGUID = "DELETE FROM " + TableName + " WHERE GUID = '" + rowGUID + "'";
                 using (SQLiteCommand cmd = new System.Data.SQLite.SQLiteCommand(sql, localConnection))
                 {
                     cmd.Parameters.AddWithValue("@PrimeKeyValue", strID ?? "");
@@ -870,6 +883,7 @@ namespace Wpf.Ui.Gallery
             }
             catch (Exception ex)
             {
+                return false;
             }
             finally
             {
@@ -945,6 +959,7 @@ namespace Wpf.Ui.Gallery
             }
             catch (Exception ex)
             {
+                return false;
             }
             finally
             {
