@@ -663,7 +663,7 @@ namespace Wpf.Ui.Gallery
                                         try
                                         {
                                             DateTime outDate;
-                                            if (DateTime.TryParseExact(cellvalue, "yyyy-MM-dd h:mm:ss tt",
+                                            if (DateTime.TryParseExact(cellvalue, new[] { "M/d/yyyy h:mm:ss tt", "MM/dd/yyyy h:mm:ss tt", "yyyy-MM-dd h:mm:ss tt", "yyyy-MM-dd" },
                                                                               CultureInfo.InvariantCulture,
                                                                               DateTimeStyles.None, out outDate))
                                             {
@@ -1069,7 +1069,7 @@ namespace Wpf.Ui.Gallery
                     if (dt.Rows[i][fieldname].ToString().ToLower() == value.ToLower())
                     {
                         dt.Rows[i][columnName] = savevalue;
-                        if (!DoNotSaveChange)
+                        if (DoNotSaveChange)
                             prevcolumnvalue[columnName] = savevalue;
                         break;
                     }
@@ -1481,8 +1481,7 @@ namespace Wpf.Ui.Gallery
                             }
                             if (dt.Columns[i].ColumnName.ToString().ToLower() == "guid")
                             {
-                                Guid g = Guid.NewGuid();
-                                dt.Rows[CurrentRow][i] = g.ToString();
+                                dt.Rows[CurrentRow][i] = guid;
                             }
 
                             if (dt.Columns[i].ColumnName.ToString().ToLower() == "user" && cellvalue.Trim() != "")
@@ -1525,9 +1524,8 @@ namespace Wpf.Ui.Gallery
                             }
                             else if (dt.Columns[i].ColumnName.ToString().ToLower() == "guid")
                             {
-                                Guid g = Guid.NewGuid();
                                 columns += ",GUID";
-                                dt.Rows[CurrentRow][i] = g.ToString();
+                                dt.Rows[CurrentRow][i] = guid;
                             }
                             else if (columntypes[i].ToLower() == "bit")
                             {
@@ -1550,9 +1548,11 @@ namespace Wpf.Ui.Gallery
                     string query = "INSERT INTO " + TableName + " (" + columns + ") VALUES (" + values + ")";
                     if (connection.State == System.Data.ConnectionState.Closed)
                         connection.Open();
-                    using (SqlCommand command = new SqlCommand(query, connection))
+                    using (SqlCommand command = new SqlCommand(query + "; SELECT SCOPE_IDENTITY();", connection))
                     {
-                        int rows = command.ExecuteNonQuery();
+                        object newId = command.ExecuteScalar();
+                        if (newId != null && newId != DBNull.Value && dt.Columns.Contains(PrimeKey))
+                            dt.Rows[CurrentRow][PrimeKey] = newId.ToString();
                         if (Globals.Replicate && query != "")
                         {
                             string sqlformattedText = query.Replace("'", "''");
@@ -1959,7 +1959,7 @@ namespace Wpf.Ui.Gallery
             if (dtCache != null)
             {
                 dt = dtCache.Copy();
-                dt.DefaultView.RowFilter = "( (" + argColumn1 + " LIKE '%" + argValue1 + "%' OR " + argColumn1 + " = '' ) AND (" + argColumn2 + " LIKE '%" + argValue2 + "%' OR " + argColumn2 + " = '' ))";
+                dt.DefaultView.RowFilter = "( (" + argColumn1 + " LIKE '%" + (argValue1 ?? "").Replace("'", "''") + "%' OR " + argColumn1 + " = '' ) AND (" + argColumn2 + " LIKE '%" + (argValue2 ?? "").Replace("'", "''") + "%' OR " + argColumn2 + " = '' ))";
                 dt = dt.DefaultView.ToTable();
             }
             else
