@@ -55,9 +55,9 @@ public partial class DashboardViewModel : ObservableObject
     {
 		TableDataAccessSQLServerPage dataC = new TableDataAccessSQLServerPage("INVOICEHISTORY", "ID");
 		Guid guid = System.Guid.NewGuid();
-		// Local time in the current culture's default format, so the stored text follows the
-		// machine's regional settings.
-		string todayDate = DateTime.Now.ToString();
+		// Local time in an ISO 8601 format, so the text reads the same whatever the machine's
+		// regional settings.
+		string todayDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		// Every text value except the store number and the date passes through SqlText; the store
 		// number goes in unquoted, as a number.
 		string _SQLString = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + SqlText(acct) + "','" + SqlText(orderno) + "','" + todayDate + "','" + SqlText(comment) + "','" + SqlText(Globals.UserID.ToString()) + "','1','" + guid.ToString() + "','" + SqlText(change) + "')";
@@ -175,7 +175,7 @@ public partial class DashboardViewModel : ObservableObject
 
 					// Groups are matched by their visible caption, so renaming a group stops its
 					// sub-items being toggled.
-					if (x.Content == "Counter Duties")
+					if ((x.Content as string) == "Counter Duties")
 					{
 						idx = 0;
 						
@@ -199,7 +199,7 @@ public partial class DashboardViewModel : ObservableObject
 							}
 					}
 
-					if (x.Content == "Back Office")
+					if ((x.Content as string) == "Back Office")
 					{
 						idx = 0;
 						foreach (Wpf.Ui.Controls.NavigationViewItem menu in x.MenuItems)
@@ -224,7 +224,7 @@ public partial class DashboardViewModel : ObservableObject
 					}
 
 
-					if (x.Content == "Utilities")
+					if ((x.Content as string) == "Utilities")
 					{
 						idx = 0;
 
