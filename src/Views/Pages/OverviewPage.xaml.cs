@@ -26,17 +26,17 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // The list box takes the page height minus a fixed 400 for the tile rows and buttons;
-            // on a page 900 high it gets 500. Below 400 the result is negative, and WPF rejects a
+            // on a page 900 high it gets 500. Below 400 the result is held at 0, since WPF rejects a
             // negative Height.
-            TicketStatusTextBox.MaxHeight = ActualHeight - 400;
-            TicketStatusTextBox.Height = ActualHeight - 400;
+            TicketStatusTextBox.MaxHeight = Math.Max(0, ActualHeight - 400);
+            TicketStatusTextBox.Height = Math.Max(0, ActualHeight - 400);
         }
 
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Same sizing as on load, so the list keeps filling the page as the window is resized.
-            TicketStatusTextBox.MaxHeight = ActualHeight - 400;
-            TicketStatusTextBox.Height = ActualHeight - 400;
+            TicketStatusTextBox.MaxHeight = Math.Max(0, ActualHeight - 400);
+            TicketStatusTextBox.Height = Math.Max(0, ActualHeight - 400);
         }
 
 
