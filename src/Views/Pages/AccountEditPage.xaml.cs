@@ -171,6 +171,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // anything is written.
             bool CloseAcountWhenPaid = false;
             CloseAcountWhenPaid = Globals.ApplyPayment;
+            bool arRowSaved = !CloseAcountWhenPaid;
 
             if (CloseAcountWhenPaid)
             {
@@ -294,9 +295,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     }
 
                     // For example, 15 left over after all tickets are closed stores AMTPAID 15.00
-                    // and DUE -15.00.
-                    dataCollectionAR.SetColumnByName("DUE", (amttobepaid * -1).ToString("F2"));
+                    // and DUE 0.00.
+                    dataCollectionAR.SetColumnByName("DUE", "0.00");
                     dataCollectionAR.Save();
+                    arRowSaved = true;
                 }
 
             }
@@ -335,9 +337,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             // Reads the highest AR ID for this account and store and writes it into the cash box
             // row's ORDERNO. Delete relies on this link to remove the cash box row that goes with
-            // an AR row. The ID belongs to the row saved above only when a row was saved in this
-            // call.
-            double newid = dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlEscape(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC");
+            // an AR row. When no AR row was saved in this call, ORDERNO is 0 and links to no AR
+            // row.
+            double newid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlEscape(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
 
 
 
@@ -402,6 +404,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
             window.ButtonCard.Visibility = Visibility.Hidden;
             window.ButtonNoMoneyDue.Visibility = Visibility.Hidden;
             window.ShowDialog();
+
+            if (Application.Current.Properties["closetype"]?.ToString() == "cancel")
+            {
+                window.Close();
+                return;
+            }
 
             //now save a record
             dataCollectionAR.AddNewRecord();
@@ -519,12 +527,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     }
                     // AR and cash box rows are written only after the processor reports success.
                     // If the user answers No to the mode question, the card has already been
-                    // charged but nothing is recorded here.
+                    // charged, so the payment is still recorded using the AR settings.
                     if (apaid)
                     {
 
                         bool CloseAcountWhenPaid = false;
                         CloseAcountWhenPaid = Globals.ApplyPayment;
+                        bool arRowSaved = !CloseAcountWhenPaid;
 
                         if (CloseAcountWhenPaid)
                         {
@@ -532,7 +541,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                             if (ans == MessageBoxResult.No)
                             {
-                                return;
+                                Utility.ShowAlert("The card has already been charged, so the payment is recorded using the current AR Settings.");
                             }
                         }
                         else
@@ -541,7 +550,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                             if (ans == MessageBoxResult.No)
                             {
-                                return;
+                                Utility.ShowAlert("The card has already been charged, so the payment is recorded using the current AR Settings.");
                             }
                         }
 
@@ -618,10 +627,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
                                 dataCollectionAR.SetColumnByName("REFERENCE", Application.Current.Properties["paymenttype"].ToString().ToUpper() + " " + Application.Current.Properties["lastapprovalcode"].ToString());
 
 
-                                // Unlike the cash or check path, the leftover credit row here
-                                // keeps DUE at 0.00.
+                                // As in the cash or check path, the leftover credit row keeps
+                                // DUE at 0.00.
                                 dataCollectionAR.SetColumnByName("DUE", "0.00");
                                 dataCollectionAR.Save();
+                                arRowSaved = true;
                             }
 
                         }
@@ -649,8 +659,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         }
 
                         // This works the same way as the cash path: the highest AR ID for the
-                        // account becomes the cash box ORDERNO.
-                        double newid = dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlEscape(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC");
+                        // account becomes the cash box ORDERNO, or 0 when no AR row was saved.
+                        double newid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlEscape(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
 
 
 

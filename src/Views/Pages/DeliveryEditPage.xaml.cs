@@ -399,6 +399,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
             mySettingsWindow.dTotal = 0;
             // Show the settings window
             mySettingsWindow.ShowDialog();
+            if (Application.Current.Properties["closetype"]?.ToString() == "cancel")
+            {
+                return;
+            }
             dataCollectionAR.AddNewRecord();
             dataCollectionAR.SetColumnByName("ACCT", dataCollection.GetColumnByName("ACCT").ToString());
             dataCollectionAR.SetColumnByName("STORENO", Globals.StoreNo);
