@@ -20,6 +20,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
     private int gridoffset = 350;
 
+    private string loadedOrderNo = null;
+
     public AssignLocationPage(DashboardViewModel viewModel)
     {
       // This is set before the other steps, so shared code can tell which page is active.
@@ -131,12 +133,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
         // These first assignments skip the 100 px floor, and the block below repeats the sizing
         // with the floor. Fixing the height this way means the grid does not track the window,
         // which is why this page hooks SizeChanged.
-        dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
+        dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - gridoffset);
       }
       else
       {
         KeyboardGrid.Visibility = Visibility.Visible;
-        dgGrid.Height = Application.Current.MainWindow.Height - (this.gridoffset + 130);
+        dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - (this.gridoffset + 130));
       }
       if (KeyboardGrid.Visibility == Visibility.Visible)
       {
@@ -191,6 +193,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         if (dataCollectionGrid.FoundRows())
         {
+          loadedOrderNo = OrderNo;
           Pieces.Text = dataCollectionGrid.GetColumnByName("QTY");
           // Keep PLANT in the location box in send-to-plant mode; otherwise clear the location
           // left from the previous ticket.
@@ -242,9 +245,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
     {
       string OrderNo = tbOrderNoSearch.Text;
 
-      // Every action works on whatever row the last search loaded, not on the ticket number now in
-      // the box; if no search found a row, it logs "Not Found" and beeps instead of saving.
-      if (dataCollectionGrid.FoundRows())
+      // Assign works on the row the last search loaded, only while the box still holds that ticket
+      // number; otherwise it logs "Not Found" and beeps instead of saving.
+      if (dataCollectionGrid.FoundRows() && OrderNo == loadedOrderNo)
       {
         // The change log is written before the row is saved, so the log entry stands even if Save
         // does not persist.
@@ -295,6 +298,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
 
         tbOrderNoSearch.Text = "";
+        loadedOrderNo = null;
         // The PLANT location is kept while "Send to Plant" is checked, so that several tickets can
         // be sent in a row.
         if (sendplant.IsChecked != true)
@@ -322,7 +326,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
       string OrderNo = tbOrderNoSearch.Text;
 
-      if (dataCollectionGrid.FoundRows())
+      if (dataCollectionGrid.FoundRows() && OrderNo == loadedOrderNo)
       {
         dataCollectionGrid.SetColumnByName("DATESLOTTED", DateTime.Now.ToString("yyyy-MM-dd h:mm:ss tt"));
         dataCollectionGrid.SetColumnByName("LOCATION", tbLOCATION.Text.ToString());
@@ -360,7 +364,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
       string OrderNo = tbOrderNoSearch.Text;
 
-      if (dataCollectionGrid.FoundRows())
+      if (dataCollectionGrid.FoundRows() && OrderNo == loadedOrderNo)
       {
         dataCollectionGrid.SetColumnByName("DATESLOTTED", DateTime.Now.ToString("yyyy-MM-dd h:mm:ss tt"));
         dataCollectionGrid.SetColumnByName("LOCATION", tbLOCATION.Text.ToString());
