@@ -173,12 +173,12 @@ public partial class CouponPage: INavigableView<DashboardViewModel>
         if (this.KeyboardGrid.Visibility == Visibility.Visible)
         {
             this.KeyboardGrid.Visibility = Visibility.Hidden;
-            this.dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - gridoffset;
+            if (Application.Current.MainWindow.Height - gridoffset >= 0) this.dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - gridoffset;
         }
         else
         {
             this.KeyboardGrid.Visibility = Visibility.Visible;
-            this.dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - (gridoffset + 130);
+            if (Application.Current.MainWindow.Height - (gridoffset + 130) >= 0) this.dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - (gridoffset + 130);
         }
         if (this.KeyboardGrid.Visibility == Visibility.Visible)
         {
