@@ -310,7 +310,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // Removes the last character from the focused TextBox in the main window.
                 var Focused_Element = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
                 Keyboard.Focus(Focused_Element);
-                if (Focused_Element as TextBox != null)
+                if (Focused_Element as TextBox != null && ((TextBox)Focused_Element).Text.Length > 0)
                 {
                     ((TextBox)Focused_Element).Text = ((TextBox)Focused_Element).Text.Substring(0, ((TextBox)Focused_Element).Text.Length - 1);
                 }
@@ -415,6 +415,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollection.ExecuteSQL(sSQL);
                         sSQL = "UPDATE CUSTOMER SET ACCT = '" + SqlText(System.Windows.Application.Current.Properties["QUESTIONANSWER2"]) + "' WHERE STORE = " + Globals.StoreNo + " AND ACCT = '" + SqlText(System.Windows.Application.Current.Properties["QUESTIONANSWER1"]) + "'";
                         dataCollection.ExecuteSQL(sSQL);
+                        dataCollection.SetColumnByName("ACCT", System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString());
+                        System.Windows.Application.Current.Properties["customer_acct"] = System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString();
                         Utility.ShowMessage("Account Number for this Customer has changed to the new Account Number!");
                     }
                     else

@@ -1964,9 +1964,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             IInputElement focusedControl = FocusManager.GetFocusedElement(Application.Current.Windows[0]);
             Keyboard.Focus(focusedControl);
             TextBox textBox = focusedControl as TextBox;
-            if (textBox != null)
+            if (textBox != null && textBox.Text.Length > 0)
             {
-                // This throws on an empty text box, because Substring gets a length of -1.
                 textBox.Text = textBox.Text.Substring(0, textBox.Text.Length - 1);
             }
 
