@@ -482,6 +482,7 @@ namespace Wpf.Ui.Gallery
                 catch (Exception ex)
                 {
                     System.Windows.MessageBox.Show(ex.Message);
+                    return false;
                 }
             }
 

@@ -35,8 +35,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 return;
 
             // The old PDF is removed first so a failed render cannot leave a stale report to be
-            // opened; a missing file does not throw, a locked one only shows its message and
-            // continues.
+            // opened; a missing file does not throw, a locked one shows its message and stops
+            // the run.
             try
             {
                 File.Delete("C:\\FOLLOW2\\OpenReport\\Report.pdf");
@@ -44,6 +44,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             catch (Exception ex)
             {
                 System.Windows.MessageBox.Show(ex.Message);
+                return;
             }
 
             Globals.ReportFileName = "UserListingReport.xml";
@@ -88,6 +89,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             catch (Exception ex)
             {
                System.Windows.MessageBox.Show(ex.Message);
+               return;
             }
 
             Globals.ReportFileName = "UserListingReport.xml";

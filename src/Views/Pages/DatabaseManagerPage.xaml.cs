@@ -48,14 +48,15 @@ public partial class DatabaseManagerPage : INavigableView<ExpanderViewModel>
         try
         {
             // The previous PDF is removed first, so the file opened below comes from this run and
-            // not an older one. If the delete throws, the message is shown and the report still
-            // runs.
+            // not an older one. If the delete throws, the message is shown and the report does not
+            // run.
             System.IO.File.Delete(ReportFile);
         }
 
         catch (Exception er)
         {
             System.Windows.MessageBox.Show(er.Message);
+            return;
         }
 
 

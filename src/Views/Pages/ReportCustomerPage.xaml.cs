@@ -72,7 +72,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             // The previous output is deleted first, so a failed render cannot leave an older
             // report that then gets opened. File.Delete does not throw when the file is absent. A
-            // locked file only shows the message, and the run continues.
+            // locked file shows the message and stops the run.
             try
             {
                 System.IO.File.Delete(reportfile);
@@ -80,6 +80,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             catch (Exception ex)
             {
                 System.Windows.MessageBox.Show(ex.Message);
+                PleaseWait.Close();
+                return;
             }
             // The global is set before the argument string is built, because both the arguments
             // and the error alert read it.
@@ -136,6 +138,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             catch (Exception ex)
             {
                 System.Windows.MessageBox.Show(ex.Message);
+                return;
             }
             Globals.ReportFileName = "UserListingReport.xml";
 

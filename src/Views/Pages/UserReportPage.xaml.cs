@@ -38,6 +38,7 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
         catch (Exception ex)
         {
             System.Windows.MessageBox.Show(ex.Message);
+            return;
         }
         Globals.ReportFileName = "UserListingReport.xml";
         string openreport = @"C:\FOLLOW2\OpenReport\RPTrender.exe";
@@ -72,6 +73,7 @@ public partial class UserReportPage : Page, INavigableView<ExpanderViewModel>
         catch (Exception ex)
         {
             System.Windows.MessageBox.Show(ex.Message);
+            return;
         }
         Globals.ReportFileName = "UserListingReport.xml";
         string openreport = @"C:\FOLLOW2\OpenReport\RPTrender.exe";
