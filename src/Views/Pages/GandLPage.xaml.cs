@@ -161,15 +161,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (KeyboardGrid.Visibility == System.Windows.Visibility.Visible)
             {
                 KeyboardGrid.Visibility = System.Windows.Visibility.Collapsed;
-                dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - gridoffset;
             }
             else
             {
                 KeyboardGrid.Visibility = System.Windows.Visibility.Visible;
-                dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - (gridoffset + 130);
             }
-            // The branch above has already set the height without the 100 limit. This second check
-            // applies the limit again, so a small window keeps its earlier height.
+            // The height is set only within the 100 limit, so a small window keeps its earlier
+            // height.
             if (KeyboardGrid.Visibility == System.Windows.Visibility.Visible)
             {
                 if (System.Windows.Application.Current.MainWindow.Height - (gridoffset + 130) > 100.0)
