@@ -57,8 +57,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 // ID = -1 selects no rows; it loads only the column layout so new records can be
                 // added to this table later.
-                strSQL = "SELECT GUID,ID,STORE,ACCT,NAME,ROUTE,CLASS,ORDERNO,DATEOUT,DATEIN,AMT,AMTPAID,PAYMENTTYPE,TAX, DUE,STATUS,[USER] FROM INVOICE WHERE ID = -1 AND  STORE = " + Globals.StoreNo ;
-                dataCollectionAR = new TableDataAccessSQLServerPage("INVOICE", "ID", null);
+                strSQL = "SELECT GUID,ID,STORENO,ACCT,NAME,ROUTE,ORDERNO,DATEOUT,AMT,AMTPAID,PAYMENTTYPE,SLAVE,DUE,STATUS,[USER],REFERENCE,CREDITS FROM AR WHERE ID = -1 AND  STORENO = " + Globals.StoreNo ;
+                dataCollectionAR = new TableDataAccessSQLServerPage("AR", "ID", null);
                 dataCollectionAR.LoadDataTableFromSQL(strSQL);
             }
 
@@ -98,7 +98,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // The route is shared so the hotel invoice print can check it was set.
                 Application.Current.Properties["route"] = dataCollection.GetColumnByName("ROUTE");
 
-                dataCollectionOrders = new TableDataAccessSQLServerPage("INVOICE", "ID", this);
+                dataCollectionOrders = new TableDataAccessSQLServerPage("AR", "ID", this);
 
                 buildGrid("ALL");
             }
@@ -251,11 +251,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     boApplyToEach = true;
                 }
 
+                bool arRowSaved = !boApplyToEach;
                 if (boApplyToEach)
                 {
                     string strSQLStations = "SELECT ID, ORDERNO, NAME, STATUS , ACCT, ROUTE,  FORMAT(DATEOUT, 'MM/dd/yyyy')   AS DATEOUTtext,  AMT,  AMTPAID,DUE, STORENO, REFERENCE,PAYMENTTYPE,GUID ";
-                    strSQLStations += " from INVOICE ";
-                    strSQLStations += "where ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT")) + "' AND STORENO = '" + Globals.StoreNo + "' AND AMT > AMTPAID  order by DATEIN DESC";
+                    strSQLStations += " from AR ";
+                    strSQLStations += "where ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT")) + "' AND STORENO = '" + Globals.StoreNo + "' AND AMT > AMTPAID  order by DATEOUT DESC";
 
                     dataCollectionOrders.LoadDataTableFromSQL(strSQLStations);
                     dgCustomerOrders.ItemsSource = dataCollectionOrders.dt.DefaultView;
@@ -319,7 +320,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     }
 
                     // Any money left after every open ticket is paid becomes a separate account
-                    // record with a negative due, so the overpayment shows as a credit to the
+                    // record, paid with zero due, so the overpayment shows as a credit to the
                     // customer.
                     if (dtendered > 0)
                     {
@@ -349,10 +350,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
                             dataCollectionAR.SetColumnByName("REFERENCE", Application.Current.Properties["paymenttype"].ToString().ToUpper());
                         }
 
-                        // Due is stored negative here: 12.50 left over is written as -12.50.
-                        dataCollectionAR.SetColumnByName("DUE", (dtendered * -1).ToString("F2"));
+                        dataCollectionAR.SetColumnByName("DUE", "0.00");
 
                         dataCollectionAR.Save();
+                        arRowSaved = true;
 
                     }
                 }
@@ -390,8 +391,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // Reads back the highest record ID for this account and store so the cash box row
                 // can point at it through ORDERNO. This relies on the record just saved having the
                 // highest ID, which holds only if no other record for the account is saved in
-                // between.
-                double dlaststationid = dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC");
+                // between. When no record was saved in this call, ORDERNO is 0 and links to none.
+                double dlaststationid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
 
                 dataCollectionCashBox.AddNewRecord();
                 dataCollectionCashBox.SetColumnByName("ACCT", dataCollection.GetColumnByName("ACCT").ToString());
@@ -446,7 +447,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
             id.dTotal = 0;
             id.ShowDialog();
 
-            // The charge is posted no matter how the payment window was closed, with the tendered
+            if (Application.Current.Properties["closetype"]?.ToString() == "cancel")
+            {
+                return;
+            }
+
+            // The charge is posted unless the payment window was cancelled, with the tendered
             // property used as the amount due.
             dataCollectionAR.AddNewRecord();
 
@@ -527,6 +533,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                             boApplyToEach = true;
                         }
 
+                        bool arRowSaved = !boApplyToEach;
                         if (boApplyToEach)
                         {
                             string strSQLStations = "SELECT ID, ORDERNO, NAME, STATUS , ACCT, ROUTE,  FORMAT(DATEOUT, 'MM/dd/yyyy')   AS DATEOUTtext,  AMT,  AMTPAID,DUE, STORENO, REFERENCE,PAYMENTTYPE,CREDITS,GUID ";
@@ -583,7 +590,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                             }
                             // Card money left after the open tickets are covered is kept as a
-                            // paid-only record with zero due, unlike the negative due used for
+                            // paid-only record with zero due, as for
                             // cash and check.
                             if (dtendered > 0)
                             {
@@ -608,6 +615,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                                 dataCollectionAR.SetColumnByName("DUE", "0.00");
 
                                 dataCollectionAR.Save();
+                                arRowSaved = true;
 
                             }
                         }
@@ -639,7 +647,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                         }
 
-                        double dlaststationid = dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from INVOICE where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC");
+                        double dlaststationid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
 
                         dataCollectionCashBox.AddNewRecord();
                         dataCollectionCashBox.SetColumnByName("ACCT", dataCollection.GetColumnByName("ACCT").ToString());
