@@ -211,12 +211,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 KeyboardGrid.Visibility = Visibility.Collapsed;
                 // Here the height is set without the 100 floor. The check below corrects it only
                 // when the result is over 100.
-                dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
+                dgGrid.Height = Math.Max(0.0, Application.Current.MainWindow.Height - gridoffset);
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
-                dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                dgGrid.Height = Math.Max(0.0, Application.Current.MainWindow.Height - (gridoffset + 130));
             }
 
             //Adjust keyboard and gird display 
