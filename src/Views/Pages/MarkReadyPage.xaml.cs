@@ -95,6 +95,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         // ticks Delivery, and that choice decides which email text is sent.
                         if (dataCollectionGrid.GetColumnByName("ROUTE") != "" && dataCollectionGrid.GetColumnByName("ROUTE") != "0")
                             delivery.IsChecked = true;
+                        else
+                            delivery.IsChecked = false;
                         
                         // The slot time is written in local time as text, in the "yyyy-MM-dd
                         // h:mm:ss tt" format.
@@ -286,12 +288,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // Here the height is set before the 100 check below, so these lines can briefly
                 // set a height of 100 or less. When the check passes, it then sets the same value
                 // again.
-                dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset);
+                dgGrid.Height = Math.Max(0.0, Application.Current.MainWindow.Height - (gridoffset));
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
-                dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                dgGrid.Height = Math.Max(0.0, Application.Current.MainWindow.Height - (gridoffset + 130));
             }
             if (KeyboardGrid.Visibility == Visibility.Visible)
             {
