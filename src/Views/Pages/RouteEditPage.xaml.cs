@@ -236,12 +236,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 KeyboardGrid.Visibility = Visibility.Hidden;
                 // This first assignment has no 100 pixel floor, but the check below sets the
                 // height again and only applies it when enough room remains.
-                dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
+                dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - gridoffset);
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
-                dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - (gridoffset + 130));
             }
             if (KeyboardGrid.Visibility == Visibility.Visible)
             {
