@@ -22,13 +22,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
 		/// <summary>
 		/// The grid is 500 pixels shorter than the page. For example, a 900-pixel page gives a
-		/// 400-pixel grid. The page must be at least 500 pixels tall, because WPF rejects a
-		/// negative Height.
+		/// 400-pixel grid. On a page under 500 pixels tall the grid height stays at zero, because
+		/// WPF rejects a negative Height.
 		/// </summary>
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			dgCustomerSearch.MaxHeight = this.ActualHeight - 500;
-			dgCustomerSearch.Height = this.ActualHeight - 500;
+			dgCustomerSearch.MaxHeight = Math.Max(0, this.ActualHeight - 500);
+			dgCustomerSearch.Height = Math.Max(0, this.ActualHeight - 500);
 
 		}
 
@@ -37,8 +37,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
 		/// </summary>
 		private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
-			dgCustomerSearch.MaxHeight = this.ActualHeight - 500;
-			dgCustomerSearch.Height = this.ActualHeight - 500;
+			dgCustomerSearch.MaxHeight = Math.Max(0, this.ActualHeight - 500);
+			dgCustomerSearch.Height = Math.Max(0, this.ActualHeight - 500);
 		}
 
 		/// <summary>
@@ -90,6 +90,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
 		private async void SendEmailsButtonAsync(object sender, RoutedEventArgs e)
 		{
+			blnSendTest = false;
 
 			await SendEmailsButton();
 
@@ -301,6 +302,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 		}
 		private async void SendEmails6020ButtonAsync(object sender, RoutedEventArgs e)
 		{
+			blnSendTest = false;
 
 			await SendEmails6020Button();
 
