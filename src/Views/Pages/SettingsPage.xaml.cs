@@ -120,7 +120,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // 0=Light 1=Dark 2=HighContrast
             if (MyIni != null)
             {
-                Globals.iTheme = 1;
+                Globals.iTheme = (sender as System.Windows.Controls.Primitives.Selector)?.SelectedIndex ?? 1;
                 if (Globals.iTheme == 0)
                 {
                     MyIni.SetValue("DEFAULT", "THEME", "Light");
