@@ -52,12 +52,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (Globals.Keyboard == false)
             {
                 KeyboardGrid.Visibility = System.Windows.Visibility.Hidden ;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 270;
+                dgGridSearch.Height = Math.Max(0.0, Application.Current.MainWindow.Height - 270);
             }
             else
             {
                 KeyboardGrid.Visibility = System.Windows.Visibility.Visible;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgGridSearch.Height = Math.Max(0.0, Application.Current.MainWindow.Height - 370);
             }
             Application.Current.Properties["customer_acct"] = "";
             Application.Current.Properties["invoice_id"] = "";
@@ -124,9 +124,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 if (KeyboardGrid.Visibility == System.Windows.Visibility.Visible)
                 {
                    
-                    dgGridSearch.Height = Application.Current.MainWindow.Height - 370; 
+                    dgGridSearch.Height = Math.Max(0.0, Application.Current.MainWindow.Height - 370); 
                 }
-                else dgGridSearch.Height = Application.Current.MainWindow.Height - 270;
+                else dgGridSearch.Height = Math.Max(0.0, Application.Current.MainWindow.Height - 270);
             }
         }
 
@@ -171,7 +171,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 Status = selectedItem.Tag.ToString();
             }
-            Status = "~" + Status.Replace(",", "~,~") + "~";
+            Status = "~" + Status.Replace("~", "").Replace(",", "~,~") + "~";
 
             if (tbCustomerSearch.Text.Length > 0 )
             {
@@ -341,13 +341,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 KeyboardGrid.Visibility = System.Windows.Visibility.Hidden;
                 Globals.Keyboard = false;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 270;
+                dgGridSearch.Height = Math.Max(0.0, Application.Current.MainWindow.Height - 270);
             }
             else
             {
                 KeyboardGrid.Visibility = System.Windows.Visibility.Visible;
                 Globals.Keyboard = true;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgGridSearch.Height = Math.Max(0.0, Application.Current.MainWindow.Height - 370);
             }
             tbCustomerSearch.Focus();
         }
