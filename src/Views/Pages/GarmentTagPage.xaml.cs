@@ -179,12 +179,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (KeyboardGrid.Visibility == Visibility.Visible)
             {
                 KeyboardGrid.Visibility = Visibility.Collapsed;
-                (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - gridoffset;
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
-                (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - (gridoffset + 130);
             }
 
             if (KeyboardGrid.Visibility == Visibility.Visible)

@@ -172,12 +172,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (this.KeyboardGrid.Visibility == System.Windows.Visibility.Visible)
             {
                 this.KeyboardGrid.Visibility = System.Windows.Visibility.Collapsed;
-                dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
             }
             else
             {
                 this.KeyboardGrid.Visibility = System.Windows.Visibility.Visible;
-                dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
             }
 
             if (this.KeyboardGrid.Visibility == System.Windows.Visibility.Visible)

@@ -218,17 +218,14 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void Button_ClickKeyboard(object sender, RoutedEventArgs e)
         {
-            // Toggles the keyboard and resizes the grid. The check below then reapplies the
-            // over-100 rule to the new height.
+            // Toggles the keyboard; the check below then sizes the grid under the over-100 rule.
             if (KeyboardGrid.Visibility == Visibility.Visible)
             {
                 KeyboardGrid.Visibility = Visibility.Collapsed;
-                dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
-                dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
             }
 
             if (KeyboardGrid.Visibility == Visibility.Visible)
@@ -382,7 +379,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 // Rows with an empty ITEMCODE match any item filter, so an upcharge with no items
                 // listed shows for every item.
-                dataCollectionGrid.dt.DefaultView.RowFilter = "ITEMCODE = '" + itemcodetext + "' OR ITEMCODE = ''";
+                dataCollectionGrid.dt.DefaultView.RowFilter = "ITEMCODE LIKE '%" + itemcodetext + "%' OR ITEMCODE = ''";
             }
             else if (itemclasstext != "" && itemcodetext == "")
             {
@@ -392,7 +389,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             }
             else if (itemclasstext != "" && itemcodetext != "")
             {
-                dataCollectionGrid.dt.DefaultView.RowFilter = "CLASS LIKE '%" + itemclasstext + "%' AND (ITEMCODE = '" + itemcodetext + "' OR ITEMCODE = '')";
+                dataCollectionGrid.dt.DefaultView.RowFilter = "CLASS LIKE '%" + itemclasstext + "%' AND (ITEMCODE LIKE '%" + itemcodetext + "%' OR ITEMCODE = '')";
             }
             else
             {
@@ -415,7 +412,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (itemclasstext == "" && itemcodetext != "")
             {
-                dataCollectionGrid.dt.DefaultView.RowFilter = "ITEMCODE = '" + itemcodetext + "' OR ITEMCODE = ''";
+                dataCollectionGrid.dt.DefaultView.RowFilter = "ITEMCODE LIKE '%" + itemcodetext + "%' OR ITEMCODE = ''";
             }
             else if (itemclasstext != "" && itemcodetext == "")
             {
@@ -423,7 +420,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             }
             else if (itemclasstext != "" && itemcodetext != "")
             {
-                dataCollectionGrid.dt.DefaultView.RowFilter = "CLASS LIKE '%" + itemclasstext + "%' AND (ITEMCODE = '" + itemcodetext + "' OR ITEMCODE = '')";
+                dataCollectionGrid.dt.DefaultView.RowFilter = "CLASS LIKE '%" + itemclasstext + "%' AND (ITEMCODE LIKE '%" + itemcodetext + "%' OR ITEMCODE = '')";
             }
             else
             {
