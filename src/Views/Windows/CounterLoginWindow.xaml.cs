@@ -75,7 +75,17 @@ public partial class CounterLoginWindow
             string numbers = "1234567890";
             s = s[s.Length - 1].ToString();
 
-            if (numbers.Contains(s))
+            if (e.Key == Key.Back)
+            {
+                if (strpin.Length > 0)
+                {
+                    strpin = strpin.Substring(0, strpin.Length - 1);
+                }
+                pbid.Password = strpin;
+                pbid.Focus();
+                e.Handled = true;
+            }
+            else if (numbers.Contains(s) && ((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)))
             {
                 strpin = strpin + s;
                 pbid.Password = strpin;
