@@ -34,6 +34,8 @@ public partial class CreditCardWindow : IWindow
     private async void InitializeWebView()
     {
         string jsVariableValue = await GetJavaScriptVariableAsync("mytoken");
+        if (jsVariableValue == null)
+            return;
         Globals.token = jsVariableValue;
         this.Close();
     }
@@ -47,6 +49,8 @@ public partial class CreditCardWindow : IWindow
 
             // Execute the script in the WebView2 control
             string result = await webView.ExecuteScriptAsync(script);
+            if (result == "null")
+                return null;
 
             // Return the result
             return result.Trim('"'); ; // Cleaning up the result
