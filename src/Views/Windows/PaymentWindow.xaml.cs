@@ -156,7 +156,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
         private void Button_OnAccount(object sender, RoutedEventArgs e)
         {
-            if (String.IsNullOrEmpty(tbTendered.Text))
+            if (!double.TryParse(tbTendered.Text, out _))
             {
                 Utility.ShowAlert("You need to enter a Tendered amount to Pay!");
                 return;
@@ -175,7 +175,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
         private void Button_Card(object sender, RoutedEventArgs e)
         {
         
-            if (String.IsNullOrEmpty(tbTendered.Text))
+            if (!double.TryParse(tbTendered.Text, out _))
             {
                 Utility.ShowAlert("You need to enter a Tendered amount to Pay!");
                 return;
@@ -531,16 +531,17 @@ namespace Wpf.Ui.Gallery.Views.Windows
                 PrintReceipt(iChange);
                 this.Close();
             }
-            catch
+            catch (Exception ex)
             {
-                Utility.ShowMessage("You need to enter a Tendered amount to Pay!");
+                Utility.ShowMessage("Error Accepting Payment.\n\n" + ex.Message);
+                this.Close();
             }
 
         }
 
         private void Button_Check(object sender, RoutedEventArgs e)
         {
-            if (String.IsNullOrEmpty(tbTendered.Text))
+            if (!double.TryParse(tbTendered.Text, out _))
             {
                 Utility.ShowAlert("You need to enter a Tendered amount to Pay!");
                 return;
@@ -617,13 +618,13 @@ namespace Wpf.Ui.Gallery.Views.Windows
             {
                 Utility.ShowMessage("Error Accepting Payment.\n\n" + ex.Message);
             }
-            // Unlike the card path, the dialog closes even when parsing fails, with the result
+            // The dialog closes even when parsing fails, with the result
             // keys already set from the raw tendered text.
             this.Close();
         }
         private void Button_Cash(object sender, RoutedEventArgs e)
         {
-            if (String.IsNullOrEmpty(tbTendered.Text))
+            if (!double.TryParse(tbTendered.Text, out _))
             {
                 Utility.ShowAlert("You need to enter a Tendered amount to Pay!");
                 return;
@@ -897,7 +898,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
         private void Button_Oneft(object sender, RoutedEventArgs e)
         {
-            if (String.IsNullOrEmpty(tbTendered.Text))
+            if (!double.TryParse(tbTendered.Text, out _))
             {
                 Utility.ShowAlert("You need to enter a Tendered amount to Pay!");
                 return;
