@@ -49,6 +49,7 @@ public partial class PrintDateRange : IWindow
 
     private void Button_ClickPrint(object sender, RoutedEventArgs e)
     {
+        if (this.dpDate.SelectedDate == null || this.dpDateto.SelectedDate == null) return;
 
         Globals.DateTo = this.dpDateto.SelectedDate.Value.ToString("yyyy-MM-dd");
         Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
@@ -67,6 +68,7 @@ public partial class PrintDateRange : IWindow
 
     private void Button_ClickEmail(object sender, RoutedEventArgs e)
     {
+        if (this.dpDate.SelectedDate == null || this.dpDateto.SelectedDate == null) return;
         Globals.emailit = true;
         Globals.DateTo = this.dpDateto.SelectedDate.Value.ToString("yyyy-MM-dd");
         Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");

@@ -75,6 +75,7 @@ public partial class PrintDateTicket : IWindow
 
     private void Button_ClickPrint(object sender, RoutedEventArgs e)
     {
+        if (this.dpDate.SelectedDate == null) return;
         System.Windows.Application.Current.Properties["printtype"] = "print"; // or whatever key you want to use
         Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
         Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
@@ -102,6 +103,7 @@ public partial class PrintDateTicket : IWindow
 
     private void Calendar_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
     {
+        if (this.dpDate.SelectedDate == null) return;
         Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
         Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
 
@@ -109,6 +111,7 @@ public partial class PrintDateTicket : IWindow
 
     private void Button_ClickPreview(object sender, RoutedEventArgs e)
     {
+        if (this.dpDate.SelectedDate == null) return;
         System.Windows.Application.Current.Properties["printtype"] = "preview"; // or whatever key you want to use
         Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
         Globals.DateTo = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");
@@ -126,6 +129,7 @@ public partial class PrintDateTicket : IWindow
 
     private void Button_ClickEmail(object sender, RoutedEventArgs e)
     {
+        if (this.dpDate.SelectedDate == null) return;
         System.Windows.Application.Current.Properties["printtype"] = "email"; // or whatever key you want to use
         Globals.emailit = true;
         Globals.DateFrom = this.dpDate.SelectedDate.Value.ToString("yyyy-MM-dd");

@@ -69,8 +69,9 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
         private void Button_Print(object sender, RoutedEventArgs e)
         {
-            // SelectedDate must be set here, since .Value throws when it is null. Window_Loaded
-            // always sets it.
+            // .Value throws when SelectedDate is null; Window_Loaded sets it, but the user can clear
+            // the box, and then nothing is printed.
+            if (dpDate.SelectedDate == null) return;
             Application.Current.Properties["dateout"] = dpDate.SelectedDate.Value.ToString();
             dataCollectionInvoice.SetColumnByName("DATEOUT", dpDate.SelectedDate.Value.ToString());
             dataCollectionInvoice.Save();
@@ -178,6 +179,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
         private void Button_DirectSale(object sender, RoutedEventArgs e)
         {
+            if (dpDate.SelectedDate == null) return;
             // A direct sale first runs the prepayment flow, then marks the ticket P and prints it
             // with the global ticket layout.
             Button_Prepayment(sender, e);
