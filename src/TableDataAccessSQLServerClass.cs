@@ -309,7 +309,7 @@ namespace Wpf.Ui.Gallery
                                     + "'" + r + "',"
                                     + "'" + sid + "',"
                                     + "null,"
-                                    + "'" + DateTime.Now.ToString() + "',"
+                                    + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                                     + "'" + id + "',"
                                     + "'UPDATE')";
                                 using (SqlCommand cmd = new SqlCommand(query, connection))
@@ -779,7 +779,7 @@ namespace Wpf.Ui.Gallery
                             + "'" + r + "',"
                             + "'" + sid + "',"
                             + "null,"
-                            + "'" + DateTime.Now.ToString() + "',"
+                            + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                             + "'" + id + "',"
                             + "'INSERT')";
                         using (SQLiteCommand cmd = new SQLiteCommand(query, con))
@@ -819,7 +819,7 @@ namespace Wpf.Ui.Gallery
                             + "'" + r + "',"
                             + "'" + sid + "',"
                             + "null,"
-                            + "'" + DateTime.Now.ToString() + "',"
+                            + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                             + "'" + id + "',"
                             + "'DELETE')";
                         using (SqlCommand cmd = new SqlCommand(changeQuery, transactionConnection))
@@ -901,7 +901,7 @@ namespace Wpf.Ui.Gallery
                         + "'" + r + "',"
                         + "'" + sid + "',"
                         + "null,"
-                        + "'" + DateTime.Now.ToString() + "',"
+                        + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                         + "'" + id + "',"
                         + "'DELETE')";
                     using (SQLiteCommand cmd = new SQLiteCommand(query, con))
@@ -953,7 +953,7 @@ namespace Wpf.Ui.Gallery
                             + "'" + r + "',"
                             + "'" + sid + "',"
                             + "null,"
-                            + "'" + DateTime.Now.ToString() + "',"
+                            + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                             + "'" + id + "',"
                             + "'DELETE')";
                         using (SQLiteCommand cmd = new SQLiteCommand(query, con))

@@ -75,7 +75,7 @@ namespace Wpf.Ui.Gallery
             TableDataAccessSQLServerPage oTHist = new TableDataAccessSQLServerPage("INVOICEHISTORY", "ID");
 
             Guid g = Guid.NewGuid();
-            string insertDate = DateTime.Now.ToString();
+            string insertDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             string query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) " +
             "VALUES (" + Globals.StoreNo.ToString() + ",'" + (acct ?? "").Replace("'", "''") + "','" + (orderno ?? "").Replace("'", "''") + "','" + insertDate + "','" + (comment ?? "").Replace("'", "''") + "','" + Globals.UserID.ToString() + "','1','" + g.ToString() + "','" + change + "')";
             oTHist.ExecuteNonQuery(query);
@@ -1565,7 +1565,7 @@ namespace Wpf.Ui.Gallery
                                                               TableName + "',null,'" +
                                                               sqlformattedText + "','" +
                                                               guid + "',null,'" +
-                                                              DateTime.Now.ToString() + "','" +
+                                                              DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "','" +
                                                               sUserName + "','INSERT')";
 
                             using (SqlCommand command2 = new SqlCommand(insertquery, connection))
@@ -1683,7 +1683,7 @@ namespace Wpf.Ui.Gallery
                                                           TableName + "',null,'" +
                                                           sqlformattedText + "','" +
                                                           guid + "',null,'" +
-                                                          DateTime.Now.ToString() + "','" +
+                                                          DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "','" +
                                                           sUserName + "','UPDATE')";
 
                         using (SqlCommand command2 = new SqlCommand(insertquery, connection))
@@ -1756,7 +1756,7 @@ namespace Wpf.Ui.Gallery
                                                                   TableName + "',null,'" +
                                                                   query2.Replace("'", "''") + "','" +
                                                                   guid + "',null,'" +
-                                                                  DateTime.Now.ToString() + "','" +
+                                                                  DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "','" +
                                                                   sUserName + "','DELETE')";
 
                                 using (SqlCommand command2 = new SqlCommand(insertquery, connection))
@@ -1819,7 +1819,7 @@ namespace Wpf.Ui.Gallery
                                                           TableName + "',null,'" +
                                                           querytrans + "','" +
                                                           guid + "',null,'" +
-                                                          DateTime.Now.ToString() + "','" +
+                                                          DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "','" +
                                                           sUserName + "','UPDATE')";
 
                         using (SqlCommand command2 = new SqlCommand(insertquery, connection))
@@ -1863,7 +1863,7 @@ namespace Wpf.Ui.Gallery
                                                           TableName + "',null,'" +
                                                           sqlformattedText + "','" +
                                                           guid + "',null,'" +
-                                                          DateTime.Now.ToString() + "','" +
+                                                          DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "','" +
                                                           sUserName + "','UPDATE')";
 
                         using (SqlCommand command2 = new SqlCommand(insertquery, connection))

@@ -278,7 +278,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                      
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
-                        string strDate = DateTime.Now.ToString();
+                        string strDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
 
@@ -326,7 +326,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionOrders.SetColumnByName("STATUS", "D");
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
-                        string strDate = DateTime.Now.ToString();
+                        string strDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
                     }
@@ -853,7 +853,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
-                        string strDate = DateTime.Now.ToString();
+                        string strDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
 
@@ -901,7 +901,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionOrders.SetColumnByName("STATUS", "D");
                         dataCollectionOrders.Save();
                         Guid myGuid = Guid.NewGuid();
-                        string strDate = DateTime.Now.ToString();
+                        string strDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         var query = "INSERT INTO INVOICEHISTORY (STORENO,ACCT,ORDERNO,EVENTDATE,DESCRIPTION,USERID,SLAVE,GUID,TYPE) VALUES (" + Globals.StoreNo.ToString() + ",'" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ACCT").ToString()) + "','" + EscapeSqlText(dataCollectionOrders.GetColumnByName("ORDERNO").ToString()) + "','" + strDate + "','MARKED DELIVERED','" + EscapeSqlText(Globals.UserID.ToString()) + "','1','" + myGuid.ToString() + "','DELIVERY')";
                         dataCollectionOrders.ExecuteNonQuery(query);
                     }
