@@ -571,7 +571,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             bool newItem = true;
             currentstarch = "";
             // A missing or zero quantity defaults to 1 so a line is never saved with quantity 0.
-            if (lbQuantity.Content == null || lbQuantity.Content == "0")
+            if (lbQuantity.Content == null || (lbQuantity.Content as string) == "0")
             {
                 lbQuantity.Content = "1";
                 currentquantity = 1;
@@ -713,7 +713,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         updatetotals();
                     } else return;
 
-                } else if (lbQuantity.Content == "1" && currentdcitem == previouscodeitem && ViewModel.dataCollectionOrders.GetColumnByName("CLASS") == currentclass && ViewModel.dataCollectionOrders.GetColumnByName("UPCHARGE") == "")
+                } else if ((lbQuantity.Content as string) == "1" && currentdcitem == previouscodeitem && ViewModel.dataCollectionOrders.GetColumnByName("CLASS") == currentclass && ViewModel.dataCollectionOrders.GetColumnByName("UPCHARGE") == "")
                 {
                     currentitemprice = ViewModel.dataCollectionDCItem.GetColumnDoubleByName("AMT", "CODE", currentdcitem);
                     lbQuantity.Content = currentquantity.ToString();
