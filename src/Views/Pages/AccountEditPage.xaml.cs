@@ -39,7 +39,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // kept for the other rows, so the grid never gets smaller than that.
             if (Application.Current.MainWindow.Height - gridheight > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - gridheight;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - gridheight);
             }
 
             string strQuery;
@@ -71,7 +71,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         {
             if (Application.Current.MainWindow.Height - gridheight > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - gridheight;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - gridheight);
             }
         }
 

@@ -51,14 +51,14 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 KeyboardGrid.Visibility = Visibility.Collapsed;
                 // The constructor bases its height on the main window and subtracts 370 or 470,
                 // which is 100 more than the later resize and toggle handlers use.
-                dgCustomerSearch.Height = (Application.Current.MainWindow.Height - 370);
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
 
             }
             else
             {
                 // Show the keyboard grid (your UI logic)
                 KeyboardGrid.Visibility = Visibility.Visible;
-                dgCustomerSearch.Height = Application.Current.MainWindow.Height - 470;
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 470);
             }
             statusLabel = SyncStatus;
   
@@ -294,13 +294,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 KeyboardGrid.Visibility = Visibility.Collapsed;
                 Globals.Keyboard = false;
-                dgCustomerSearch.Height = (Application.Current.MainWindow.Height - 270); //370 with Keyboard 270 without
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 270); //370 with Keyboard 270 without
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
                 Globals.Keyboard = true;
-                dgCustomerSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
             }
 
 

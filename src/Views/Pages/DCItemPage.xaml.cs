@@ -49,7 +49,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // 800-pixel window gives a 300-pixel grid.
             if (System.Windows.Application.Current.MainWindow.Height - gridoffset > 100)
             {
-                this.dgGrid.Height = System.Windows.Application.Current.MainWindow.Height - gridoffset;
+                this.dgGrid.Height = Math.Max(0, System.Windows.Application.Current.MainWindow.Height - gridoffset);
             }
 
             dataCollectionClass = new TableDataAccessSQLServerPage("CLASS", "ID", this);

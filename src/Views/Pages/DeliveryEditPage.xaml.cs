@@ -55,7 +55,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             ViewModel = viewModel;
             if (Application.Current.MainWindow.Height - gridheight > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - gridheight;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - gridheight);
             }
 
             // Load Grid 
@@ -85,7 +85,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         {
             if (Application.Current.MainWindow.Height - gridheight > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - gridheight;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - gridheight);
             }
         }
         public void OpenData()

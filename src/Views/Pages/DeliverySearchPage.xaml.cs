@@ -48,12 +48,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (Globals.Keyboard == false)
             {
                 KeyboardGrid.Visibility = Visibility.Collapsed;
-                dgCustomerSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
-                dgCustomerSearch.Height = Application.Current.MainWindow.Height - 470;
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 470);
             }
 
             statusLabel = SyncStatus;
@@ -189,14 +189,14 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 KeyboardGrid.Visibility = Visibility.Collapsed;
                 Globals.Keyboard = false;
-                dgCustomerSearch.Height = Application.Current.MainWindow.Height - 270;
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 270);
 
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
                 Globals.Keyboard = true;
-                dgCustomerSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
 
             }
             tbCustomerSearch.Focus();

@@ -47,7 +47,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // height.
             if (Application.Current.MainWindow.Height - gridheight > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - gridheight;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - gridheight);
             }
 
             string strSQL;
@@ -77,7 +77,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // This method is called when the page's size changes
             if (Application.Current.MainWindow.Height - gridheight > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - gridheight;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - gridheight);
             }
         }
 

@@ -191,13 +191,13 @@ public partial class IssuesPage : Page, INavigableView<DashboardViewModel>, Syst
         {
             KeyboardGrid.Visibility = Visibility.Hidden;
            
-            dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset);
+            dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - (gridoffset));
         }
         else
         {
             KeyboardGrid.Visibility = Visibility.Visible;
           
-            dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+            dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - (gridoffset + 130));
         }
         if (KeyboardGrid.Visibility == Visibility.Visible)
         {

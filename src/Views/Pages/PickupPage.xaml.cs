@@ -44,8 +44,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // grid; on smaller windows they keep their current height.
             if (Application.Current.MainWindow.Height - 475 > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - 300;
-                dgTicket.Height = Application.Current.MainWindow.Height - 475;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - 300);
+                dgTicket.Height = Math.Max(0, Application.Current.MainWindow.Height - 475);
             }
 
             dgCustomerOrders.Items.Clear();
@@ -92,8 +92,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (Application.Current.MainWindow.Height - 475 > 100)
             {
-                dgCustomerOrders.Height = Application.Current.MainWindow.Height - 300;
-                dgTicket.Height = Application.Current.MainWindow.Height - 475;
+                dgCustomerOrders.Height = Math.Max(0, Application.Current.MainWindow.Height - 300);
+                dgTicket.Height = Math.Max(0, Application.Current.MainWindow.Height - 475);
             }
 
         }

@@ -115,7 +115,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             // window keeps the previous height.
             if (System.Windows.Application.Current.MainWindow.Height - offsetheight > 100)
             {
-                dgItems.Height = System.Windows.Application.Current.MainWindow.Height - offsetheight;
+                dgItems.Height = Math.Max(0, System.Windows.Application.Current.MainWindow.Height - offsetheight);
             }
         }
 
@@ -1000,7 +1000,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             if (System.Windows.Application.Current.MainWindow.Height - offsetheight > 100)
             {
-                dgItems.Height = System.Windows.Application.Current.MainWindow.Height - offsetheight;
+                dgItems.Height = Math.Max(0, System.Windows.Application.Current.MainWindow.Height - offsetheight);
             }
         }
 

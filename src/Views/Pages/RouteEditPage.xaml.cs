@@ -167,7 +167,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 if (Application.Current.MainWindow.Height - (gridoffset + 130) > 100)
 
-                    dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                    dgGrid.Height = Math.Max(0, Application.Current.MainWindow.Height - (gridoffset + 130));
             }
             else
             {

@@ -48,7 +48,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             SizeChanged += OnWindowSizeChanged;
                 // The on-screen keyboard stays hidden: this page has no box for its keys to type into.
                 KeyboardGrid.Visibility = Visibility.Hidden;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgGridSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
 
             IsVisibleChanged += YourPage_IsVisibleChanged;
             if (ViewModel.dataCollectionInvoiceHistory != null && ViewModel.dataCollectionInvoiceHistory.columns != null && ViewModel.dataCollectionInvoiceHistory.dt != null)
@@ -151,13 +151,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 KeyboardGrid.Visibility = Visibility.Hidden;
                 Globals.Keyboard = false;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 270;
+                dgGridSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 270);
             }
             else
             {
                 KeyboardGrid.Visibility = Visibility.Visible;
                 Globals.Keyboard = true;
-                dgGridSearch.Height = Application.Current.MainWindow.Height - 370;
+                dgGridSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
             }
         }
 

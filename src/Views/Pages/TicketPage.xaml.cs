@@ -1675,12 +1675,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
         /// </summary>
         private void OnWindowSizeChanged(object sender, SizeChangedEventArgs e)
         {
-            DCItemScrollViewer.MinHeight = Application.Current.MainWindow.Height - 275;
+            DCItemScrollViewer.MinHeight = Math.Max(0, Application.Current.MainWindow.Height - 275);
             if (Application.Current.MainWindow.Height - 425 > 0)
             {
-                dgItems.Height = Application.Current.MainWindow.Height - 425;
-                dgItems.MinHeight = Application.Current.MainWindow.Height - 425;
-                dgItems.MaxHeight = Application.Current.MainWindow.Height - 425;
+                dgItems.Height = Math.Max(0, Application.Current.MainWindow.Height - 425);
+                dgItems.MinHeight = Math.Max(0, Application.Current.MainWindow.Height - 425);
+                dgItems.MaxHeight = Math.Max(0, Application.Current.MainWindow.Height - 425);
             }
             System.Diagnostics.Debug.WriteLine($"********{DCItemScrollViewer.MinHeight} Grid {dgItems.Height}");
         }

@@ -50,7 +50,7 @@ public partial class WholesaleSearchPage : Page, INavigableView<DashboardViewMod
         if (Globals.Keyboard == false)
         {
             KeyboardGrid.Visibility = Visibility.Collapsed;
-            dgCustomerSearch.Height = Application.Current.MainWindow.Height - 370;
+            dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
 
 
 
@@ -58,7 +58,7 @@ public partial class WholesaleSearchPage : Page, INavigableView<DashboardViewMod
         else
         {
             KeyboardGrid.Visibility = Visibility.Visible;
-            dgCustomerSearch.Height = Application.Current.MainWindow.Height - 470;
+            dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 470);
 
         }
 
@@ -228,14 +228,14 @@ public partial class WholesaleSearchPage : Page, INavigableView<DashboardViewMod
         {
             KeyboardGrid.Visibility = Visibility.Collapsed;
             Globals.Keyboard = false;
-            dgCustomerSearch.Height = Application.Current.MainWindow.Height - 270;
+            dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 270);
 
         }
         else
         {
             KeyboardGrid.Visibility = Visibility.Visible;
             Globals.Keyboard = true;
-            dgCustomerSearch.Height = Application.Current.MainWindow.Height - 370;
+            dgCustomerSearch.Height = Math.Max(0, Application.Current.MainWindow.Height - 370);
 
         }
         tbCustomerSearch.Focus();
