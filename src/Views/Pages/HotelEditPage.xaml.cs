@@ -392,7 +392,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // can point at it through ORDERNO. This relies on the record just saved having the
                 // highest ID, which holds only if no other record for the account is saved in
                 // between. When no record was saved in this call, ORDERNO is 0 and links to none.
-                double dlaststationid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
+                double arid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
 
                 dataCollectionCashBox.AddNewRecord();
                 dataCollectionCashBox.SetColumnByName("ACCT", dataCollection.GetColumnByName("ACCT").ToString());
@@ -416,7 +416,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     dataCollectionCashBox.SetColumnByName("REFERENCE", "PAYMENT " + Application.Current.Properties["reference"].ToString());
                 }
                 // F0 turns the ID into a whole number string with no decimals, for example 1234.
-                dataCollectionCashBox.SetColumnByName("ORDERNO", dlaststationid.ToString("F0"));
+                dataCollectionCashBox.SetColumnByName("ORDERNO", arid.ToString("F0"));
                 dataCollectionCashBox.SetColumnByName("STATUS", "OPEN");
                 dataCollectionCashBox.SetColumnByName("DUE", "0.00");
                 dataCollectionCashBox.Save();
@@ -647,7 +647,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                         }
 
-                        double dlaststationid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
+                        double arid = arRowSaved ? dataCollectionAR.GetDataDoubleExecuteSQL("select TOP 1 ID from AR where storeno = " + Globals.StoreNo + " AND ACCT = '" + SqlText(dataCollection.GetColumnByName("ACCT").ToString()) + "' ORDER BY ID DESC") : 0;
 
                         dataCollectionCashBox.AddNewRecord();
                         dataCollectionCashBox.SetColumnByName("ACCT", dataCollection.GetColumnByName("ACCT").ToString());
@@ -662,7 +662,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionCashBox.SetColumnByName("SLAVE", Globals.Slave);
                         dataCollectionCashBox.SetColumnByName("REFERENCE", "PAYMENT " + Application.Current.Properties["lastapprovalcode"].ToString());
                         
-                        dataCollectionCashBox.SetColumnByName("ORDERNO", dlaststationid.ToString("F0"));
+                        dataCollectionCashBox.SetColumnByName("ORDERNO", arid.ToString("F0"));
                         dataCollectionCashBox.SetColumnByName("STATUS", "OPEN");
                         dataCollectionCashBox.SetColumnByName("DUE", "0.00");
                         dataCollectionCashBox.Save();
