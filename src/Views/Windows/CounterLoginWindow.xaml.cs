@@ -72,7 +72,6 @@ public partial class CounterLoginWindow
         }
         else
         {
-            string numbers = "1234567890";
             s = s[s.Length - 1].ToString();
 
             if (e.Key == Key.Back)
@@ -85,7 +84,7 @@ public partial class CounterLoginWindow
                 pbid.Focus();
                 e.Handled = true;
             }
-            else if (numbers.Contains(s) && ((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)))
+            else if ((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9))
             {
                 strpin = strpin + s;
                 pbid.Password = strpin;
