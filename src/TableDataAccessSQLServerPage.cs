@@ -1446,7 +1446,6 @@ namespace Wpf.Ui.Gallery
                         if ((dt.Columns[i].ColumnName.ToString().ToLower() == "store" || dt.Columns[i].ColumnName.ToString().ToLower() == "storeno")
                             && dt.Rows[CurrentRow].ItemArray[i].ToString() == "")
                         {
-                            Guid g = Guid.NewGuid();
                             dt.Rows[CurrentRow][i] = Globals.StoreNo;
                         }
 
