@@ -52,12 +52,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // The grid is resized only when at least 100 pixels would remain, so a small
                 // window keeps the previous height rather than getting a tiny or negative one.
                 if (Application.Current.MainWindow.Height - (gridoffset + 130) > 100)
-                    (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                    dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
             }
             else
             {
                 if (Application.Current.MainWindow.Height - gridoffset > 100)
-                    (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - gridoffset;
+                    dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
             }
 
             tbOrderNoSearch.Focus();
@@ -79,7 +79,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                 // The two empty strings fill unused parameter slots of LoadDataTableFromSQL.
                 dataCollectionGrid.LoadDataTableFromSQL(sql, Globals.StoreNo, num, "", "");
-                (dgGrid as DataGrid).ItemsSource = dataCollectionGrid.dt.DefaultView;
+                dgGrid.ItemsSource = dataCollectionGrid.dt.DefaultView;
 
                 if (dataCollectionGrid.FoundRows())
                 {
@@ -108,12 +108,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (KeyboardGrid.Visibility == Visibility.Visible)
             {
                 if (Application.Current.MainWindow.Height - (gridoffset + 130) > 100)
-                    (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                    dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
             }
             else
             {
                 if (Application.Current.MainWindow.Height - gridoffset > 100)
-                    (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - gridoffset;
+                    dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
             }
         }
 
@@ -188,12 +188,12 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (KeyboardGrid.Visibility == Visibility.Visible)
             {
                 if (Application.Current.MainWindow.Height - (gridoffset + 130) > 100)
-                    (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - (gridoffset + 130);
+                    dgGrid.Height = Application.Current.MainWindow.Height - (gridoffset + 130);
             }
             else
             {
                 if (Application.Current.MainWindow.Height - gridoffset > 100)
-                    (dgGrid as DataGrid).Height = Application.Current.MainWindow.Height - gridoffset;
+                    dgGrid.Height = Application.Current.MainWindow.Height - gridoffset;
             }
         }
 
@@ -236,7 +236,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // Wrapping in % turns the LIKE into a contains match; % or _ typed by the user act
                 // as wildcards too.
                 dataCollectionGrid.LoadDataTableFromSQL(sql, Globals.StoreNo, "%" + tag + "%", "", "");
-                (dgGrid as DataGrid).ItemsSource = dataCollectionGrid.dt.DefaultView;
+                dgGrid.ItemsSource = dataCollectionGrid.dt.DefaultView;
 
                 if (dataCollectionGrid.FoundRows())
                 {
@@ -287,7 +287,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             if (dataCollectionGrid != null)
             {
                 dataCollectionGrid.RefreshTable();
-                (dgGrid as DataGrid).ItemsSource = dataCollectionGrid.dt.DefaultView;
+                dgGrid.ItemsSource = dataCollectionGrid.dt.DefaultView;
             }
             tbOrderNoSearch.Focus();
         }
