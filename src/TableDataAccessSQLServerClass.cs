@@ -553,7 +553,7 @@ namespace Wpf.Ui.Gallery
             string id = currentUser.User.Value;
 
             TableDataAccessSQLServerClass tablechange = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID");
-            tablechange.LoadDataTable("SYSTEMID == '" + id + "' AND STORE = " + Globals.StoreNo, " ORDER BY ID");
+            tablechange.LoadDataTable("SYSTEMID = '" + id + "' AND STORE = " + Globals.StoreNo, " ORDER BY ID");
             TableDataAccessSQLServerClass tablechange1 = new TableDataAccessSQLServerClass("TRANSACTION_CHANGES", "ID", null);
             string txID = "0";
             string query = "";
@@ -586,16 +586,16 @@ namespace Wpf.Ui.Gallery
                         + "','"
                         + tablechange.dt.Rows[x]["TRANSACTIONTYPE"].ToString()
                         + "')";
-                    tablechange1.ExecuteSQL(query);
+                    tablechange1.ExecuteSQLNoTransactionServer(query);
                     txID = tablechange.dt.Rows[x]["ID"].ToString();
                     using (SQLiteConnection con = new SQLiteConnection("Data Source=" + Globals.DBSQLLocalConnection + ";"))
                     {
                         if (s != "")
                         {
-                            tablechange1.ExecuteSQL(s);
+                            tablechange1.ExecuteSQLNoTransaction(s);
                         }
                         string del = "DELETE FROM TRANSACTION_CHANGES WHERE id = '" + txID + "' ";
-                        tablechange.ExecuteSQL(del);
+                        tablechange.ExecuteSQLNoTransactionLocal(del);
                     }
                 }
 
@@ -755,11 +755,11 @@ namespace Wpf.Ui.Gallery
             //UPDATE ROW
             if (bchange)
             {
-                using (SQLiteConnection con = new SQLiteConnection("Data Source=" + Globals.DBSQLLocalConnection + ";"))
+                using (SqlConnection con = new SqlConnection(Globals.DBSQLLocalConnection))
                 {
                     string strinsert = "INSERT INTO " + TableName + " (" + strcolumns + ") VALUES (" + strvalues + ")";
                     con.Open();
-                    using (SQLiteCommand command = new SQLiteCommand(strinsert, con))
+                    using (SqlCommand command = new SqlCommand(strinsert, con))
                     {
                         int recordsAffected = command.ExecuteNonQuery();
                     }
@@ -782,7 +782,7 @@ namespace Wpf.Ui.Gallery
                             + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                             + "'" + id + "',"
                             + "'INSERT')";
-                        using (SQLiteCommand cmd = new SQLiteCommand(query, con))
+                        using (SqlCommand cmd = new SqlCommand(query, con))
                         {
                             cmd.ExecuteNonQuery();
                         }
@@ -874,13 +874,13 @@ namespace Wpf.Ui.Gallery
         public bool DeleteRow(string strID)
         {
             bool bchange = false;
-            using (SQLiteConnection con = new SQLiteConnection("Data Source=" + Globals.DBSQLLocalConnection + ";"))
+            using (SqlConnection con = new SqlConnection(Globals.DBSQLLocalConnection))
             {
 
                 string strinsert = "DELETE FROM " + TableName + " WHERE " + PrimeKey + " = @PrimeKeyValue AND " + getStoreCondition();
                 string strinsert2 = "DELETE FROM " + TableName + " WHERE GUID = '" + GetColumnByName("GUID") + "'";
                 con.Open();
-                using (SQLiteCommand command = new SQLiteCommand(strinsert, con))
+                using (SqlCommand command = new SqlCommand(strinsert, con))
                 {
                     command.Parameters.AddWithValue("@PrimeKeyValue", strID);
                     int recordsAffected = command.ExecuteNonQuery();
@@ -904,7 +904,7 @@ namespace Wpf.Ui.Gallery
                         + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                         + "'" + id + "',"
                         + "'DELETE')";
-                    using (SQLiteCommand cmd = new SQLiteCommand(query, con))
+                    using (SqlCommand cmd = new SqlCommand(query, con))
                     {
                         cmd.ExecuteNonQuery();
                     }
@@ -926,12 +926,12 @@ namespace Wpf.Ui.Gallery
 
             if (bchange && PrimeKeyValue != "")
             {
-                using (SQLiteConnection con = new SQLiteConnection("Data Source=" + Globals.DBSQLLocalConnection + ";"))
+                using (SqlConnection con = new SqlConnection(Globals.DBSQLLocalConnection))
                 {
                     string strinsert = "DELETE FROM " + TableName + " WHERE " + PrimeKey + " = @PrimeKeyValue AND " + getStoreCondition();
                     string strinsert2 = "DELETE FROM " + TableName + " WHERE GUID = '" + GetColumnByName("GUID") + "'";
                     con.Open();
-                    using (SQLiteCommand command = new SQLiteCommand(strinsert, con))
+                    using (SqlCommand command = new SqlCommand(strinsert, con))
                     {
                         command.Parameters.AddWithValue("@PrimeKeyValue", PrimeKeyValue);
                         int recordsAffected = command.ExecuteNonQuery();
@@ -956,7 +956,7 @@ namespace Wpf.Ui.Gallery
                             + "'" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "',"
                             + "'" + id + "',"
                             + "'DELETE')";
-                        using (SQLiteCommand cmd = new SQLiteCommand(query, con))
+                        using (SqlCommand cmd = new SqlCommand(query, con))
                         {
                             cmd.ExecuteNonQuery();
                         }

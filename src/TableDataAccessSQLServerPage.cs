@@ -955,7 +955,7 @@ namespace Wpf.Ui.Gallery
                     }
 
                     query2 = "DELETE FROM TRANSACTION_CHANGES WHERE id = '" + lastsynid + "' ";
-                    dt.ExecuteSQL(query2);
+                    dt.ExecuteSQLNoTransactionLocal(query2);
                 }
             }
             dt.LoadDataTable("SYSTEMID != '" + sUserName + "' AND ID > " + strTransactionID + " AND STORE = " + Globals.StoreNo);
