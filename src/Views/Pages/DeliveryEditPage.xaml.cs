@@ -78,8 +78,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 string strSQL = @"SELECT GUID,ID,STORENO,ACCT,NAME,ROUTE,CLASS,ORDERNO,DATEOUT,AMT,AMTPAID,PAYMENTTYPE,SLAVE,DISCOUNT,TAX,STARTINGCASH,DUE,STATUS,USERID,REFERENCE FROM CASHBOX WHERE ID = -1 AND  STORENO = " + Globals.StoreNo;
                 dataCollectionCashBox.LoadDataTableFromSQL(strSQL);
             }
+            dataCollectionTotals = new TableDataAccessSQLServerPage("AR", "ID", null);
             OpenData();
-            selectall();
+            if (dataCollectionOrders != null) selectall();
         }
         private void OnWindowSizeChanged(object sender, SizeChangedEventArgs e)
         {
