@@ -380,11 +380,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
                             if (Application.Current.Properties["paymenttype"].ToString().ToLower() == "placed on account")
                             {
-                                // For account charges this writes the outstanding balance, not a
-                                // running total. A ticket with AMT 40 and AMTPAID 10 is saved with
-                                // AMTPAID 30, so AMTPAID then stays below AMT and the underpaid
-                                // branch below runs.
-                                ViewModel.dataCollectionInvoice.SetColumnByName("AMTPAID", (ViewModel.dataCollectionInvoice.GetDoubleColumnByName("AMT") - ViewModel.dataCollectionInvoice.GetDoubleColumnByName("AMTPAID")).ToString("F2"));
+                                // For account charges the ticket is paid in full: the balance
+                                // left after earlier payments is booked to the account below.
+                                ViewModel.dataCollectionInvoice.SetColumnByName("AMTPAID", ViewModel.dataCollectionInvoice.GetDoubleColumnByName("AMT").ToString("F2"));
                             }
                             else
                             {
@@ -393,14 +391,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
                                 ViewModel.dataCollectionInvoice.SetColumnByName("AMTPAID", (ViewModel.dataCollectionInvoice.GetDoubleColumnByName("AMTPAID") + amountpaid).ToString("F2"));
                             }
 
-                            // Adds the ticket's full AMTPAID after this update, including amounts
+                            // Adds what this pickup paid or charged on the ticket, not amounts
                             // paid on earlier visits. This sum feeds SPENT, YTDTOTAL and loyalty
                             // by dollars.
-                            totalpayment = totalpayment + ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID");
-                            // quantitypaid already went up by one for this ticket. Here the
-                            // ticket's QTY is added as well, so the customer's ticket counts and
-                            // loyalty by tickets get both amounts.
-                            quantitypaid = quantitypaid + (ViewModel.dataCollectionInvoice.GetColumnIntegerByName("QTY"));
+                            totalpayment = totalpayment + ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID") - amtdueonly;
 
                             ViewModel.dataCollectionInvoice.SetColumnByName("PAIDTYPE", Application.Current.Properties["paymenttype"].ToString().ToUpper());
 
