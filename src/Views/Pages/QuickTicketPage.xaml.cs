@@ -295,9 +295,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 // be labelled "On <previous item>".
                 previousitemdescription = ViewModel.dataCollectionOrders.GetColumnByName("ITEMDESC");
 
-                // This flag is read from whatever row the DCItem collection currently points at,
-                // not from the clicked button's code.
-                if (ViewModel.dataCollectionDCItem.GetBooleanColumnByName("ALTERATION"))
+                // The flag is read from the clicked button's item.
+                if (ViewModel.dataCollectionDCItem.GetBooleanColumnByName("ALTERATION", "CODE", button.Tag.ToString()))
                 {
                     MessageBoxResult ItemResult = Utility.MessageBoxQuestion("Alteration: Would you like this attached to the Last Item?");
                     if (ItemResult == MessageBoxResult.Yes)

@@ -580,9 +580,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 previousitemdescription = ViewModel.dataCollectionOrders.GetColumnByName("ITEMDESC");
 
-                // These flags are read from whatever DCITEM row is current, which is not
-                // necessarily the row for the button just clicked.
-                if (ViewModel.dataCollectionDCItem.GetBooleanColumnByName("ALTERATION") || ViewModel.dataCollectionDCItem.GetColumnByName("CLASS") == "A")
+                // These flags are read from the clicked button's item.
+                if (ViewModel.dataCollectionDCItem.GetBooleanColumnByName("ALTERATION", "CODE", button.Tag.ToString()) || ViewModel.dataCollectionDCItem.GetColumnByName("CLASS", "CODE", button.Tag.ToString()) == "A")
                 {
 
                     MessageBoxResult result = Utility.MessageBoxQuestion("Alteration: Would you like this attached to the Last Item?");
@@ -2182,9 +2181,14 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 ViewModel.dataCollectionInvoice.SetColumnByName("SUBTOTAL", totalsubtotal.ToString("F2"));
                 ViewModel.dataCollectionInvoice.SetColumnByName("TAX", taxrate.ToString("F2"));
                 ViewModel.dataCollectionInvoice.SetColumnByName("ENVFEE", totalenvfee.ToString("F2"));
-                // A quick drop-off (class Q) ticket keeps status Q. Any other ticket is set back
-                // to the store default status on every recalculation.
-                if (currentclass != "Q")
+                // Voided, picked-up and delivered tickets keep their status. Otherwise a quick
+                // drop-off (class Q) ticket keeps status Q, and any other ticket is set back to
+                // the store default status on every recalculation.
+                string invoicestatus = ViewModel.dataCollectionInvoice.GetColumnByName("STATUS");
+                if (invoicestatus == "V" || invoicestatus == "P" || invoicestatus == "D")
+                {
+                }
+                else if (currentclass != "Q")
                 {
                     ViewModel.dataCollectionInvoice.SetColumnByName("STATUS", Globals.DefaultStatus);
                 }
