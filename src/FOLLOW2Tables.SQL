@@ -81,7 +81,8 @@ CREATE TABLE COUPON (
     COUPONPERCENT FLOAT,  -- compared with '' and matched as text such as "10"
     COUPONAMT     DECIMAL(18,2),
     [MAX]         DECIMAL(18,2),
-    CCLASS        NVARCHAR(255)
+    CCLASS        NVARCHAR(255),
+    IMAGE         NVARCHAR(255)
 );
 GO
 

@@ -86,7 +86,7 @@ public partial class CouponPage: INavigableView<DashboardViewModel>
             // or dataCollectionGrid is unset here.
             dataCollection.Parameter2 = dataCollectionGrid.GetColumnByName("ID");
 
-            string SQL1 = "SELECT TOP 1 ID,COUPON,COUPONPERCENT,COUPONAMT,MAX,STORENO,CCLASS,GUID FROM COUPON  WHERE STORENO = @Parameter1 AND ID = @Parameter2 ";
+            string SQL1 = "SELECT TOP 1 ID,COUPON,COUPONPERCENT,COUPONAMT,MAX,STORENO,CCLASS,GUID,IMAGE FROM COUPON  WHERE STORENO = @Parameter1 AND ID = @Parameter2 ";
 
             dataCollection.LoadDataTableFromSQL(SQL1, Globals.StoreNo, dataCollectionGrid.PrimeKeyValue);
 
