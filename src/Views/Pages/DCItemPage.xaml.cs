@@ -64,7 +64,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
             this.CLASSLOOKUP.SelectedIndex = 0;
             // SetSearchGrid must run before OpenFormData, which reads
             // dataCollectionGrid.PrimeKeyValue; if no class is selected the grid collection stays
-            // null.
+            // null and the form opens empty.
             SetSearchGrid();
             OpenFormData();
 
@@ -141,7 +141,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     "FROM DCITEM " +
                     " WHERE STORENO = @Parameter1 AND " +
                     " ID = @Parameter2 ";
-                dataCollection.LoadDataTableFromSQL(sql, Globals.StoreNo, dataCollectionGrid.PrimeKeyValue, "", "");
+                dataCollection.LoadDataTableFromSQL(sql, Globals.StoreNo, dataCollectionGrid?.PrimeKeyValue ?? "-1", "", "");
 
                 // The form fields bind by column name to this table, so the column list in the
                 // query above must keep every name the XAML binds to.
