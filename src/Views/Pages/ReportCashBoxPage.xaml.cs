@@ -41,7 +41,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         }
         private void CashboxHistoryInReport(object sender, RoutedEventArgs e)
         {
-            Utility.PrintDateRangeReportByDateOut("CashBoxHistoryReport.xml", false,false);
+            Utility.PrintDateRangeReportByDateIn("CashBoxHistoryReport.xml", false,false);
         }
 
         private void CashboxHistoryOutReport(object sender, RoutedEventArgs e)
