@@ -148,12 +148,14 @@ public partial class PrintDate : IWindow
                 }
                 else
                 {
-                    Console.WriteLine("BackupFollow2.ini not found in C:\\Follow2Backup.");
+                    Utility.ShowAlert("Report not found: " + sourceFile);
+                    return;
                 }
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Error copying the file: " + ex.Message);
+                Utility.ShowAlert("Error copying the file: " + ex.Message);
+                return;
             }
 
             Utility.ShowAlert("Report successfully copied to C:\\Follow2Backup.");
@@ -183,12 +185,14 @@ public partial class PrintDate : IWindow
                 }
                 else
                 {
-                    Console.WriteLine("BackupFollow2.ini not found in C:\\Follow2Backup.");
+                    Utility.ShowAlert("Report not found: " + sourceFile);
+                    return;
                 }
             }
             catch (Exception ex)
             {
-                Console.WriteLine("Error copying the file: " + ex.Message);
+                Utility.ShowAlert("Error copying the file: " + ex.Message);
+                return;
             }
 
             Utility.ShowAlert("Report successfully copied to C:\\Follow2\\OpenReport from Backup.");
