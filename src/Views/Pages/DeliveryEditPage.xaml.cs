@@ -78,7 +78,6 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 string strSQL = @"SELECT GUID,ID,STORENO,ACCT,NAME,ROUTE,CLASS,ORDERNO,DATEOUT,AMT,AMTPAID,PAYMENTTYPE,SLAVE,DISCOUNT,TAX,STARTINGCASH,DUE,STATUS,USERID,REFERENCE FROM CASHBOX WHERE ID = -1 AND  STORENO = " + Globals.StoreNo;
                 dataCollectionCashBox.LoadDataTableFromSQL(strSQL);
             }
-            dataCollectionTotals = new TableDataAccessSQLServerPage("AR", "ID", null);
             OpenData();
             if (dataCollectionOrders != null) selectall();
         }
@@ -502,14 +501,14 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 if (Application.Current.Properties["QUESTIONANSWER1"] != "")
                 {
-                    dataCollectionTotals.ExecuteSQL("UPDATE AR SET CREDITS = '" + Application.Current.Properties["QUESTIONANSWER1"]?.ToString().Replace("'", "''") + "' WHERE ID = '" + EscapeSqlText(Application.Current.Properties["account_id"]) + "'");
+                    dataCollectionAR.ExecuteSQL("UPDATE AR SET CREDITS = '" + Application.Current.Properties["QUESTIONANSWER1"]?.ToString().Replace("'", "''") + "' WHERE ID = '" + EscapeSqlText(Application.Current.Properties["account_id"]) + "'");
                     dataCollectionOrders.RefreshTable();
                     dgCustomerOrders.ItemsSource = dataCollectionOrders.dt.DefaultView;
                     UpdateTotals();
                 }
                 if (Application.Current.Properties["QUESTIONANSWER2"] != "")
                 {
-                    dataCollectionTotals.ExecuteSQL("UPDATE AR SET DUE = '" + Application.Current.Properties["QUESTIONANSWER2"]?.ToString().Replace("'", "''") + "' WHERE ID = '" + EscapeSqlText(Application.Current.Properties["account_id"]) + "'");
+                    dataCollectionAR.ExecuteSQL("UPDATE AR SET DUE = '" + Application.Current.Properties["QUESTIONANSWER2"]?.ToString().Replace("'", "''") + "' WHERE ID = '" + EscapeSqlText(Application.Current.Properties["account_id"]) + "'");
                     dataCollectionOrders.RefreshTable();
                     dgCustomerOrders.ItemsSource = dataCollectionOrders.dt.DefaultView;
                     UpdateTotals();
