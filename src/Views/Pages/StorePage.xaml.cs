@@ -461,9 +461,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             tableclass.LoadDataTableImport(tableclass.getStoreCondition(fromstore.Text.ToString()), " ORDER BY ID");
             if(tableclass.FoundRows())
             {
-                string sql = "SELECT * FROM " + tableclass.TableName + " WHERE " + tableclass.getStoreCondition();
-                TableDataAccessSQLServerClass tableclassdest = new TableDataAccessSQLServerClass(tableclass.TableName, "ID", Globals.DBReplicateConnection, null);
-                tableclassdest.LoadDataTable(sql," ORDER BY ID"); // gets the entries that belong just to this store - as this client might have been used for all stores
+                string sql = "DELETE FROM " + tableclass.TableName + " WHERE " + tableclass.getStoreCondition();
+                dataCollectionGrid.ExecuteSQLNoTransaction(sql); // removes the local entries that belong just to this store - as this client might have been used for all stores
                
                 for (int k = 0; k < tableclass.dt.Rows.Count; k++)
                 {
