@@ -596,8 +596,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
 
             {
-                // A cash box row is written even when the payment amount was empty or zero. In
-                // that case double.Parse below throws on an empty string.
+                // A cash box row is written even when the payment amount is zero, which the
+                // No Money Due branch below records with nothing paid.
                 dataCollectionCashBox.AddNewRecord();
                 dataCollectionCashBox.SetColumnByName("ACCT", dataCollectionCustomer.GetColumnByName("ACCT").ToString());
                 dataCollectionCashBox.SetColumnByName("STORENO", Globals.StoreNo);
