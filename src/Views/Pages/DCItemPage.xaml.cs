@@ -95,11 +95,11 @@ namespace Wpf.Ui.Gallery.Views.Pages
         {
             // A class row with an empty CODE cannot act as a filter, so the grids are left as they
             // were and only a message is shown.
-            if (CLASSLOOKUP.SelectedValue.ToString() == "")
+            if (CLASSLOOKUP.SelectedValue?.ToString() == "")
             {
                 Utility.ShowMessage("Error: You need to remove the blank record in the Class,  Blank classes are not allowed");
             }
-            else if (Globals.StoreNo != null && CLASSLOOKUP.SelectedValue.ToString() != "")
+            else if (Globals.StoreNo != null && CLASSLOOKUP.SelectedValue != null && CLASSLOOKUP.SelectedValue.ToString() != "")
             {
                 string selecctval = CLASSLOOKUP.SelectedValue.ToString();
                 dataCollectionGrid = new TableDataAccessSQLServerPage("DCITEM", "ID", this);
