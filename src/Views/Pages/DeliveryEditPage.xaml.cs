@@ -800,7 +800,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                   if (dataCollectionOrders.GetColumnByName("CCARD") != "")
                     {
                         Application.Current.Properties["paymenttype"] = "CREDIT";
-                        statuscc = ChargedCreditCard(dataCollectionOrders.GetColumnByName("AMT").ToString());
+                        statuscc = ChargedCreditCard(dataCollectionOrders.GetColumnByName("DUE").ToString());
                     }
 
                     if (dataCollectionOrders.GetColumnDoubleByName("AMT") != 0)
@@ -816,7 +816,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         dataCollectionCashBox.SetColumnByName("AMT", dataCollectionOrders.GetColumnByName("AMT").ToString());
                         if (statuscc)
                         {
-                            dataCollectionCashBox.SetColumnByName("AMTPAID", dataCollectionOrders.GetColumnByName("AMT").ToString());
+                            dataCollectionCashBox.SetColumnByName("AMTPAID", dataCollectionOrders.GetColumnByName("DUE").ToString());
                             dataCollectionCashBox.SetColumnByName("REFERENCE", "DELIVERED " + Application.Current.Properties["paymenttype"].ToString().ToUpper() + " " + Application.Current.Properties["lastapprovalcode"].ToString());
                         }
                         else
