@@ -712,7 +712,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void ButtonSelected(object sender, RoutedEventArgs e)
         {
-            if (dgCustomerOrders.Columns.Count > 0)
+            if (dgCustomerOrders.Columns.Count > 0 && dgCustomerOrders.SelectedCells.Count > 0)
             {
                 DataGridCellInfo cell = dgCustomerOrders.SelectedCells[0];
 
