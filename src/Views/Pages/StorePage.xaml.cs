@@ -154,7 +154,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void dgGridSearch_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (dgGrid.Columns.Count > 0)
+            if (dgGrid.Columns.Count > 0 && dgGrid.SelectedCells.Count > 0)
             {
                 DataGridCellInfo value = dgGrid.SelectedCells[0];
                 if (value.IsValid)
