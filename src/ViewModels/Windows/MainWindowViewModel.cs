@@ -275,9 +275,18 @@ public partial class MainWindowViewModel : ObservableObject
                         }
                         // Tags print for any queued value, whichever branch above ran, including
                         // "-999".
+                        // A failed tag print is traced and the request is still deleted below,
+                        // as the ticket has already printed.
                         if (Globals.PrintTags == true)
                         {
-                            PrintTags(orderno);
+                            try
+                            {
+                                PrintTags(orderno);
+                            }
+                            catch (Exception ex)
+                            {
+                                Trace.WriteLine("Tags not printed: " + ex.Message + " Ticket: " + orderno);
+                            }
                         }
                     }
                     Trace.WriteLine("Task executed at " + DateTime.Now.ToString() + " Ticket: " + orderno);
