@@ -611,7 +611,7 @@ namespace Wpf.Ui.Gallery
                 string execute = tablechange1.dt.Rows[x]["SQLSTATEMENT"].ToString();
                 if (execute != "")
                 {
-                    tablechange.ExecuteSQL(execute);
+                    tablechange.ExecuteSQLNoTransactionLocal(execute);
                 }
                 ID = tablechange1.dt.Rows[x]["ID"].ToString();
             }
