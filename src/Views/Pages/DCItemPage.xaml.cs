@@ -289,8 +289,14 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
         private void Button_Click_Close(object sender, RoutedEventArgs e)
         {
-            // Close saves pending item edits without asking, whereas Cancel returns to the
-            // dashboard and leaves them unsaved.
+            // Close offers to save pending item edits, whereas Cancel returns to the dashboard
+            // and leaves them unsaved. An item with an empty code or description stays on the
+            // page with Save's message, as Save refuses it.
+            if (dataCollection.dt.Rows.Count > 0 && (dataCollection.GetColumnByName("CODE") == "" || dataCollection.GetColumnByName("ITEM") == ""))
+            {
+                Button_Click_Save(sender, e);
+                return;
+            }
             if (dataCollection.CheckForChanges())
             {
                 dataCollection.Save();
