@@ -2619,6 +2619,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
 
             String SQLStatement = "UPDATE INVOICE SET STATUS = '" + SqlText(tempstatus) + "' WHERE ORDERNO = " + this.newticket.ToString() + " AND " + ViewModel.dataCollectionInvoice.getStoreCondition();
             ViewModel.dataCollectionOrders.ExecuteNonQuery(SQLStatement);
+            ViewModel.dataCollectionInvoice.SetColumnByName("STATUS", tempstatus, true);
             lbStatus.Content = tempstatus;
             lbItemSelect.Content = "#: " + ViewModel.dataCollectionInvoice.GetColumnByName("ORDERNO") + " (" + laststatus + ")";
             lbItemSelect2.Content = lbItemSelect.Content;
