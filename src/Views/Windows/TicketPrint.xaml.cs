@@ -757,9 +757,8 @@ namespace Wpf.Ui.Gallery.Views.Windows
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // The whole deposit becomes AMTPAID and replaces any amount already paid rather than
-            // adding to it.
-            dataCollectionInvoice.SetColumnByName("AMTPAID", dataCollectionInvoice.GetColumnByName("DEPOSIT"));
+            // The whole deposit is added to any amount already paid.
+            dataCollectionInvoice.SetColumnByName("AMTPAID", (dataCollectionInvoice.GetColumnDoubleByName("AMTPAID") + dataCollectionInvoice.GetColumnDoubleByName("DEPOSIT")).ToString("F2"));
             dataCollectionInvoice.SetColumnByName("DEPOSIT", "0.00");
             dataCollectionInvoice.SetColumnByName("DUE", (dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID")).ToString("F2"), true);
             dataCollectionInvoice.Save();
