@@ -53,7 +53,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
         private string tempdescription = "";
         private double currentitemprice = 0;
         private bool currentclasstaxable = false;
-        private string lastcolor = "";
+        private string lastcolor = "#FF90EE90";
         private int offsetheight = 500;
         private int currentitemquantity = 0;
         private double tempqty = 0;
@@ -826,8 +826,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     SubDCItem.FontSize = Globals.TicketFontSize;
                     SubDCItem.Click += new RoutedEventHandler(SubDCItemClickHandler);
                     // The buttons take the colour of the item button that was clicked; lastcolor
-                    // holds a brush string such as #FF90EE90, which ColorConverter parses back. An
-                    // empty lastcolor would make the conversion throw.
+                    // holds a brush string such as #FF90EE90, which ColorConverter parses back, and
+                    // is LightGreen until an item button is clicked.
                     Color c = (Color)ColorConverter.ConvertFromString(lastcolor);
                     SubDCItem.Background = new SolidColorBrush(c);
                     if (ViewModel.dataCollectionSubDCItem.GetColumnByName("SIZE") == "SMALL")
@@ -933,8 +933,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     Upcharge.Width = 100;
                     Upcharge.FontSize = Globals.TicketFontSize;
                     Upcharge.Click += new RoutedEventHandler(UpchargeClickHandler);
-                    // Like the option buttons, these are coloured from lastcolor, so a click on an
-                    // item button must come before this runs.
+                    // Like the option buttons, these are coloured from lastcolor.
                     Color c = (Color)ColorConverter.ConvertFromString(lastcolor);
                     Upcharge.Background = new SolidColorBrush(c);
                     if (ViewModel.dataCollectionUpcharge.GetColumnByName("SIZE") == "SMALL")
