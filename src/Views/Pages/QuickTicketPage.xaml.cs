@@ -339,9 +339,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                         tempdescription = System.Windows.Application.Current.Properties["QUESTIONANSWER1"].ToString();
                         if (System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString() != "")
                         {
-                            // Double.Parse throws on text that is not a number; this path has no
-                            // try/catch, unlike the quantity popup below.
-                            currentitemprice = Double.Parse(System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString());
+                            // A price that is not a number brings an alert and prices the line at 0.
+                            if (!Double.TryParse(System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString(), out currentitemprice)) Utility.ShowAlert("Please Enter a Valid Price");
                         }
                         else
                             currentitemprice = ViewModel.dataCollectionDCItem.GetColumnDoubleByName("AMT", "CODE", currentdcitem);
@@ -1524,7 +1523,9 @@ namespace Wpf.Ui.Gallery.Views.Pages
             {
                 tempdescription = System.Windows.Application.Current.Properties["QUESTIONANSWER1"].ToString();
                 if (System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString() != "")
-                    currentitemprice = Double.Parse(System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString());
+                {
+                    if (!Double.TryParse(System.Windows.Application.Current.Properties["QUESTIONANSWER2"].ToString(), out currentitemprice)) Utility.ShowAlert("Please Enter a Valid Price");
+                }
                 else
                     currentitemprice = ViewModel.dataCollectionDCItem.GetColumnDoubleByName("AMT", "CODE", currentdcitem);
 
