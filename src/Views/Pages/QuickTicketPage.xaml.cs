@@ -1288,10 +1288,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             bool foundlines = false;
             for (int i = 0; i < ViewModel.dataCollectionOrders.dt.Rows.Count; i++)
             {
-                // This test reads ORDERNO from whatever row is current before SetCurrentRecord
-                // moves to row i, so each check looks at the previous row's value (or the row that
-                // was current on entry for i = 0), not at row i itself.
-                if (ViewModel.dataCollectionOrders.GetColumnByName("ORDERNO") != "")
+                // This test reads row i itself, whichever row is current on entry.
+                if (ViewModel.dataCollectionOrders.dt.Rows[i]["ORDERNO"].ToString() != "")
                 {
                     ViewModel.dataCollectionOrders.SetCurrentRecord(i);
                     lineclass = ViewModel.dataCollectionOrders.GetColumnByName("CLASS").ToUpper();

@@ -2116,8 +2116,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
             bool gotclass = false;
             for (var i = 0; i < ViewModel.dataCollectionOrders.dt.Rows.Count; i++)
             {
-                // This test reads the row that is current before SetCurrentRecord moves to row i.
-                if (ViewModel.dataCollectionOrders.GetColumnByName("ORDERNO") != "")
+                // This test reads row i itself, whichever row is current on entry.
+                if (ViewModel.dataCollectionOrders.dt.Rows[i]["ORDERNO"].ToString() != "")
                 {
 
 
