@@ -274,9 +274,8 @@ public partial class MainWindowViewModel : ObservableObject
                             Utility.PrintDateRangeTicketByDateAuto(tickettype, true, false, orderno,false,"");
                         }
                         // Tags print for any queued value, whichever branch above ran, including
-                        // "-999".
-                        // A failed tag print is traced and the request is still deleted below,
-                        // as the ticket has already printed.
+                        // "-999". A failed tag print is traced and the request is still deleted
+                        // below, as the ticket has already printed.
                         if (Globals.PrintTags == true)
                         {
                             try
