@@ -507,18 +507,18 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 ViewModel.dataCollectionOrders.SetColumnByName("VALLINE", string.Format("{0}", valcounter + (uppieces * originalvalcounter)));
                 double originalamount = ViewModel.dataCollectionOrders.GetDoubleColumnByName("AMT");
 
-                // Price is chosen in this order: the price-level amount when one exists above 0,
-                // else the upcharge AMT times the popup count times QTY, else times QTY, else
-                // times currentquantity.
+                // Price is chosen in this order: with price levels on, the price-level amount when
+                // one exists above 0, else the upcharge AMT, times QTY; else the upcharge AMT times
+                // the popup count times QTY, else times QTY, else times currentquantity.
                 if (Globals.UsePriceLevel && ViewModel.dataCollectionDCPriceSubDCItem.FoundRows())
                 {
                     double subpriceleveltemp = ViewModel.dataCollectionDCPriceSubDCItem.GetDoubleColumnByName("AMT", "CODE", currentsubdcitem);
                     if (subpriceleveltemp > 0)
                     {
-                        originalamount += subpriceleveltemp * currentquantity;
+                        originalamount += subpriceleveltemp * originalvalcounter;
                     }
                     else
-                        originalamount += ViewModel.dataCollectionSubDCItem.GetDoubleColumnByName("AMT", "CODE", currentsubdcitem) * currentquantity;
+                        originalamount += ViewModel.dataCollectionSubDCItem.GetDoubleColumnByName("AMT", "CODE", currentsubdcitem) * originalvalcounter;
                 }
                 else if (tempqty > 0)
                 {
