@@ -2479,13 +2479,13 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 if (result == MessageBoxResult.Yes)
                 {
                     double loyaltytobecredit = 0;
-                    // When the credit covers part of the balance, all of it is used. Example:
-                    // credit 5.00 on a 20.00 balance gives CREDITAPPLIED 5.00, AMTPAID 5.00 and
-                    // credit 0.
+                    // When the credit covers part of the balance, all of it is used and added to
+                    // what is already paid. Example: credit 5.00 on a 20.00 balance gives
+                    // CREDITAPPLIED 5.00, AMTPAID 5.00 more and credit 0.
                     if (ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS") <= (ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT") - ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID")))
                     {
                         ViewModel.dataCollectionInvoice.SetColumnDoubleByName("CREDITAPPLIED", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS"));
-                        ViewModel.dataCollectionInvoice.SetColumnDoubleByName("AMTPAID", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS"));
+                        ViewModel.dataCollectionInvoice.SetColumnDoubleByName("AMTPAID", ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID") + ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS"));
                         ViewModel.dataCollectionInvoice.Save();
                         loyaltytobecredit = ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS");
                         ViewModel.dataCustomerCollection.SetColumnDoubleByName("LOYALTYDOLLARS", 0);
@@ -2493,10 +2493,10 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     }
                     else if (ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS") > (ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT") - ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID")))
                     {
-                        ViewModel.dataCollectionInvoice.SetColumnDoubleByName("CREDITAPPLIED", ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT"));
+                        loyaltytobecredit = ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT") - ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID");
+                        ViewModel.dataCollectionInvoice.SetColumnDoubleByName("CREDITAPPLIED", loyaltytobecredit);
                         ViewModel.dataCollectionInvoice.SetColumnDoubleByName("AMTPAID", ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT"));
                         ViewModel.dataCollectionInvoice.Save();
-                        loyaltytobecredit = ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT");
                         ViewModel.dataCustomerCollection.SetColumnDoubleByName("LOYALTYDOLLARS", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS") - loyaltytobecredit);
                         ViewModel.dataCustomerCollection.Save();
                     }
