@@ -1046,8 +1046,10 @@ namespace Wpf.Ui.Gallery
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Utility.ShowAlert("Error message: " + ex.Message);
+                return false;
             }
             finally
             {
@@ -1132,8 +1134,10 @@ namespace Wpf.Ui.Gallery
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Utility.ShowAlert("Error message: " + ex.Message);
+                return false;
             }
             finally
             {
@@ -1192,8 +1196,10 @@ namespace Wpf.Ui.Gallery
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Utility.ShowAlert("Error message: " + ex.Message);
+                return false;
             }
             finally
             {
