@@ -646,7 +646,7 @@ namespace Wpf.Ui.Gallery
 
         public bool GetColumnBooleanByName(string columnName)
         {
-            if (dt.Rows[CurrentRow][columnName].ToString().ToLower() == "true" || dt.Rows[CurrentRow][columnName].ToString().ToLower() == "0")
+            if (dt.Rows[CurrentRow][columnName].ToString().ToLower() == "true" || dt.Rows[CurrentRow][columnName].ToString().ToLower() == "1")
             {
                 return true;
             }
