@@ -208,8 +208,8 @@ namespace Wpf.Ui.Gallery.Views.Pages
                 string tempupcharge = ViewModel.dataCollectionOrders.GetColumnByName("UPCHARGE");
                 double tempitemprice = ViewModel.dataCollectionUpcharge.GetDoubleColumnByName("AMT", "CODE", currentupcharge);
                 double tempamount = ViewModel.dataCollectionOrders.GetDoubleColumnByName("AMT");
-                // For example, AMT 10.00 plus a 2.50 upcharge at quantity 2 gives 15.00. Tax and
-                // the fee are not recalculated here; they catch up on the next updatetotals call.
+                // For example, AMT 10.00 plus a 2.50 upcharge at quantity 2 gives 15.00. Tax, the
+                // fee and the invoice totals are then recalculated by updatetotals.
                 ViewModel.dataCollectionOrders.SetColumnByName("AMT", (tempamount + (tempitemprice * currentquantity)).ToString("F2"));
                 if (currentquantity > 1)
                 {
@@ -220,6 +220,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     ViewModel.dataCollectionOrders.SetColumnByName("UPCHARGE", tempupcharge + " " + ViewModel.dataCollectionUpcharge.GetColumnByName("ITEM", "CODE", currentupcharge).ToString());
                 }
                 ViewModel.dataCollectionOrders.Save();
+                updatetotals();
 
             }
 
