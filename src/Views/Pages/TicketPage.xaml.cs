@@ -2485,7 +2485,7 @@ namespace Wpf.Ui.Gallery.Views.Pages
                     if (ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS") <= (ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMT") - ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID")))
                     {
                         ViewModel.dataCollectionInvoice.SetColumnDoubleByName("CREDITAPPLIED", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS"));
-                        ViewModel.dataCollectionInvoice.SetColumnDoubleByName("AMTPAID", ViewModel.dataCollectionInvoice.GetColumnDoubleByName("AMTPAID") + ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS"));
+                        ViewModel.dataCollectionInvoice.SetColumnDoubleByNameAdd("AMTPAID", ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS"));
                         ViewModel.dataCollectionInvoice.Save();
                         loyaltytobecredit = ViewModel.dataCustomerCollection.GetColumnDoubleByName("LOYALTYDOLLARS");
                         ViewModel.dataCustomerCollection.SetColumnDoubleByName("LOYALTYDOLLARS", 0);

@@ -758,7 +758,7 @@ namespace Wpf.Ui.Gallery.Views.Windows
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             // The whole deposit is added to any amount already paid.
-            dataCollectionInvoice.SetColumnByName("AMTPAID", (dataCollectionInvoice.GetColumnDoubleByName("AMTPAID") + dataCollectionInvoice.GetColumnDoubleByName("DEPOSIT")).ToString("F2"));
+            dataCollectionInvoice.SetColumnDoubleByNameAdd("AMTPAID", dataCollectionInvoice.GetColumnDoubleByName("DEPOSIT"));
             dataCollectionInvoice.SetColumnByName("DEPOSIT", "0.00");
             dataCollectionInvoice.SetColumnByName("DUE", (dataCollectionInvoice.GetColumnDoubleByName("AMT") - dataCollectionInvoice.GetColumnDoubleByName("AMTPAID")).ToString("F2"), true);
             dataCollectionInvoice.Save();
